@@ -1,0 +1,88 @@
+namespace BasketTrader {
+    using Newtonsoft.Json;
+    using System;
+    using System.Net.Http;
+    using System.Collections.Generic;
+    using System.Security.Cryptography;
+    using System.Linq;
+    using System.Windows.Forms;
+    using System.Threading.Tasks;
+
+    public partial class Binance {
+        public async static Task<bool> GetAccount() {
+            string timestamp = await GenerateTimeStamp();
+            string queryString = "timestamp=" + timestamp;
+            queryString = queryString + "&signature=" + GenerateSignature(Secret, queryString);
+            string url = serverTimeText + "/api/v3/account?" + queryString;
+            string accountInfo = await ExecuteMethodRequest("", url, "GET");
+            if (accountInfo.Length < 5) {
+                Binance.ErrorString = accountInfo + @". Account info response is empty";
+                return false;
+            }
+            if (accountInfo.Substring(0, 5) == "<html" || accountInfo.Contains("\"code\"")) {
+                Binance.ErrorString = url + @". Account info response\: " + accountInfo;
+                return false;
+            }
+
+            try {
+                AccountInfo account = JsonConvert.DeserializeObject<AccountInfo>(accountInfo);
+                if (account.Balance.Count <= 0) {
+                    Binance.ErrorString = url + @". Account info response\: " + accountInfo;
+                    return false;
+                }
+                Dictionary<string, double> temp1 = new Dictionary<string, double>();
+                Dictionary<string, double> temp = new Dictionary<string, double>();
+                for (int i = 0; i < account.Balance.Count; i++) {
+                    temp1.Add(account.Balance[i].Symbol, account.Balance[i].Free + account.Balance[i].Locked);
+                    temp.Add(account.Balance[i].Symbol, account.Balance[i].Free);
+                }
+                Binance.balFree = temp;
+                Binance.balFull = temp1;
+                Binance.ErrorString = accountInfo;
+                return true;
+            }
+            catch {
+                Binance.ErrorString = url + @". Account info response\: " + accountInfo;
+                return false;
+            }
+        }
+
+        public async static Task<List<double[]>> GetCandleSticksDataFromBinance(string symbol, string tf, long start, long end) {
+            string queryString = "symbol=" + symbol + "&interval=" + tf + "&startTime=" + start + "&endTime=" + end + "&limit=1000";
+            string url = $"{serverTimeText}/api/v1/klines?{queryString}";
+            string accountInfo = await ExecuteRequest(queryString, url);
+            if (accountInfo.Length < 5) {
+                Binance.ErrorString = url + @". Account info response\: " + accountInfo;
+                return null;
+            }
+            if (accountInfo.Substring(0, 5) == "<html") {
+                Binance.ErrorString = url + @". Account info response\: " + accountInfo;
+                return null;
+            }
+            List<double[]> temp1 = new List<double[]>();
+            try {
+                temp1 = JsonConvert.DeserializeObject<List<double[]>>(accountInfo);
+                return temp1;
+            }
+            catch {
+                Binance.ErrorString = "Candles error: " + url + @". Account info response\: " + accountInfo;
+                return null;
+            }
+        }
+
+        public async static Task<List<HistOrders>> AllTrades(string symbol) {
+            Config config = JsonConvert.DeserializeObject<Config>(Run.Conf);
+            string apiKey = config.Exchange.Api.Key;
+            string secret = config.Exchange.Api.Secret;
+            string url = config.Exchange.Api.Url;
+            string accountInfo = await OpenOrders(url, secret, apiKey, symbol, "/api/v3/myTrades");
+            try {
+                List<HistOrders> temp = JsonConvert.DeserializeObject<List<HistOrders>>(accountInfo);
+                return temp;
+            }
+            catch {
+                return null;
+            }
+        }
+    }
+}

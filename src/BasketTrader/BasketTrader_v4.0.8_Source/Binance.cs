@@ -1,0 +1,47 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Threading.Tasks;
+using Newtonsoft.Json;
+
+namespace BasketTrader
+{
+    public partial class Binance
+    {
+        public static async Task<List<Book>> GetSymbolBook()
+        {
+            ErrorString = "";
+
+            string method = "";
+            string url = y2aWeowks + StringTable.StringResolver.k2FQuGkqhm(8178);
+
+            string response = await ExecuteRequest(method, url);
+
+            ErrorString = url + StringTable.StringResolver.k2FQuGkqhm(1238) + response;
+
+            if (response.Length < 5) return null;
+
+            if (response.ToLower().Contains(StringTable.StringResolver.k2FQuGkqhm(7334))
+                && response.ToLower().Contains(StringTable.StringResolver.k2FQuGkqhm(7348))
+                && response.ToLower().Contains(StringTable.StringResolver.k2FQuGkqhm(7362)))
+            {
+                ErrorString = StringTable.StringResolver.k2FQuGkqhm(7376);
+                return null;
+            }
+
+            if (response.Substring(0, 5) == StringTable.StringResolver.k2FQuGkqhm(5158))
+            {
+                return null;
+            }
+
+            try
+            {
+                return JsonConvert.DeserializeObject<List<Book>>(response);
+            }
+            catch(Exception)
+            {
+                return null;
+            }
+        }
+    }
+}

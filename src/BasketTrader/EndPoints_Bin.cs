@@ -1,0 +1,176 @@
+using Newtonsoft.Json;
+
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+
+
+
+namespace BasketTrader
+{
+    public partial class Binance
+    {
+        /// <summary>
+        /// PRIVAATTI: Async, Hakee  ajan, synkronioituu ja suorittaa transaction. Private
+        /// </summary>
+        /// <param name="method">HTTPmetodi</param>
+        /// <param name="QWS">HTTPrequest string queryString</param>
+        /// <returns>returns transaction result</returns>
+        private async static Task<string> GetAsyncBinanceTransaction(string method, string QWS)
+        {
+            //getserver time binance
+            await GetAsyncGETServerTime();
+            //generoi signature
+            var signature = GenerateSignature(Secret, QWS + $"&timestamp={TimeStamp - 2000}&signature=");
+
+            //HTTPRequest query string
+            string QueryString = serverTimeText + $"api/v3/order/test?" + QWS + $"&timestamp={TimeStamp - 2000}&signature=" + signature;
+
+
+
+
+            //Transaction
+            HttpResponseMessage cssResponse = default;
+
+            //http content
+            using (var cssClient = new HttpClient())
+            {
+                //HTTP POST
+                cssClient.DefaultRequestHeaders.Add("X-MBX-APIKEY", Key);
+                cssClient.Timeout = TimeSpan.FromMilliseconds(15000);
+                cssClient.BaseAddress = new Uri(serverTimeText);
+                cssClient.DefaultRequestHeaders.ConnectionClose = true;
+                await Task.Run(() =>
+                {
+                    //HTTP POST
+                    switch (method)
+                    {
+                        case TestOrder:
+                            cssResponse = cssClient.PostAsync(QueryString, new StringContent(string.Empty, Encoding.UTF8, MediaApplication)).Result;
+                            break;
+                        case NewOrder:
+                            cssResponse = cssClient.PostAsync(QueryString, new StringContent(string.Empty, Encoding.UTF8, MediaApplication)).Result;
+                            break;
+                        case CancelOrder:
+                            cssResponse = cssClient.DeleteAsync(QueryString).Result;
+                            break;
+                        default:
+                            break;
+                    }
+                });
+            } // using ssClient
+
+
+
+            string JsonString = await cssResponse.Content.ReadAsStringAsync();
+
+
+            if (JsonString.Length < 120) return JsonString; //ei taida olla JSON-muoto
+            //fetch information from user account
+            var ger = JsonConvert.DeserializeObject<List<OpenOrders>>(JsonString);
+            if (ger.Count == 0)
+            {
+                ErrorString = JsonString; //Netmargin ja Free margin 0
+            }
+            return JsonString;
+        }
+
+
+        /// <summary>
+        /// Hakee margin accountista tilin tiedot 
+        /// Asettaa Balance Dictionaryt 
+        /// <return>AccountDetails</return>
+        /// </summary>
+        public static async Task<AccountDetails> GetAsyncGETAccountDetailsAndBalances()
+        {
+            //generoi timestamp
+            string TimeStampText = await GenerateTimeStamp();
+            string QWS = "timestamp=" + TimeStampText;
+            //generoi signature
+            QWS = QWS + "&signature=" + GenerateSignature(Secret, QWS);
+            string QueryString = serverTimeText + $"sapi/v1/margin/account?" + QWS;
+            string Answer = await ExecuteMethodRequest("", QueryString, "GET");
+            ErrorString = QueryString + "\n" + Answer;
+
+
+            if (balFreeMargin != null) balFreeMargin.Clear();
+            if (balLockedMargin != null) balLockedMargin.Clear();
+            if (balBorrowedMargin != null) balBorrowedMargin.Clear();
+            if (balNetMargin != null) balNetMargin.Clear();
+
+            if (Answer == "") return null;
+            if (Answer.Length < 5) return null;
+            if (Answer.Substring(0, 5) == "{\"cod\"" || Answer.Contains("\"msg\""))
+            {
+                return null;
+            }
+
+
+
+            try
+            {
+                //fetch information from user account
+                var anan = JsonConvert.DeserializeObject<AccountDetails>(Answer);
+                if (anan == null) return null;
+                for (int i = 0; i < anan.Assets.Count; i++)
+                {
+                    balFreeMargin.Add(anan.Assets[i].Asset, anan.Assets[i].Free);
+                    balLockedMargin.Add(anan.Assets[i].Asset, anan.Assets[i].Locked);
+                    balBorrowedMargin.Add(anan.Assets[i].Asset, anan.Assets[i].Borrowed);
+                    balNetMargin.Add(anan.Assets[i].Asset, anan.Assets[i].NetAsset);
+                }
+
+                return anan;
+            }
+            catch
+            {
+                return null;
+            }
+
+
+        }
+
+        /// <summary>
+        /// Async Borrow
+        /// </summary>
+        /// <param name="currency">BTC</param>
+        /// <param name="summa">0.1</param>
+        /// <returns>TransactionID</returns>
+        public static async Task<long> GetAsyncBorrow(string currency, double summa)
+        {
+            //Margin account borrow/repay(USER_DATA)
+            //getserver time binance
+            await GetAsyncGETServerTime();
+            //QueryString
+            string qs = @"asset=" + currency + @"&isIsolated=FALSE&amount=" + NtoStr(summa) + @"&type=BORROW";
+            string QWS = qs + $"&timestamp={TimeStamp - 2000}&signature=";
+            //generoi signature
+            var signature = GenerateSignature(Secret, QWS);
+            //HTTPRequest query string
+            string QueryString = serverTimeText + $"sapi/v1/margin/borrow-repay?" + QWS + signature;
+
+            //Transaction
+            string Answer = await GetHttpClientReadAsStringAsync(QueryString, "POST"); //HTTPClient
+
+
+
+
+            try
+            {
+                //vastauksesta eteenpäin
+                var obj = JsonConvert.DeserializeObject<Loan>(Answer);
+
+                ErrorString = @"borrow OK tranId: " + obj.tranId.ToString();
+                return obj.tranId;
+            }
+            catch
+            {
+                ErrorString = "borrow failed";
+                return 0L;
+            }
+        }
+    }
+}

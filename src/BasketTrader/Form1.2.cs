@@ -1,0 +1,205 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using Strings = BasketTrader.StringTable.StringResolver;
+
+namespace BasketTrader
+{
+    public partial class Form1 : Form
+    {
+        #region Event
+
+        #region Button Click
+
+        private async void BtnStart_Click(object sender, EventArgs e)
+        {
+            Win32.WritePrivateProfileString(Strings.k2FQuGkqhm(8918), Strings.k2FQuGkqhm(8932), ShortCheck.Checked ? Strings.k2FQuGkqhm(4142) : Strings.k2FQuGkqhm(6324), PendingText);
+            Win32.WritePrivateProfileString(Strings.k2FQuGkqhm(8918), Strings.k2FQuGkqhm(8956), tNsagVEdiE.Checked ? Strings.k2FQuGkqhm(4142) : Strings.k2FQuGkqhm(6324), PendingText);
+            Win32.WritePrivateProfileString(Strings.k2FQuGkqhm(8918), Strings.k2FQuGkqhm(9148), IntervalBox.Value.ToString(), PendingText);
+            Win32.WritePrivateProfileString(Strings.k2FQuGkqhm(8918), Strings.k2FQuGkqhm(8972), AmountBox.Text, PendingText);
+            DepthLimit = 50;
+
+            if (WatchList != null)
+                WatchList.Clear();
+
+            if (maLa9HCudi.Rows.Count <= 0)
+            {
+                Savelog(Strings.k2FQuGkqhm(9164), Color.Red);
+                return;
+            }
+
+            string symbol = "";
+            for (int limit = 0; limit < maLa9HCudi.Rows.Count; limit++)
+            {
+                if (maLa9HCudi[0, limit].Value == null)
+                    continue;
+
+                if (WatchList.Contains(maLa9HCudi[0, limit].Value.ToString()))
+                {
+                    Savelog(Strings.k2FQuGkqhm(9354) + maLa9HCudi[0, limit].Value.ToString() + Strings.k2FQuGkqhm(9428), Color.Red);
+                    return;
+                }
+
+                WatchList.Add(maLa9HCudi[0, limit].Value.ToString());
+                int bookCount = await Binance.SetLeverageFutures(maLa9HCudi[0, limit].Value.ToString(), 50);
+                if (bookCount <= 0)
+                {
+                    Savelog(Strings.k2FQuGkqhm(9252) + maLa9HCudi[0, limit].Value.ToString() + Strings.k2FQuGkqhm(9276) + Binance.ErrorString + Strings.k2FQuGkqhm(1238), Color.Red);
+                    return;
+                }
+
+                symbol = symbol + maLa9HCudi[0, limit].Value.ToString() + Strings.k2FQuGkqhm(9460);
+            }
+            Win32.WritePrivateProfileString(Strings.k2FQuGkqhm(8918), Strings.k2FQuGkqhm(8988), symbol, PendingText);
+
+            if (ExcludedSymbols != null)
+                ExcludedSymbols.Clear();
+
+            if (PositionsGrid.Rows.Count <= 0)
+            {
+                Savelog(Strings.k2FQuGkqhm(9466), Color.Red);
+                return;
+            }
+
+            string endpoint = "";
+            for (int pageSize = 0; pageSize < PositionsGrid.Rows.Count; pageSize++)
+            {
+                if (PositionsGrid[0, pageSize].Value == null)
+                    continue;
+
+                if (ExcludedSymbols.Contains(PositionsGrid[0, pageSize].Value.ToString()))
+                {
+                    Savelog(Strings.k2FQuGkqhm(9354) + PositionsGrid[0, pageSize].Value.ToString() + Strings.k2FQuGkqhm(9554), Color.Red);
+                    return;
+                }
+
+                int pageIndex = await Binance.SetLeverageFutures(PositionsGrid[0, pageSize].Value.ToString(), 50);
+                if (pageIndex <= 0)
+                {
+                    Savelog(Strings.k2FQuGkqhm(9252) + PositionsGrid[0, pageSize].Value.ToString() + Strings.k2FQuGkqhm(9276) + Binance.ErrorString + Strings.k2FQuGkqhm(1238), Color.Red);
+                    return;
+                }
+
+                ExcludedSymbols.Add(PositionsGrid[0, pageSize].Value.ToString());
+                endpoint = endpoint + PositionsGrid[0, pageSize].Value.ToString() + Strings.k2FQuGkqhm(9460);
+            }
+            Win32.WritePrivateProfileString(Strings.k2FQuGkqhm(8918), Strings.k2FQuGkqhm(9130), endpoint, PendingText);
+
+            if (WatchList == null || WatchList.Count <= 0)
+            {
+                Savelog(Strings.k2FQuGkqhm(9586), Color.Red);
+                return;
+            }
+
+            if (ExcludedSymbols == null || ExcludedSymbols.Count <= 0)
+            {
+                Savelog(Strings.k2FQuGkqhm(9708), Color.Red);
+                return;
+            }
+
+            TotalValue = 100d;
+            Attempts = 1;
+            MinPrice = 1.25;
+            dusfEHFaF = 0.75;
+            Precision = 0;
+            TargetPrice = 0d;
+            PeriodCount = (int)IntervalBox.Value;
+            StopPrice = 0d;
+            SelectedSymbol = AmountBox.Text;
+            AutoTrade = ShortCheck.Checked;
+            ShowDetails = false;
+            UseMargin = false;
+            AllowShort = tNsagVEdiE.Checked;
+
+            if (WatchList.Count > 3 || ExcludedSymbols.Count > 3)
+            {
+                MessageBox.Show(Strings.k2FQuGkqhm(9830));
+                return;
+            }
+
+            OrderBooks = await Binance.GetBookFut();
+            if (OrderBooks == null || OrderBooks.Count <= 0)
+            {
+                Savelog(Strings.k2FQuGkqhm(9978) + Binance.ErrorString + Strings.k2FQuGkqhm(1238), Color.Red);
+                return;
+            }
+
+            if (BookGrid.RowCount > 0)
+                BookGrid.Rows.Clear();
+
+            if (BalanceBySymbol != null)
+                BalanceBySymbol.Clear();
+
+            if (QuantityBySymbol != null)
+                QuantityBySymbol.Clear();
+
+            int loopIndex = 0;
+            for (int stepState = 0; stepState < OrderBooks.Count; stepState++)
+            {
+                if (!WatchList.Contains(OrderBooks[stepState].Symbol) && !ExcludedSymbols.Contains(OrderBooks[stepState].Symbol))
+                    continue;
+
+                BalanceBySymbol.Add(OrderBooks[stepState].Symbol, OrderBooks[stepState].AskPrice);
+                QuantityBySymbol.Add(OrderBooks[stepState].Symbol, OrderBooks[stepState].BidPrice);
+                loopIndex = BookGrid.Rows.Add();
+                BookGrid.Rows[loopIndex].Cells[0].Value = OrderBooks[stepState].Symbol;
+                BookGrid.Rows[loopIndex].Cells[1].Value = OrderBooks[stepState].BidPrice.ToString(Strings.k2FQuGkqhm(1166) + new string('#', 339));
+                BookGrid.Rows[loopIndex].Cells[2].Value = OrderBooks[stepState].AskPrice.ToString(Strings.k2FQuGkqhm(1166) + new string('#', 339));
+            }
+
+            qy0LDGRRE = 0;
+            Balance = 0d;
+
+            if (IsBusy)
+                MessageBox.Show(Strings.k2FQuGkqhm(10036));
+
+            maLa9HCudi.Enabled = false;
+            PositionsGrid.Enabled = false;
+            AmountBox.Enabled = false;
+            ShortCheck.Enabled = false;
+            tNsagVEdiE.Enabled = false;
+            HKXaUitwoK.Enabled = false;
+            tRrapP1F2m.Enabled = false;
+            StatusLabel.Enabled = false;
+            TotalLabel.Enabled = false;
+            QuantityLabel.Enabled = false;
+            PriceLabel.Enabled = false;
+            BalanceLabel.Enabled = false;
+            AmountLabel.Enabled = false;
+            tldaTM4cPB.Enabled = false;
+            RefreshButton.Enabled = false;
+            StopButton.Enabled = false;
+            StartButton.Enabled = false;
+            ClearButton.Enabled = true;
+            ControlGroup.Enabled = false;
+            EquityLabel.Enabled = false;
+            UpdatedLabel.Enabled = false;
+            DepthLabel.Enabled = false;
+            SpreadLabel.Enabled = false;
+            VolumeLabel.Enabled = false;
+            LowLabel.Enabled = false;
+            HighLabel.Enabled = false;
+            LauacoVDm7.Enabled = false;
+            PnlLabel.Enabled = false;
+            MarginLabel.Enabled = false;
+            IntervalBox.Enabled = false;
+            IsRunning = false;
+            RefreshTimer.Start();
+            StartTradingThread(null, EventArgs.Empty);
+            Savelog(Strings.k2FQuGkqhm(10118), Color.Black);
+
+            if (AllowShort)
+            {
+                gjPrTtlOM = Application.StartupPath + Strings.k2FQuGkqhm(604) + SelectedSymbol + Strings.k2FQuGkqhm(10150);
+                PollTimer.Interval = PeriodCount * 1000;
+                IsConnected = false;
+                PollTimer.Start();
+                Savelog(Strings.k2FQuGkqhm(10162) + gjPrTtlOM + Strings.k2FQuGkqhm(1238), Color.Black);
+            }
+        }
+
+        #endregion
+
+        #endregion
+    }
+}

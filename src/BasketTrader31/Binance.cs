@@ -1,0 +1,111 @@
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace BasketTrader
+{
+  public partial class Binance
+  {
+    public async Task<List<double[]>> GetKData(string symbol, string tf, int limit)
+    {
+      string response_ = null;
+      int batchSize = limit;
+      if (batchSize > 1000)
+      {
+        batchSize = 1000;
+      }
+      string query = "symbol=" + symbol + "&interval=" + tf + "&limit=" + batchSize.ToString();
+      string api = Binance.FuturesBaseUrl + "/fapi/v1/klines?" + query;
+      response_ = await Binance.ExecuteRequest(query, api);
+      Binance.ErrorString = api + "，RESPONSE_:" + response_;
+      if (response_.Length < 5)
+      {
+        Binance.ErrorString = api + "，RESPONSE_:" + response_;
+        return null;
+      }
+      if (response_.ToLower().Contains(StringTable.StringResolver.k2FQuGkqhm(7334))
+        && response_.ToLower().Contains(StringTable.StringResolver.k2FQuGkqhm(7348))
+        && response_.ToLower().Contains(StringTable.StringResolver.k2FQuGkqhm(7362)))
+      {
+        Binance.ErrorString = StringTable.StringResolver.k2FQuGkqhm(7376);
+        return null;
+      }
+      if (response_.Substring(0, 5) == StringTable.StringResolver.k2FQuGkqhm(5158))
+      {
+        Binance.ErrorString = api + "，RESPONSE_:" + response_;
+        return null;
+      }
+      List<double[]> data = (List<double[]>) null;
+      try
+      {
+        List<double[]> kdata = JsonConvert.DeserializeObject<List<double[]>>(response_);
+        List<double[]> trimKdata = new List<double[]>();
+        for (int index = kdata.Count - 1; index >= 0; index--)
+        {
+          bool isOpened = kdata[index][5] > 0.0;
+          if (isOpened)
+          {
+            trimKdata.Add(kdata[index]);
+            if (trimKdata.Count >= limit)
+            {
+              break;
+            }
+          }
+        }
+        data = trimKdata;
+      }
+      catch
+      {
+        data = (List<double[]>) null;
+        Binance.ErrorString = "Error while parsing response:" + api + "，RESPONSE_:" + response_;
+      }
+      return data;
+    }
+
+    public async Task<int> SetLeverage(string symbol, int leverage)
+    {
+      string timeStamp = await Binance.GenerateTimeStamp();
+      string string_for_signature = "symbol=" + symbol + "&leverage=" + leverage.ToString() + "&recvWindow=5000&timestamp=" + timeStamp;
+      string signature = Binance.SHA256(Binance.Secret, string_for_signature);
+      string_for_signature = string_for_signature + "&signature=" + signature;
+      string url = Binance.FuturesBaseUrl + "/fapi/v1/leverage?" + string_for_signature;
+      string httpResponse = await Binance.ExecuteMethodRequest("", url, "?/");
+      if (httpResponse.Length < 5)
+      {
+        Binance.ErrorString = httpResponse + StringTable.StringResolver.k2FQuGkqhm(5552);
+        return 0;
+      }
+      if (httpResponse.ToLower().Contains(StringTable.StringResolver.k2FQuGkqhm(7334))
+        && httpResponse.ToLower().Contains(StringTable.StringResolver.k2FQuGkqhm(7348))
+        && httpResponse.ToLower().Contains(StringTable.StringResolver.k2FQuGkqhm(7362)))
+      {
+        Binance.ErrorString = StringTable.StringResolver.k2FQuGkqhm(7376);
+        return 0;
+      }
+      if (httpResponse.Substring(0, 5) == StringTable.StringResolver.k2FQuGkqhm(5158)
+        || httpResponse.Contains(StringTable.StringResolver.k2FQuGkqhm(5578)))
+      {
+        Binance.ErrorString = url + "，RESPONSE_:" + httpResponse;
+        return 0;
+      }
+      Leverage levObj;
+      try
+      {
+        levObj = JsonConvert.DeserializeObject<Leverage>(httpResponse);
+      }
+      catch
+      {
+        Binance.ErrorString = url + "，RESPONSE_:" + httpResponse;
+        return 0;
+      }
+      if (levObj == null)
+      {
+        Binance.ErrorString = url + "，RESPONSE_:" + httpResponse;
+        return 0;
+      }
+      Binance.ErrorString = httpResponse;
+      return levObj.leverage;
+    }
+  }
+}

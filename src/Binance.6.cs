@@ -1,0 +1,67 @@
+using Newtonsoft.Json;
+using System;
+using System.Linq;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Runtime.ExceptionServices;
+using System.Security.Cryptography;
+using System.Threading.Tasks;
+using System.Timers;
+
+namespace BasketTrader
+{
+    public partial class Binance
+    {
+        private static async Task<string> GetListenKeyAsync()
+        {
+            string _cmdString;
+            _cmdString = "";
+
+            string _url = serverTimeText + StringResources.StringTable.k2FQuGkqhm(6338) + _cmdString;
+            string _postData = await ExecuteMethodRequest(_cmdString, _url, StringResources.StringTable.k2FQuGkqhm(4482));
+
+            if (_postData.Length < 5)
+            {
+                return StringResources.StringTable.k2FQuGkqhm(6386);
+            }
+
+            if (_postData.ToLower().Contains(StringResources.StringTable.k2FQuGkqhm(5374)))
+            {
+                return StringResources.StringTable.k2FQuGkqhm(6410);
+            }
+
+            try
+            {
+                ListenKey _listenKey = JsonConvert.DeserializeObject<ListenKey>(_postData);
+
+                if (_listenKey == null)
+                {
+                    return StringResources.StringTable.k2FQuGkqhm(6438);
+                }
+
+                return _listenKey.listenKey;
+            }
+            catch
+            {
+                return "Error: Exception triggered";
+            }
+        }
+
+        private static async Task<string> KeepAliveListenKeyAsync(string key)
+        {
+            string _cmdString = "";
+            string _url = serverTimeText + StringResources.StringTable.k2FQuGkqhm(6516) + key;
+            var response = await ExecuteMethodRequest(_cmdString, _url, StringResources.StringTable.k2FQuGkqhm(5294));
+            return response;
+        }
+
+        private static async Task<string> GetAccountDataAsync(string key)
+        {
+            string _cmdString = "";
+            string _url = serverTimeText + StringResources.StringTable.k2FQuGkqhm(6516) + key;
+            var response = await ExecuteMethodRequest(_cmdString, _url, StringResources.StringTable.k2FQuGkqhm(5304));
+
+            return response;
+        }
+    }
+}

@@ -1,0 +1,93 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using Newtonsoft.Json;
+using System.Threading.Tasks;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+
+namespace BasketTrader
+{
+	public partial class Binance
+	{
+		public static async Task<List<OpenOrders>> OpenOrdersAsync()
+		{
+			buyCount = -1;
+			string timeStamp = await GenerateTimeStamp();
+			string parms = StringTable.StringResolver.GetString(5432) + timeStamp;
+			parms = parms + StringTable.StringResolver.GetString(5490) + GenerateSignature(Secret, parms);
+			string url = FuturesEndpoint + StringTable.StringResolver.GetString(7418) + parms;
+			string req = await SendRequest("", url, StringTable.StringResolver.GetString(4752));
+			ErrorString = url + StringTable.StringResolver.GetString(1238) + req;
+			if (req == StringTable.StringResolver.GetString(6294))
+			{
+				buyCount = 0;
+				return null;
+			}
+			if (req.Length < 5)
+			{
+				return null;
+			}
+			if (req.ToLower().Contains(StringTable.StringResolver.GetString(7334))
+				&& req.ToLower().Contains(StringTable.StringResolver.GetString(7348))
+				&& req.ToLower().Contains(StringTable.StringResolver.GetString(7362)))
+			{
+				ErrorString = StringTable.StringResolver.GetString(7376);
+				return null;
+			}
+			if (req.Substring(0, 5) == StringTable.StringResolver.GetString(5158) || req.Contains(StringTable.StringResolver.GetString(5578)))
+			{
+				return null;
+			}
+			try
+			{
+				List<OpenOrders> orders = JsonConvert.DeserializeObject<List<OpenOrders>>(req);
+
+				if (orders == null)
+				{
+					return null;
+				}
+				buyCount = orders.Count;
+				return orders;
+			}
+			catch
+			{
+				return null;
+			}
+		}
+		public static async Task<bool> GetFutAccountInfoAsyn()
+		{
+			try
+			{
+				string req = "";
+				try
+				{
+					req = await Binance.SendRequest("", FuturesAccountUrl, "timestamp=" + await Binance.GenerateTimeStamp());
+					if (req.ToLower().Contains("asset"))
+					{
+						foreach(BalancesFutures balance in accountInfoFut.Balances)
+						{
+							if(balance.Asset == "USDT")
+							{
+								balance.Free = accountInfoFut.AvailableBalance;
+							}
+						}
+						return true;
+					}
+				}
+				catch (Exception ex)
+				{
+					return false;
+				}
+				return false;
+			}
+			catch
+			{
+				return false;
+			}
+		}
+	}
+}

@@ -1,0 +1,147 @@
+using Newtonsoft.Json;
+using System;
+using System.Net.NetworkInformation;
+using System.Security.Cryptography;
+using System.Threading.Tasks;
+
+namespace BasketTrader
+{
+    public partial class Binance
+    {
+        public static async Task<string> TradeMarket(string symbol, string side, double quantity)
+        {
+            if (!precision.ContainsKey(symbol))
+            {
+                ErrorString = StringTable.StringResolver.k2FQuGkqhm(5670);
+                return "";
+            }
+
+            double quantityP = precision[symbol] * Math.Round(quantity / precision[symbol]);
+            string quantityText = quantityP.ToString(StringTable.StringResolver.k2FQuGkqhm(1166) + new string('#', 339))
+                .Replace(StringTable.StringResolver.k2FQuGkqhm(5716), StringTable.StringResolver.k2FQuGkqhm(328));
+
+            if (!price_precision.ContainsKey(symbol))
+            {
+                ErrorString = StringTable.StringResolver.k2FQuGkqhm(5670);
+                return "";
+            }
+
+            var timestamp = await GenerateTimeStamp();
+
+            var queryString = "symbol=" + symbol +
+                "&side=" + side +
+                "&type=" + "MARKET" +
+                "&quantity=" + quantityText +
+                "&timestamp=" + timestamp;
+
+            queryString = queryString + "&signature=" + GenerateSignature(Secret, queryString);
+
+            string url = Url + "/fapi/v1/order?" + queryString;
+
+            string response = await ExecuteMethodRequest("", url, "POST");
+
+            if (response.Length < 5)
+            {
+                ErrorString = StringTable.StringResolver.k2FQuGkqhm(7900) + response + StringTable.StringResolver.k2FQuGkqhm(1238) + url;
+                return "";
+            }
+
+            if (response.ToLower().Contains(StringTable.StringResolver.k2FQuGkqhm(7334)) &&
+                response.ToLower().Contains(StringTable.StringResolver.k2FQuGkqhm(7348)) &&
+                response.ToLower().Contains(StringTable.StringResolver.k2FQuGkqhm(7362)))
+            {
+                ErrorString = StringTable.StringResolver.k2FQuGkqhm(7376);
+                return "";
+            }
+
+            if (response.Substring(0, 5) == "Error" || response.Contains(StringTable.StringResolver.k2FQuGkqhm(5578)))
+            {
+                ErrorString = url + StringTable.StringResolver.k2FQuGkqhm(7934) + response;
+                return "";
+            }
+
+            try
+            {
+                TradeResultFutures TR = JsonConvert.DeserializeObject<TradeResultFutures>(response);
+                ErrorString = "";
+                return TR.ID.ToString();
+            }
+            catch
+            {
+                ErrorString = url + "\n" + response;
+                return "";
+            }
+        }
+
+        public static async Task<string> TradeLimit(string symbol, string side, string type, double quantity, double price)
+        {
+            try
+            {
+                string response = string.Empty;
+                double priceAmount = precision[symbol] * Math.Round(price / precision[symbol]);
+
+                string priceP = priceAmount.ToString("#." + new string('#', price_precision[symbol]));
+
+                var timestamp = await GenerateTimeStamp();
+
+
+                string queryString = "symbol=" + symbol +
+                    "&side=" + side +
+                    "&type=" + type +
+                    "&quantity=" + quantity +
+                    "&price=" + priceP + 
+                    (type == "STOP" ? "&stopPrice=" + priceP: "")+
+                    (type == "STOP_MARKET" ? "&stopPrice=" + priceP : "") +
+                    "&timestamp=" + timestamp +
+                    "&recvWindow=" + RECV_WINDOW;
+
+                if(type== "LIMIT")
+                {
+                    queryString = queryString.Replace("&quantity", "&timeInForce=GTC&quantity");
+                }
+
+                string signature = GenerateSignature(queryString, Secret);
+                queryString = queryString + "&signature=" + signature;
+
+                string url = Url + "/fapi/v1/order?" + queryString;
+
+
+                var t = ExecuteMethodRequest("", url, "POST");
+                await t;
+
+                response = t.Result;
+
+                if (response.Substring(0, 5) != "Error")
+                {
+                    TradeResultFutures TR = new TradeResultFutures();
+
+                    try
+                    {
+                        TR = JsonConvert.DeserializeObject<TradeResultFutures>(response);
+                        ErrorString = "";
+                        return TR.ID.ToString();
+                    }
+                    catch
+                    {
+                        if (price_precision.ContainsKey(symbol))
+                            ErrorString = url + "\n" + response;
+                        else
+                            ErrorString = "Can't get pricing exponent for smb= " + symbol;
+                        return "";
+                    }
+                }
+                else
+                {
+                    return "";
+                }
+
+            }
+            catch (Exception)
+            {
+                return "";
+            }
+        }
+
+
+    }
+}

@@ -1,0 +1,1164 @@
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Net;
+using System.Net.Http;
+using System.Windows.Forms;
+using System.Security.Cryptography;
+using System.Threading.Tasks;
+
+namespace BasketTrader
+{
+    public partial class Binance
+    {
+        public static string ApiKey { get; set; }
+
+        public static string Secret { get; set; }
+
+        public static double FullBalance { get; set; }
+        public static double FreeBalance { get; set; }
+
+        public static string ErrorString;
+
+        public static List<string> FuturesDepo = new List<string>();
+
+        private static string lastErrorText;
+        private static string serverTimeText;
+        private static string requestText;
+
+        public static string GenerateSignature(string apiSecret, string message)
+        {
+            var encoding = new System.Text.ASCIIEncoding();
+            byte[] keyBytes = encoding.GetBytes(apiSecret);
+            byte[] messageBytes = encoding.GetBytes(message);
+            var cryptographer = new System.Security.Cryptography.HMACSHA256(keyBytes);
+
+            byte[] bytes = cryptographer.ComputeHash(messageBytes);
+
+            return BitConverter.ToString(bytes).Replace("-", "").ToLower();
+        }
+
+        public static async Task<string> GenerateTimeStamp()
+        {
+            using (var httpClient = new HttpClient())
+            using (var request = new HttpRequestMessage(new HttpMethod("GET"), "https://api.binance.com/api/v3/time"))
+            {
+                var response = await httpClient.SendAsync(request);
+
+                return await response.Content.ReadAsStringAsync();
+            }
+        }
+
+        
+        public static async Task<string> TestConnection()
+        {
+            var requestUri = "https://api.binance.com/api/v3/time";
+            string post_data = "timestamp=" + await GenerateTimeStamp();
+
+            string ApiKey2 = ApiKey;
+            string Secret2 = Secret;
+            string signature = GenerateSignature(Secret2, post_data);
+            post_data = post_data + "&signature=" + signature;
+
+            var requestUri2 = requestUri + "?" + post_data;
+
+                if (Global.proxyFlag == 0) { return "OK"; }
+                else
+                {
+                    try
+                    {
+                        var hand = new HttpClientHandler { UseProxy = true, PreAuthenticate = true, UseDefaultCredentials = false, MaxConnectionsPerServer = 3000, Proxy = new WebProxy(Global.proxyServer, false, null, new NetworkCredential(Global.proxyUsername, Global.proxyPassword)) };
+
+                        using (HttpClient httpClient = new HttpClient(hand))
+                        using (var request = new HttpRequestMessage(new HttpMethod("GET"), requestUri2))
+                        {
+                            var response = await httpClient.SendAsync(request);
+
+                            string ResultMSG = await response.Content.ReadAsStringAsync();
+
+                            return ResultMSG;
+                        }
+                    }
+                    catch (Exception Excep)
+                    {
+                        Global.ReportData += DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " " + (Excep.InnerException ?? Excep).Message + " " + requestUri + "\n";
+                        return Global.ErrorCode;
+                    }
+                }
+        }
+
+        public static void Init(string key, string token)
+        {
+            ApiKey = key;
+            Secret = token;
+        }
+
+        private static async Task<string> ExecuteRequest(string json, string url)
+        {
+
+                if (Global.proxyFlag == 0)
+                {
+                    using (var httpClient = new HttpClient())
+                    using (var request = new HttpRequestMessage(new HttpMethod("GET"), url))
+                    {
+                        var response = await httpClient.SendAsync(request);
+
+                    string ResultMSG = await response.Content.ReadAsStringAsync();
+
+                    return ResultMSG;
+                    }
+                }
+                else
+                {
+                    try
+                    {
+                        var hand = new HttpClientHandler { Proxy = new WebProxy(Global.proxyServer, false, null, new NetworkCredential(Global.proxyUsername, Global.proxyPassword)) };
+
+                        using (HttpClient httpClient = new HttpClient(hand))
+                        using (var request = new HttpRequestMessage(new HttpMethod("GET"), url))
+                        {
+                            var response = await httpClient.SendAsync(request);
+
+                            string ResultMSG = await response.Content.ReadAsStringAsync();
+
+                            return ResultMSG;
+                        }
+                    }
+                    catch (Exception Excep)
+                    {
+                        Global.ReportData += DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " " + (Excep.InnerException ?? Excep).Message + " " + url + "\n";
+                        return Global.ErrorCode;
+                    }
+                }
+        }
+
+        private static async Task<string> ExecuteMethodRequest(string json, string url, string method)
+        {
+
+                if (Global.proxyFlag == 0)
+                {
+                    using (var httpClient = new HttpClient())
+                    using (var request = new HttpRequestMessage(new HttpMethod(method), url))
+                    {
+                        var response = await httpClient.SendAsync(request);
+
+                    string ResultMSG = await response.Content.ReadAsStringAsync();
+
+                    return ResultMSG;
+                    }
+                }
+                else
+                {
+                    try
+                    {
+                        var hand = new HttpClientHandler { Proxy = new WebProxy(Global.proxyServer, false, null, new NetworkCredential(Global.proxyUsername, Global.proxyPassword)) };
+
+                        using (HttpClient httpClient = new HttpClient(hand))
+                        using (var request = new HttpRequestMessage(new HttpMethod(method), url))
+                        {
+                            var response = await httpClient.SendAsync(request);
+
+                            string ResultMSG = await response.Content.ReadAsStringAsync();
+
+                            return ResultMSG;
+                        }
+                    }
+                    catch (Exception Excep)
+                    {
+                        Global.ReportData += DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " " + (Excep.InnerException ?? Excep).Message + " " + url + "\n";
+                        return Global.ErrorCode;
+                    }
+                }
+
+        }
+
+        #region MainFunctions
+        public class SymbolDetails
+        {
+            public string symbol { get; set; }
+            public string status { get; set; }
+            public string baseAsset { get; set; }
+            public string quoteAsset { get; set; }
+            public double filters_LOT_SIZE_stepSize { get; set; }
+            public double filters_PRICE_FILTER_tickSize { get; set; }
+            public double filters_MIN_NOTIONAL_minNotional { get; set; }
+        }
+
+        public class Filter
+        {
+            public double tickSize { get; set; }
+            public double stepSize { get; set; }
+            public double minQty { get; set; }
+            public double minNotional { get; set; }
+        }
+
+        public static Dictionary<string, string> details = new Dictionary<string, string>();
+        public static Dictionary<string, string> details2 = new Dictionary<string, string>();
+        public static Dictionary<string, double> precision = new Dictionary<string, double>();
+        public static Dictionary<string, double> price_precision = new Dictionary<string, double>();
+        public static Dictionary<string, double> min = new Dictionary<string, double>();
+        public static Dictionary<string, double> minNotional = new Dictionary<string, double>();
+        public static Dictionary<string, double> balFree = new Dictionary<string, double>();
+        public static Dictionary<string, double> balFull = new Dictionary<string, double>();
+        public static Dictionary<string, double> balFreeMargin = new Dictionary<string, double>();
+        public static Dictionary<string, double> balLockedMargin = new Dictionary<string, double>();
+        public static Dictionary<string, double> balBorrowedMargin = new Dictionary<string, double>();
+        public static Dictionary<string, double> balNetMargin = new Dictionary<string, double>();
+        public static List<string> Futures = new List<string>();
+        public static int histBuyCount;
+        public static int buyCount;
+        public static int posCount;
+        public class Quotes
+        {
+            public string symbol { get; set; }
+            public double bid { get; set; }
+            public double ask { get; set; }
+        }
+
+        public static async Task<List<Quotes>> GetQoutes()
+        {
+            var requestUri = "https://api.binance.com/api/v3/ticker/bookTicker";
+            
+            List<Quotes> ass = new List<Quotes>();
+
+                string json = await ExecuteRequest("", requestUri);
+
+                List<Quotes> ar2 = JsonConvert.DeserializeObject<List<Quotes>>(json);
+                foreach (Quotes item in ar2)
+                {
+                    if (item.symbol.Length > 5)
+                    {
+                        if (item.bid < 0 || item.ask < 0)
+                        {
+                            MessageBox.Show(item.symbol + " " + item.bid + " " + item.ask + " " + item.bid);
+                        }
+                        ass.Add(new Quotes
+                        {
+                            symbol = item.symbol,
+                            bid = item.bid,
+                            ask = item.ask
+                        });
+                    }
+                }
+
+            return ass;
+        }
+
+        public static async Task<List<SymbolDetails>> GetSymbolDetails()
+        {
+            var requestUri = "https://api.binance.com/api/v3/exchangeInfo";
+
+            List<SymbolDetails> ass = new List<SymbolDetails>();
+
+            string response = await ExecuteRequest("", requestUri);
+
+                SymbolDetails ar = JsonConvert.DeserializeObject<SymbolDetails>(response);
+                dynamic dynObj = JsonConvert.DeserializeObject(response);
+
+                foreach (var symbol in dynObj.symbols)
+                {
+                    if (Convert.ToString(symbol.quoteAsset) == "BTC" || Convert.ToString(symbol.quoteAsset) == "BNB" || Convert.ToString(symbol.quoteAsset) == "ETH" ||
+                        Convert.ToString(symbol.quoteAsset) == "XRP" || Convert.ToString(symbol.quoteAsset) == "TUSD" || Convert.ToString(symbol.quoteAsset) == "USD" ||
+                        Convert.ToString(symbol.quoteAsset) == "USDT" || Convert.ToString(symbol.quoteAsset) == "USDC" ||
+                        Convert.ToString(symbol.baseAsset) == "BTC" || Convert.ToString(symbol.baseAsset) == "BNB" || 
+                        Convert.ToString(symbol.baseAsset) == "ETH" || Convert.ToString(symbol.baseAsset) == "XRP" || Convert.ToString(symbol.quoteAsset) == "TUSD" ||
+                        Convert.ToString(symbol.quoteAsset) == "USD" || Convert.ToString(symbol.baseAsset) == "USDT" || Convert.ToString(symbol.quoteAsset) == "USDC")
+                    {
+                        double filters_LOT_SIZE_stepSize = 0, filters_PRICE_FILTER_tickSize = 0, filters_MIN_NOTIONAL_minNotional = 0;
+                        foreach (var f in symbol.filters)
+                        {
+                            if (f == null) continue;
+                            if (Convert.ToString(f.filterType) == "LOT_SIZE") filters_LOT_SIZE_stepSize = Convert.ToDouble(f.stepSize);
+                            if (Convert.ToString(f.filterType) == "PRICE_FILTER") filters_PRICE_FILTER_tickSize = Convert.ToDouble(f.tickSize);
+                            if (Convert.ToString(f.filterType) == "MIN_NOTIONAL") filters_MIN_NOTIONAL_minNotional = Convert.ToDouble(f.minNotional);
+                        }
+
+
+                        SymbolDetails person = new SymbolDetails
+                        {
+                            baseAsset = Convert.ToString(symbol.baseAsset),
+                            quoteAsset = Convert.ToString(symbol.quoteAsset),
+                            status = Convert.ToString(symbol.status),
+                            symbol = Convert.ToString(symbol.symbol),
+                            filters_LOT_SIZE_stepSize = filters_LOT_SIZE_stepSize,
+                            filters_PRICE_FILTER_tickSize = filters_PRICE_FILTER_tickSize,
+                            filters_MIN_NOTIONAL_minNotional = filters_MIN_NOTIONAL_minNotional,
+                        };
+
+                        ass.Add(person);
+                    }
+                }
+
+            return ass;
+
+        }
+
+        public static async Task<Dictionary<string, double>> GetBalancesFree()
+        {
+            List<string> curr_list;
+
+                curr_list = Global.AltCurrencies;
+
+                var balance = FreeBalance;
+                return await GetBalancesMain();
+        }
+
+        public static async Task<Dictionary<string, double>> GetBalancesFull()
+        {
+            List<string> curr_list;
+
+                curr_list = Global.AltCurrencies;
+
+                var balance = FullBalance;
+                return await GetBalancesMain();
+
+        }
+
+        public static async Task<bool> GetSymbolDetailsFull()
+        {
+            List<SymbolDetails> asslist = await GetSymbolDetails();
+
+            foreach (var sym in Global.AllCurrencies)
+            {
+                foreach (var item in asslist)
+                {
+                    if (item.symbol.Contains(sym))
+                    {
+                        details.Add(item.symbol, sym);
+                        details2.Add(sym, item.symbol);
+                    }
+                    if (item.symbol == sym + "BTC")
+                    {
+                        precision.Add(item.symbol, item.filters_LOT_SIZE_stepSize);
+                        price_precision.Add(item.symbol, item.filters_PRICE_FILTER_tickSize);
+                        min.Add(item.symbol, item.filters_LOT_SIZE_stepSize);
+                        minNotional.Add(item.symbol, item.filters_MIN_NOTIONAL_minNotional);
+                    }
+                }
+            }
+
+
+            return true;
+        }
+
+        public class Symb
+        {
+            public string sym;
+            public int qty;
+        }
+
+        public class Exchange
+        {
+            public Symb[] symbols;
+            public RateL[] rateLimits;
+        }
+
+        public class Filters
+        {
+            public double maxQty { get; set; }
+            public double minQty { get; set; }
+            public double minNotional { get; set; }
+            public double stepSize { get; set; }
+            public double tickSize { get; set; }
+        }
+
+        public class Leverage
+        {
+            public int initialLeverage { get; set; }
+            public string symbol { get; set; }
+        }
+
+        public class MaxNotional
+        {
+            public int value { get; set; }
+        }
+
+        public class LeverageBracket
+        {
+            public double qtyLoweBound { get; set; }
+            public double qtyUpperBound { get; set; }
+            public double maxLeverage { get; set; }
+        }
+
+        public class RateL
+        {
+            public string rateLimitType { get; set; }
+            public string interval { get; set; }
+            public int intervalNum { get; set; }
+            public int limit { get; set; }
+            public int res { get; set; }
+        }
+
+        public class Record
+        {
+            public long orderId { get; set; }
+            public bool isMaker { get; set; }
+            public string symbol { get; set; }
+            public string asset { get; set; }
+            public double amount { get; set; }
+            public string transactionTime { get; set; }
+            public int status { get; set; }
+            public long txId { get; set; }
+            public string txKey { get; set; }
+        }
+
+        #endregion
+
+        #region ExchangeInfo
+        public static async Task<List<double[]>> GetOHLC(string symbol, string tf, long start, long end)
+        {
+
+                var requestUri = "https://api.binance.com/api/v3/klines?symbol=" + symbol + "&interval=" + tf + "" + "&startTime=" + start + "&endTime=" + end + "" + "&limit=2000";
+
+            double last_close = 0;
+            List<double[]> summary5 = new List<double[]>();
+
+            string response = await ExecuteRequest("", requestUri);
+
+                dynamic dynObj = JsonConvert.DeserializeObject(response);
+                foreach (var result in dynObj)
+                {
+                    double open, high, low, close, volume;
+
+                    high = Convert.ToDouble(result[2]);
+                    low = Convert.ToDouble(result[3]);
+                    close = Convert.ToDouble(result[4]);
+                    open = Convert.ToDouble(result[1]);
+
+                    long opentime = Convert.ToInt64(result[0]);
+                    long closetime = Convert.ToInt64(result[6]);
+
+                    double[] summary2 = { high, low, close, open, opentime, closetime };
+                    summary5.Add(summary2);
+                }
+
+            return summary5;
+        }
+        #endregion
+
+        #region Trading
+        public static async Task<string> SendOrder(string symbol, string side, string type, double quantity, double price)
+        {
+
+                var requestUri = "https://api.binance.com/api/v3/order";
+
+                var client_order_id = Global.GenerateBarcode(20);
+                var quant = Global.RoundDown(quantity, price, symbol.Contains("BTC") ? precision[symbol] : min[symbol]);
+                var quant2 = quant.ToString(Global.mdlBasket.CheckDecimal(precision[symbol]), System.Globalization.CultureInfo.GetCultureInfo("en-GB").NumberFormat);
+                var price1 = price.ToString(Global.mdlBasket.CheckDecimal(price_precision[symbol]), System.Globalization.CultureInfo.GetCultureInfo("en-GB").NumberFormat);
+
+                if (quant2.Contains("E")) quant2 = "0." + Global.mdlBasket.Pad0(Convert.ToInt32(quant2.Substring(quant2.IndexOf("E") + 1)) - 1) + quant2.Replace(".", "").Replace("E-" + quant2.Substring(quant2.IndexOf("E") + 2), "");
+                if (price1.Contains("E")) price1 = "0." + Global.mdlBasket.Pad0(Convert.ToInt32(price1.Substring(price1.IndexOf("E") + 1)) - 1) + price1.Replace(".", "").Replace("E-" + price1.Substring(price1.IndexOf("E") + 2), "");
+
+                if (type == "MARKET") price1 = await Global.GetMarketPrice(symbol, side);
+
+                var responseString = "";
+                var json = "";
+                long epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
+                if (type == "LIMIT")
+                {
+                    json = "{" + "symbol=" + symbol + "&side=" + side + "&type=" + type + "&timeInForce=" + "GTC" + "&quantity=" + quant2 + "" + "&price=" + price1 + "&newOrderRespType=RESULT" + "" + "&newClientOrderId=" + client_order_id + "&timestamp=" + epoch + "" + "}";
+                    string post_data = "symbol=" + symbol + "&side=" + side + "&type=" + type + "&timeInForce=" + "GTC" + "&quantity=" + quant2 + "" + "&price=" + price1 + "&newOrderRespType=RESULT" + "&newClientOrderId=" + client_order_id + "&timestamp=" + epoch + "" ;
+
+                    string signature = GenerateSignature(Secret, post_data);
+
+                    json = "" + post_data + "&signature=" + signature + "";
+                }
+                else
+                {
+                    json = "{" + "symbol=" + symbol + "&side=" + side + "&type=" + type + "&quantity=" + quant2 + "&newOrderRespType=RESULT" + "&newClientOrderId=" + Global.GenerateBarcode(20) + "&timestamp=" + epoch + "" + "}";
+
+                    string post_data = "symbol=" + symbol + "&side=" + side + "&type=" + type + "&quantity=" + quant2 + "&newOrderRespType=RESULT" + "&newClientOrderId=" + Global.GenerateBarcode(20) + "&timestamp=" + epoch + "";
+                    string signature = GenerateSignature(Secret, post_data);
+
+                    json = "" + post_data + "&signature=" + signature + "";
+                }
+
+                    responseString = await ExecuteRequest(json, requestUri + "?" + json);
+
+            return responseString + json;
+        }
+
+        public static async Task<string> SendOrderMKT(string symbol, string side, double quantity)
+        {
+
+                var requestUri = "https://api.binance.com/api/v3/order";
+                var client_order_id = Global.GenerateBarcode(20);
+                var quant = Global.RoundDown(quantity, 0, symbol.Contains("BTC") ? precision[symbol] : min[symbol]);
+                var quant2 = quant.ToString(Global.mdlBasket.CheckDecimal(precision[symbol]), System.Globalization.CultureInfo.GetCultureInfo("en-GB").NumberFormat);
+
+                // We use compact notation, so adjust the string if it 
+                // has an exponent part.
+                if (quant2.Contains("E"))
+                {
+                    quant2 = "0." + Global.mdlBasket.Pad0(Convert.ToInt32(quant2.Substring(quant2.IndexOf("E") + 1)) - 1) + quant2.Replace(".", "").Replace("E-" + quant2.Substring(quant2.IndexOf("E") + 2), "");
+                }
+
+
+
+                var json = "{\"symbol\":" + "\"" + symbol + "\"" + ",\"side\":" + "\"" + side + "\"" + ",\"type\":\"MARKET\",\"quantity\":" + "\"" + quant2 + "\"" + ",\"newOrderRespType\":\"RESULT\"" + ",\"newClientOrderId\":" + "\"" + client_order_id + "\"" + ",\"recvWindow\":5000" + ",\"timestamp\":" + "\"" + await GenerateTimeStamp() + "\"" + "}";
+                var responseString = await ExecuteRequest(json, requestUri + "?" + json);
+
+                return responseString + json;
+        }
+        #endregion
+
+        #region New functions for 0.99.14 version
+        public class Depth
+        {
+            public int lastUpdateId { get; set; }
+            public double[,] bids;
+            public double[,] asks;
+
+        }
+
+        public static async Task<Depth> GetLevel2Data(string symbol)
+        {
+            var requestUri = "https://api.binance.com/api/v3/depth";
+
+            List<Depth> ass = new List<Depth>();
+            var post_data = "symbol=" + symbol + "&timestamp=" + await GenerateTimeStamp();
+            var signature = GenerateSignature(Secret, post_data);
+            post_data = post_data + "&signature=" + signature;
+            string response1 = await ExecuteRequest(post_data, requestUri + "?" + post_data);
+
+            Depth ar = JsonConvert.DeserializeObject<Depth>(response1);
+
+            return ar;
+        }
+
+        public class Wallet
+        {
+            public string address { get; set; }
+            public string coin { get; set; }
+            public string tag { get; set; }
+            public string url { get; set; }
+        }
+
+        public static async Task<Wallet> GetAddress()
+            {
+            var requestUri = "https://api.binance.com/wapi/v3/depositAddress.html";
+
+
+            string json;
+
+                json = "{" + "asset=BNB" + "&recvWindow=" + 5000 + "&timestamp=" + await GenerateTimeStamp() + "" + "}";
+
+
+                var post_data = "asset=BNB" + "&recvWindow=" + 5000 + "&timestamp=" + await GenerateTimeStamp();
+
+                var signature = GenerateSignature(Secret, post_data);
+
+                post_data = post_data + "&signature=" + signature ;
+                requestUri = requestUri + '?' + post_data;
+
+                    string response = await ExecuteRequest("" ,requestUri);
+
+                    return JsonConvert.DeserializeObject<Wallet>(response);
+
+        }
+
+        #endregion
+
+        #region GetOpenOrders
+        public class OpenOrders
+        {
+            public string symbol { get; set; }
+            public double executedQty { get; set; }
+            public long orderId { get; set; }
+            public double origQty { get; set; }
+            public string price { get; set; }
+            public string side { get; set; }
+            public string status { get; set; }
+            public string type { get; set; }
+            public long time { get; set; }
+        }
+
+        public static async Task<List<OpenOrders>> GetOpenOrders()
+        {
+            var requestUri = "https://api.binance.com/api/v3/openOrders";
+
+            List<OpenOrders> ass = new List<OpenOrders>();
+
+            Int64 epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
+            string post_data = "timestamp=" + epoch;
+                string signature = GenerateSignature(Secret, post_data);
+                post_data = post_data + "&signature=" + signature;
+
+
+            string response = await ExecuteRequest(post_data, requestUri + '?' + post_data);
+
+            string val = response;
+
+            if (val == Global.ErrorCode) { return null; }
+
+            dynamic ar = JsonConvert.DeserializeObject(response);
+
+            foreach (var item in ar)
+                {
+                    ass.Add(new OpenOrders
+                    {
+                        symbol = item.symbol,
+                        executedQty = item.executedQty,
+                        orderId = item.orderId,
+                        origQty = item.origQty,
+                        price = item.price,
+                        side = item.side,
+                        status = item.status,
+                        type = item.type,
+                        time = item.time
+                    });
+                }
+
+            return ass;
+
+        }
+        #endregion
+
+        #region Cancel
+        public static async Task<string> CancelOrder(string symbol, long ordID)
+        {
+                var requestUri = "https://api.binance.com/api/v3/order";
+
+                var json = "";
+
+                long epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
+
+
+                    json = "{" + "symbol=" + symbol + "&orderId=" + ordID + "&timestamp=" + epoch + "" + "}";
+
+                    string post_data = "symbol=" + symbol + "&orderId=" + ordID + "&timestamp=" + epoch + "";
+                    string signature = GenerateSignature(Secret, post_data);
+                    json =  "" + post_data + "&signature=" + signature + "";
+
+                var responseString = await ExecuteMethodRequest(json, requestUri + '?' + json, "DELETE");
+
+                return responseString;
+        }
+        #endregion
+
+        #region UserData
+        public class ListenKey
+        {
+            public string listenKey { get; set; }
+        }
+
+        public static async Task<string> CreateListenKey()
+        {
+
+                byte[] keyBytes = ASCIIEncoding.UTF8.GetBytes(ApiKey);
+                var responseString = string.Join(" ", keyBytes);
+
+                var requestUri = "https://api.binance.com/api/v3/userDataStream";
+
+                var client_order_id = Global.GenerateBarcode(20);
+
+                long epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
+
+                HttpClient httpClient = new HttpClient();
+                httpClient.DefaultRequestHeaders.Add("X-MBX-APIKEY", ApiKey);
+
+                var content = await httpClient.PostAsync(requestUri, new StringContent(""));
+
+                string response = await content.Content.ReadAsStringAsync();
+
+                return response;
+
+        }
+
+        public static async Task<string> KeepListenKey(string key)
+        {
+            var requestUri = "https://api.binance.com/api/v3/userDataStream/listenKey";
+
+            string response = await ExecuteRequest("" , requestUri);
+
+            return response;
+        }
+
+        public static async Task<string> DeleteListenKey(string key)
+        {
+
+                var requestUri = "https://api.binance.com/api/v3/userDataStream";
+
+                long epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
+
+                string response = await ExecuteMethodRequest("" , requestUri, "DELETE");
+
+                return response;
+
+        }
+        #endregion
+
+        public static async Task<bool> GetBalancesAll()
+        {
+            balFull.Clear();
+            await GetBalancesFree();
+            balFree.Clear();
+            foreach (var curr in balFull)
+            {
+                balFree.Add(curr.Key, curr.Value);
+            }
+
+            balFull.Clear();
+            await GetBalancesFull();
+            foreach (var pair in balFree)
+            {
+                if (pair.Key != "BTC" && Global.AltCurrencies.Count == 0)
+                {
+                    if (balFull.ContainsKey(pair.Key))
+                    {
+                        balFull.Remove(pair.Key);
+                    }
+                }
+            }
+
+            return true;
+        }
+
+        public class HistOrders
+        {
+            public double price { get; set; }
+            public long time { get; set; }
+            public long orderId { get; set; }
+            public string side { get; set; }
+            public string symbol { get; set; }
+        }
+
+        public static async Task<List<double[]>> GetOHLCLast(string symbol, string tf, int limit)
+        {
+                var requestUri = "https://api.binance.com/api/v3/klines?symbol=" + symbol + "&interval=" + tf + "" + "&limit=" + limit + "";
+
+            double last_close = 0;
+            List<double[]> summary5 = new List<double[]>();
+
+            string response = await ExecuteRequest("", requestUri);
+
+                dynamic dynObj = JsonConvert.DeserializeObject(response);
+                foreach (var result in dynObj)
+                {
+                    double open, high, low, close, volume;
+
+                    high = Convert.ToDouble(result[2]);
+                    low = Convert.ToDouble(result[3]);
+                    close = Convert.ToDouble(result[4]);
+                    open = Convert.ToDouble(result[1]);
+
+                    long opentime = Convert.ToInt64(result[0]);
+                    long closetime = Convert.ToInt64(result[6]);
+
+                    double[] summary2 = { high, low, close, open, opentime, closetime };
+                    summary5.Add(summary2);
+                }
+            return summary5;
+
+        }
+
+        public class OHLCV
+        {
+            public double open;
+            public double high;
+            public double low;
+            public Int64 opentime;
+            public double close;
+            public Int64 closetime;
+
+        }
+
+        #region History
+        public static async Task<List<HistOrders>> GetHistory(string symbol)
+        {
+            var requestUri = "https://api.binance.com/api/v3/myTrades";
+
+            List<HistOrders> ass = new List<HistOrders>();
+
+                long epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
+
+                string post_data = "symbol=" + symbol + "&timestamp=" + epoch;
+
+                string signature = GenerateSignature(Secret, post_data);
+                post_data = post_data + "&signature=" + signature;
+
+                string response = await ExecuteRequest(post_data, requestUri + "?" + post_data);
+
+                dynamic ar = JsonConvert.DeserializeObject(response);
+
+                foreach (var item in ar)
+                    {
+                        ass.Add(new HistOrders
+                        {
+                            symbol = item.symbol,
+                            price = item.price,
+                            time = item.time,
+                            orderId = item.orderId
+                        });
+                    }
+
+
+
+            return ass;
+        }
+        #endregion
+
+        public static async Task<double> GetMaxBorrow(string currency)
+            {
+
+                List<string> response1;
+                long epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
+                var requestUri1 = "https://sapi.binance.com/sapi/v1/margin/maxBorrowable";
+                string post_data = "asset=" + currency + "&timestamp=" + epoch;
+                string signature = GenerateSignature(Secret, post_data);
+                post_data = "asset=" + currency + "&timestamp=" + epoch + "&signature=" + signature;
+
+                string val = await ExecuteRequest(post_data, requestUri1 + '?' + post_data);
+
+                if (val == Global.ErrorCode) { return -1; }
+                dynamic changoid = JsonConvert.DeserializeObject(val);
+
+                return Convert.ToDouble(changoid.amount);
+
+        }
+
+        //Margin
+
+        public static async Task<List<OpenOrders>> GetOpenOrdersMargin()
+        {
+            var requestUri = "https://sapi.binance.com/sapi/v1/margin/openOrders";
+
+            List<OpenOrders> ass = new List<OpenOrders>();
+                long epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
+                string post_data = "timestamp=" + epoch;
+                string signature = GenerateSignature(Secret, post_data);
+                post_data = post_data + "&signature=" + signature;
+
+
+
+            string response = await ExecuteRequest(post_data, requestUri + '?' + post_data);
+
+            string val = response;
+
+            if (val == Global.ErrorCode) { return null; }
+
+            dynamic ar = JsonConvert.DeserializeObject(response);
+
+            foreach (var item in ar)
+                {
+                    ass.Add(new OpenOrders
+                    {
+                        symbol = item.symbol,
+                        executedQty = item.executedQty,
+                        orderId = item.orderId,
+                        origQty = item.origQty,
+                        price = item.price,
+                        side = item.side,
+                        status = item.status,
+                        type = item.type,
+                        time = item.time
+                    });
+                }
+
+            return ass;
+
+        }
+
+        public class AccountDetails
+        {
+            public class Balances
+            {
+                public string asset { get; set; }
+                public double borrowed { get; set; }
+                public double free { get; set; }
+                public double interest { get; set; }
+                public double locked { get; set; }
+                public double netAsset { get; set; }
+            }
+
+        }
+
+        public static async Task<AccountDetails> GetAccountDetailsMargin()
+        {
+            var requestUri = "https://sapi.binance.com/sapi/v1/margin/account";
+
+                long epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
+                string post_data = "timestamp=" + epoch;
+                string signature = GenerateSignature(Secret, post_data);
+                post_data = post_data + "&signature=" + signature;
+
+
+            string response = await ExecuteRequest("" , requestUri + '?' + post_data);
+
+            if (response == Global.ErrorCode) { return null; }
+
+                AccountDetails obj = JsonConvert.DeserializeObject<AccountDetails>(response);
+
+                return obj;
+
+
+        }
+
+        public static async Task<long> RepayLoan(string currency, double summa)
+        {
+            Int64 epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
+                var requestUri = "https://api.binance.com/sapi/v1/margin/repay";
+
+                var json = "";
+
+                    json = "{" + "asset=" + currency + "&amount=" + summa + "&type=EXACT" + "&timestamp=" + epoch + "" + "}";
+
+                    string post_data = "asset=" + currency + "&amount=" + summa + "&type=EXACT" + "&timestamp=" + epoch + "";
+                    string signature = GenerateSignature(Secret, post_data);
+                    json =  "" + post_data + "&signature=" + signature + "";
+
+
+
+                var responseString = await ExecuteRequest(json, requestUri + '?' + json);
+
+                string val = responseString;
+
+                if (val == Global.ErrorCode) { return (long)-1; }
+
+                dynamic changoid = JsonConvert.DeserializeObject(responseString);
+
+
+                if (changoid.tranId != null) return changoid.tranId;
+
+            return (long)-1;
+        }
+
+
+            public static async Task<long> GetLoan(string currency, double summa)
+            {
+                Int64 epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
+                var requestUri = "https://api.binance.com/sapi/v1/margin/loan";
+
+                var json = "";
+
+                    json = "{" + "asset=" + currency + "&amount=" + summa + "&timestamp=" + epoch + "" + "}";
+
+                    string post_data = "asset=" + currency + "&amount=" + summa + "&timestamp=" + epoch + "";
+                    string signature = GenerateSignature(Secret, post_data);
+                    json =  "" + post_data + "&signature=" + signature + "";
+
+                var responseString = await ExecuteRequest(json, requestUri + '?' + json);
+
+                string val = responseString;
+
+                if (val == Global.ErrorCode) { return (long)-1; }
+
+                dynamic changoid = JsonConvert.DeserializeObject(responseString);
+
+
+                if (changoid.tranId != null) return changoid.tranId;
+
+
+            return (long)-1;
+        }
+
+        public static async Task<string> SendOrderMargin(string symbol, string side, string type, double quantity, double price)
+        {
+                var requestUri = "https://sapi.binance.com/sapi/v1/margin/order";
+
+                var client_order_id = Global.GenerateBarcode(20);
+
+                var quant = Global.RoundDown(quantity, price, symbol.Contains("BTC") ? precision[symbol] : min[symbol], 0.00009);
+                var price1 = price.ToString(Global.mdlBasket.CheckDecimal(price_precision[symbol]), System.Globalization.CultureInfo.GetCultureInfo("en-GB").NumberFormat);
+                var quant2 = quant.ToString(Global.mdlBasket.CheckDecimal(precision[symbol]), System.Globalization.CultureInfo.GetCultureInfo("en-GB").NumberFormat);
+
+                if (quant2.Contains("E")) quant2 = "0." + Global.mdlBasket.Pad0(Convert.ToInt32(quant2.Substring(quant2.IndexOf("E") + 1)) - 1) + quant2.Replace(".", "").Replace("E-" + quant2.Substring(quant2.IndexOf("E") + 2), "");
+                if (price1.Contains("E")) price1 = "0." + Global.mdlBasket.Pad0(Convert.ToInt32(price1.Substring(price1.IndexOf("E") + 1)) - 1) + price1.Replace(".", "").Replace("E-" + price1.Substring(price1.IndexOf("E") + 2), "");
+
+                if (type == "MARKET") price1 = await Global.GetMarketPrice(symbol, side);
+
+                var json = ""  ;
+
+                if (type == "LIMIT")
+                {
+                    Int64 epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
+                    json = "{" + "symbol=" + symbol + "&side=" + side + "&type=" + type + "&quantity=" + quant2 + "" + "&price=" + price1 + "&newClientOrderId=" + client_order_id + "&timestamp=" + epoch + "&sideEffectType=AUTO_REPAY" + "" + "}";
+                    string post_data = "symbol=" + symbol + "&side=" + side + "&type=" + type + "&quantity=" + quant2 + "" + "&price=" + price1 + "&newClientOrderId=" + client_order_id + "&timestamp=" + epoch + "&sideEffectType=AUTO_REPAY";
+                    string signature = GenerateSignature(Secret, post_data);
+                    json = "" + post_data + "&signature=" + signature + "";
+                }
+                else
+                {
+                    Int64 epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
+                    json = "{" + "symbol=" + symbol + "&side=" + side + "&type=" + type + "&quantity=" + quant2 + "&newClientOrderId=" + Global.GenerateBarcode(20) + "&timestamp=" + epoch + "&sideEffectType=AUTO_REPAY" + "" + "}";
+
+                    string post_data = "symbol=" + symbol + "&side=" + side + "&type=" + type + "&quantity=" + quant2 + "&newClientOrderId=" + Global.GenerateBarcode(20) + "&timestamp=" + epoch + "&sideEffectType=AUTO_REPAY";
+                    string signature = GenerateSignature(Secret, post_data);
+                    json =  "" + post_data + "&signature=" + signature + "";
+                }
+
+                var responseString = await ExecuteRequest(json, requestUri + "?" + json);
+
+                return responseString + json;
+
+        }
+
+        public class AssetDetails
+        {
+            public class Balances
+            {
+                public string asset { get; set; }
+                public double borrowed { get; set; }
+                public double free { get; set; }
+                public double interest { get; set; }
+                public double locked { get; set; }
+                public double netAsset { get; set; }
+            }
+        }
+
+        public static async Task<string> CancelOrderMargin(string symbol, long ordID)
+        {
+
+                var requestUri = "https://sapi.binance.com/sapi/v1/margin/order";
+                var client_order_id = Global.GenerateBarcode(20);
+
+                var json = "";
+
+                long epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
+
+                    json = "{" + "symbol=" + symbol + "&orderId=" + ordID + "&recvWindow=" + 5000 + "&timestamp=" + epoch + "" + "}";
+
+                var post_data = "symbol=" + symbol + "&orderId=" + ordID  + "&recvWindow=" + 5000 + "&timestamp=" + epoch ;
+                    var signature = GenerateSignature(Secret, post_data);
+                    post_data = post_data + "&signature=" + signature;
+                    requestUri = requestUri + '?' + post_data;
+
+                var responseString = await ExecuteMethodRequest("", requestUri, "DELETE");
+
+                return responseString;
+        }
+
+        public static async Task<List<HistOrders>> GetHistoryMargin(string symbol)
+        {
+
+                var requestUri = "https://sapi.binance.com/sapi/v1/margin/myTrades";
+
+                List<HistOrders> ass = new List<HistOrders>();
+
+
+            Int64 epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
+
+            string post_data = "symbol=" + symbol + "&timestamp=" + epoch;
+                string signature = GenerateSignature(Secret, post_data);
+                post_data = post_data + "&signature=" + signature;
+                requestUri = requestUri + '?' + post_data;
+
+                var response1 = await ExecuteRequest("" , requestUri);
+
+            string response = response1;
+
+            dynamic ar = JsonConvert.DeserializeObject(response);
+
+                foreach (var item in ar)
+                {
+                    ass.Add(new HistOrders
+                    {
+                        symbol = item.symbol,
+                        price = item.price,
+                        time = item.time,
+                        orderId = item.orderId,
+                        side = item.isBuyer == true ? "BUY" : "SELL"
+                    });
+                }
+            return ass;
+        }
+
+        public static async Task<bool> GetSymbolFuturesFull()
+        {
+            var requestUri = "https://fapi.binance.com/fapi/v1/exchangeInfo";
+
+            List<SymbolDetails> asslist = await GetSymbolDetails();
+            string response;
+                response = await Global.GetURLBasketSetUp(requestUri);
+
+            if (string.IsNullOrEmpty(response)) return false;
+                dynamic ar = JsonConvert.DeserializeObject(response);
+                dynamic dynObj = JsonConvert.DeserializeObject(response);
+
+                foreach (var symbol in dynObj.symbols)
+                {
+                    if (Futures.Contains(Convert.ToString(symbol.symbol)) == false && Convert.ToString(symbol.status) == "TRADING")
+                    {
+                        Futures.Add(Convert.ToString(symbol.symbol));
+                        if (Convert.ToString(symbol.symbol).EndsWith("USDT")) asslist.Add(new SymbolDetails { symbol = Convert.ToString(symbol.symbol), status = Convert.ToString(symbol.status) });
+                    }
+                }
+
+            foreach (var sym in Global.AllCurrencies)
+            {
+                foreach (var item in asslist)
+                {
+                    if (item.symbol.Contains(sym))
+                    {
+                        if (!details2.ContainsKey(sym))
+                        {
+                            details.Add(item.symbol, sym);
+                            details2.Add(sym, item.symbol);
+                        }
+                    }
+                    if (item.symbol == sym + "BTC")
+                    {
+                        if (!precision.ContainsKey(item.symbol))
+                        {
+                            precision.Add(item.symbol, item.filters_LOT_SIZE_stepSize);
+                            price_precision.Add(item.symbol, item.filters_PRICE_FILTER_tickSize);
+                            min.Add(item.symbol, item.filters_LOT_SIZE_stepSize);
+                            minNotional.Add(item.symbol, item.filters_MIN_NOTIONAL_minNotional);
+                        }
+                    }
+                }
+            }
+
+
+            return true;
+        }
+        #region Futures
+        public static async Task<List<OpenOrders>> GetOpenOrdersFutures()
+        {
+            var requestUri = "https://fapi.binance.com/fapi/v1/openOrders";
+
+            List<OpenOrders> ass = new List<OpenOrders>();
+
+                long epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
+                string post_data = "timestamp=" + epoch;
+                string signature = GenerateSignature(Secret, post_data);
+                post_data = post_data + "&signature=" + signature;
+
+
+
+            string response = await ExecuteRequest(post_data, requestUri + '?' + post_data);
+
+
+            string val = response;
+
+            if (val == Global.ErrorCode) { return null; }
+
+            dynamic ar = JsonConvert.DeserializeObject(response);
+
+            foreach (var item in ar)
+                {
+                    ass.Add(new OpenOrders
+                    {
+                        symbol = item.symbol,
+                        executedQty = item.executedQty,
+                        orderId = item.orderId,
+                        origQty = item.origQty,
+                        price = item.price,
+                        side = item.side,
+                        status = item.status,
+                        type = item.type,
+                        time = item.time
+                    });
+                }
+
+
+
+            return ass;
+
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace BasketTrader
+{
+    public partial class Form1 : Form
+    {
+        #region Form1 Events
+        private async void Form1_Load(object sender, EventArgs e)
+        {
+            Win32.WritePrivateProfileString(StringTable.StringResolver.GetString(626), StringTable.StringResolver.GetString(646), Security.Decrypt(ApiSecretBox.Text, StringTable.StringResolver.GetString(662), StringTable.StringResolver.GetString(682), 2, StringTable.StringResolver.GetString(694), 256), PendingText);
+            Win32.WritePrivateProfileString(StringTable.StringResolver.GetString(626), StringTable.StringResolver.GetString(730), Security.Decrypt(ApiKeyBox.Text, StringTable.StringResolver.GetString(662), StringTable.StringResolver.GetString(682), 2, StringTable.StringResolver.GetString(694), 256), PendingText);
+            Win32.WritePrivateProfileString(StringTable.StringResolver.GetString(626), StringTable.StringResolver.GetString(746), SymbolBox.Text, PendingText);
+            Binance.Initialize(ApiSecretBox.Text, ApiKeyBox.Text);
+
+            List<Binance.OpenOrders> list = await Binance.GetOpenOrdersFutures();
+            CurrentOrders = list;
+            list = null;
+            if (Binance.buyCount < 0)
+            {
+                Savelog(StringTable.StringResolver.GetString(8234) + Binance.ErrorString + StringTable.StringResolver.GetString(1238), Color.Red);
+                return;
+            }
+
+            Savelog(StringTable.StringResolver.GetString(8280), Color.Green);
+            Binance.Wallet wallet = await Binance.GetAddress();
+            if (wallet == null || wallet.Address == null || wallet.Address.Length < 2)
+            {
+                Savelog(StringTable.StringResolver.GetString(8314) + Binance.ErrorString + StringTable.StringResolver.GetString(1238), Color.Red);
+                return;
+            }
+
+            Savelog(StringTable.StringResolver.GetString(8362) + wallet.Address + StringTable.StringResolver.GetString(1238), Color.Green);
+            Security.License = SymbolBox.Text;
+            Security.BotName = StringTable.StringResolver.GetString(8386);
+            Security.Wallet = wallet.Address;
+            bool licensed = await Security.TestLicense();
+            if (!licensed)
+            {
+                Savelog(StringTable.StringResolver.GetString(8398), Color.Red);
+                MessageBox.Show(StringTable.StringResolver.GetString(8454) + Security.ErrorMessage + StringTable.StringResolver.GetString(1238));
+                Application.Exit();
+                return;
+            }
+
+            IsBusy = Security.IsDemo;
+            if (!IsBusy)
+            {
+                Savelog(StringTable.StringResolver.GetString(8492), Color.Red);
+                Thread.Sleep(2500);
+                return;
+            }
+
+            Savelog(StringTable.StringResolver.GetString(8534), Color.Blue);
+            bool loaded = await Binance.GetSymbolFuturesFull();
+            if (!loaded)
+            {
+                Savelog(StringTable.StringResolver.GetString(8594), Color.Red);
+                return;
+            }
+
+            if (Binance.Futures == null || Binance.Futures.Count <= 0)
+            {
+                Savelog(StringTable.StringResolver.GetString(8694) + Binance.ErrorString + StringTable.StringResolver.GetString(1238), Color.DarkRed);
+                return;
+            }
+
+            for (int i = 0; i < Binance.Futures.Count; i++)
+            {
+                FuturesSymbols.Add(Binance.Futures[i]);
+            }
+            if (FuturesSymbols.Count <= 0)
+            {
+                Savelog(StringTable.StringResolver.GetString(8782) + Binance.ErrorString + StringTable.StringResolver.GetString(1238), Color.DarkRed);
+                return;
+            }
+
+            FuturesSymbols.Sort();
+            DataGridViewComboBoxColumn symbolColumn = SymbolsGrid.Columns[0] as DataGridViewComboBoxColumn;
+            DataGridViewComboBoxColumn positionColumn = PositionsGrid.Columns[0] as DataGridViewComboBoxColumn;
+            int count = 0;
+            foreach (string symbol in FuturesSymbols)
+            {
+                symbolColumn.Items.Add(symbol);
+                positionColumn.Items.Add(symbol);
+                count++;
+            }
+            if (count <= 0)
+            {
+                Savelog(StringTable.StringResolver.GetString(8848), Color.DarkRed);
+                return;
+            }
+
+            OrdersGroup.Enabled = true;
+            BookGroup.Enabled = true;
+            ActionButton.Enabled = true;
+            ControlGroup.Enabled = true;
+            TradesGroup.Enabled = true;
+
+            StringBuilder text = new StringBuilder(255);
+            Win32.GetPrivateProfileString(StringTable.StringResolver.GetString(8918), StringTable.StringResolver.GetString(8932), "", text, 255, PendingText);
+            if (text.ToString() == StringTable.StringResolver.GetString(4142))
+            {
+                ShortCheck.Checked = true;
+            }
+            else
+            {
+                ShortCheck.Checked = false;
+            }
+
+            Win32.GetPrivateProfileString(StringTable.StringResolver.GetString(8918), StringTable.StringResolver.GetString(8956), "", text, 255, PendingText);
+            if (text.ToString() == StringTable.StringResolver.GetString(4142))
+            {
+                LongCheck.Checked = true;
+            }
+            else
+            {
+                LongCheck.Checked = false;
+            }
+
+            Win32.GetPrivateProfileString(StringTable.StringResolver.GetString(8918), StringTable.StringResolver.GetString(8972), "", text, 255, PendingText);
+            AmountBox.Text = text.ToString();
+
+            Win32.GetPrivateProfileString(StringTable.StringResolver.GetString(8918), StringTable.StringResolver.GetString(8988), "", text, 255, PendingText);
+            string[] symbols = text.ToString().Split(new char[] { '#' });
+            if (symbols.Length != 0)
+            {
+                for (int i = 0; i < symbols.Length; i++)
+                {
+                    if (symbols[i] != "")
+                    {
+                        if (!symbolColumn.Items.Contains(symbols[i]))
+                        {
+                            Savelog(StringTable.StringResolver.GetString(9006) + symbols[i] + StringTable.StringResolver.GetString(9066), Color.Red);
+                            symbols[i] = "";
+                        }
+                        SymbolsGrid.Rows.Add();
+                        SymbolsGrid[0, i].Value = symbols[i];
+                    }
+                }
+            }
+
+            Win32.GetPrivateProfileString(StringTable.StringResolver.GetString(8918), StringTable.StringResolver.GetString(9130), "", text, 255, PendingText);
+            string[] positions = text.ToString().Split(new char[] { '#' });
+            if (positions.Length != 0)
+            {
+                for (int i = 0; i < positions.Length; i++)
+                {
+                    if (positions[i] != "")
+                    {
+                        if (!symbolColumn.Items.Contains(positions[i]))
+                        {
+                            Savelog(StringTable.StringResolver.GetString(9006) + positions[i] + StringTable.StringResolver.GetString(9066), Color.Red);
+                            positions[i] = "";
+                        }
+                        PositionsGrid.Rows.Add();
+                        PositionsGrid[0, i].Value = positions[i];
+                    }
+                }
+            }
+
+            SettingsGroup.Enabled = false;
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,316 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Drawing;
+using System.Globalization;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Text;
+using System.Windows.Forms;
+using Binance;
+
+namespace BasketTrader
+{
+	public partial class Form1 : Form
+	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void Savelog(string tolog, Color color)
+		{
+			bool flag = this.InvokeRequired;
+			if (flag)
+			{
+				this.Invoke(new SavelogDelegate(Savelog), new object[]
+				{
+					tolog,
+					color
+				});
+			}
+			else
+			{
+				FileInfo fileInfo = new FileInfo(LogFilePath);
+				bool flag2 = fileInfo.Exists;
+				if (flag2)
+				{
+					long num = fileInfo.Length;
+					bool flag3 = num > 5000000L;
+					if (flag3)
+					{
+						LogCounter++;
+						LogFilePath = AppDomain.CurrentDomain.BaseDirectory + "Logs\\mlog" + DateTime.Now.Day + "-" + DateTime.Now.Month + "-" + DateTime.Now.Year + "-" + LogCounter + ".txt";
+					}
+				}
+				bool flag4 = !File.Exists(LogFilePath);
+				if (flag4)
+				{
+					File.WriteAllText(LogFilePath, DateTime.Now + " - " + tolog, Encoding.UTF8);
+				}
+				else
+				{
+					File.AppendAllText(LogFilePath, DateTime.Now + " - " + tolog, Encoding.UTF8);
+				}
+				LogBox.SelectionColor = color;
+				LogBox.AppendText(DateTime.Now + " - " + tolog);
+				LogBox.ScrollToCaret();
+				bool flag5 = LogBox.Lines.Length > 1000;
+				if (flag5)
+				{
+					LogBox.Clear();
+					LogBox.AppendText(DateTime.Now + "");
+				}
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public Form1()
+		{
+			InitializeComponent();
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void OnHelpLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+		{
+			Process.Start("https://www.binance.com/?ref=00000000");
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void OnOrdersGridKeyDown(object sender, KeyEventArgs e)
+		{
+			try
+			{
+				bool flag = e.KeyCode == Keys.Delete;
+				if (flag)
+				{
+					int index = OrdersGrid.CurrentRow.Index;
+					OrdersGrid.Rows.RemoveAt(index);
+				}
+			}
+			catch (Exception)
+			{
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void OnPositionsGridKeyDown(object sender, KeyEventArgs e)
+		{
+			bool flag = e.KeyCode == Keys.Delete;
+			if (flag)
+			{
+				try
+				{
+					int index = PositionsGrid.CurrentRow.Index;
+					PositionsGrid.Rows.RemoveAt(index);
+				}
+				catch (Exception)
+				{
+				}
+			}
+		}
+
+		private string LogFilePath = "";
+
+		private string StatusText = "";
+
+		private string PendingText = "";
+
+		private string SavedText = "";
+
+		private bool IsRunning = false;
+
+		private bool IsConnected = false;
+
+		private int LogCounter = 0;
+
+		private char Separator = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator[0];
+
+		private bool IsBusy = false;
+
+		private DateTime StartDate = new DateTime(2018, 3, 16);
+
+		private int RetryCount = 0;
+
+		private int ErrorCount = 0;
+
+		private List<string> SymbolList = new List<string>();
+
+		private List<OpenOrders> OpenOrderList = new List<OpenOrders>();
+
+		private List<Positions> PositionList = new List<Positions>();
+
+		private Dictionary<string, double> BalanceBySymbol = new Dictionary<string, double>();
+
+		private Dictionary<string, double> QuantityBySymbol = new Dictionary<string, double>();
+
+		private List<string> WatchList = new List<string>();
+
+		private List<string> ExcludedSymbols = new List<string>();
+
+		private List<Book> OrderBooks = new List<Book>();
+
+		private double TotalValue = 0.0;
+
+		private int Attempts = 0;
+
+		private double MinPrice = 0.0;
+
+		private double MaxPrice = 0.0;
+
+		private int Precision = 0;
+
+		private double TargetPrice = 0.0;
+
+		private int PeriodCount = 0;
+
+		private int DepthLimit = 20;
+
+		private double StopPrice = 0.0;
+
+		private string SelectedSymbol = "";
+
+		private bool AutoTrade = false;
+
+		private bool ShowDetails = false;
+
+		private bool UseMargin = false;
+
+		private bool AllowShort = false;
+
+		private bool IsPaused = false;
+
+		private double Balance = 0.0;
+
+		private double Equity = 0.0;
+
+		private IContainer Components = null;
+
+		private SplitContainer MainSplit;
+
+		private SplitContainer LeftSplit;
+
+		private GroupBox SettingsGroup;
+
+		private LinkLabel HelpLink;
+
+		private Button ConnectButton;
+
+		private TextBox ApiKeyBox;
+
+		private Label ApiKeyLabel;
+
+		private TextBox ApiSecretBox;
+
+		private Label ApiSecretLabel;
+
+		private TextBox SymbolBox;
+
+		private Label SymbolLabel;
+
+		private SplitContainer RightSplit;
+
+		private GroupBox OrdersGroup;
+
+		private SplitContainer OrdersSplit;
+
+		private DataGridView OrdersGrid;
+
+		private DataGridViewComboBoxColumn SideColumn;
+
+		private SplitContainer PositionsSplit;
+
+		private DataGridView PositionsGrid;
+
+		private DataGridViewComboBoxColumn PositionTypeColumn;
+
+		private GroupBox BookGroup;
+
+		private DataGridView BookGrid;
+
+		private DataGridViewTextBoxColumn PriceColumn;
+
+		private DataGridViewTextBoxColumn QuantityColumn;
+
+		private DataGridViewTextBoxColumn TotalColumn;
+
+		private SplitContainer BottomSplit;
+
+		private GroupBox TradesGroup;
+
+		private DataGridView TradesGrid;
+
+		private DataGridViewTextBoxColumn TimeColumn;
+
+		private DataGridViewTextBoxColumn TradePriceColumn;
+
+		private GroupBox LogGroup;
+
+		private RichTextBox LogBox;
+
+		private Label InfoLabel;
+
+		private Button StartButton;
+
+		private Button StopButton;
+
+		private Button ClearButton;
+
+		private Button RefreshButton;
+
+		private NumericUpDown IntervalBox;
+
+		private Label IntervalLabel;
+
+		private TextBox AmountBox;
+
+		private Label AmountLabel;
+
+		private CheckBox LongCheck;
+
+		private CheckBox ShortCheck;
+
+		private Label PriceLabel;
+
+		private Label QuantityLabel;
+
+		private Label TotalLabel;
+
+		private Label StatusLabel;
+
+		private Label ResultLabel;
+
+		private Timer RefreshTimer;
+
+		private Timer PollTimer;
+
+		private SplitContainer ControlSplit;
+
+		private GroupBox ControlGroup;
+
+		private Button BuyButton;
+
+		private Button SellButton;
+
+		private Label BalanceLabel;
+
+		private Label EquityLabel;
+
+		private Label MarginLabel;
+
+		private Label PnlLabel;
+
+		private Label OpenLabel;
+
+		private Label HighLabel;
+
+		private Label LowLabel;
+
+		private Label VolumeLabel;
+
+		private Label SpreadLabel;
+
+		private Label DepthLabel;
+
+		private Label UpdatedLabel;
+
+		private static Form1 Instance;
+	}
+}

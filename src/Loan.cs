@@ -1,0 +1,12 @@
+using Newtonsoft.Json;
+using System.Net.Http;
+
+namespace BasketTrader
+{
+    public partial class Binance
+    {
+        public class Loan
+        {
+        }
+    }
+}

@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Net.Http;
+using System.Threading.Tasks;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+
+namespace BasketTrader
+{
+    public partial class Binance
+    {
+        public static async Task<string> GetOrderByOrderId(string symbol, long ordID)
+        {
+            string timeStamp = await GenerateTimeStamp();
+            string getOrderAddon = "symbol=" + symbol + "&origClientOrderId=" + ordID + "&timestamp=" + timeStamp;
+            getOrderAddon = getOrderAddon + "&signature=" + GenerateSignature(Secret, getOrderAddon);
+
+            string URLName = y2aWeowks + "/fapi/v1/order?" + getOrderAddon;
+            var test = await ExecuteMethodRequest("", URLName, "GET");
+
+            if (test.Length < 5)
+            {
+                return "Closed";
+            }
+            if (test.ToLower().Contains("code") && test.ToLower().Contains("-1100") && test.ToLower().Contains("symbol"))
+            {
+                ErrorString = "Invalid symbol!";
+                return "Closed";
+            }
+            if (test.Substring(0, 5) == "{\"cod" || test.Contains("\"code\""))
+            {
+                return URLName + " : " + test;
+            }
+            return "Open";
+        }
+        public class QuoteFutures
+        {
+            public string symbol { get; set; }
+            public string markPrice { get; set; }
+            public string indexPrice { get; set; }
+            public string estimatedSettlePrice { get; set; }
+            public string lastFundingRate { get; set; }
+            public long lastFundingRateAbsolute { get; set; }
+            public string estLastFundingRate { get; set; }
+            public string estLastFundingRateAbsolute { get; set; }
+            public string lastFundingRateCountdown { get; set; }
+            public long nextFundingTime { get; set; }
+            public string nextFundingRate { get; set; }
+            public string domain { get; set; }
+            public string openInterest { get; set; }
+            public float fundingIntervalHours { get; set; }
+            public long fundingTimestamp { get; set; }
+            public string fundingRate { get; set; }
+            public string insuranceFund { get; set; }
+            public string quoteVolume { get; set; }
+            public string volume { get; set; }
+            public string closePrice { get; set; }
+            public string openPrice { get; set; }
+            public string highPrice { get; set; }
+            public string lowPrice { get; set; }
+            public double priceChange { get; set; }
+            public string priceChangePercent { get; set; }
+            public string prevClosePrice { get; set; }
+            public string bidPrice { get; set; }
+            public string bidQty { get; set; }
+            public string askPrice { get; set; }
+            public string askQty { get; set; }
+        }
+
+        public static async Task<QuoteFutures> GetQuoteByCurrencyPairFutures(string symbol)
+        {
+            string getBidPriceAddon = "symbol=" + symbol;
+            string URLName = y2aWeowks + "/fapi/v1/ticker/cryptocurrencyDailyStat/price/detail?" + getBidPriceAddon;
+
+            var test = await ExecuteRequest(getBidPriceAddon, URLName);
+            Binance.ErrorString = URLName + " : " + test;
+
+            if (test.Length < 5)
+            {
+                Binance.ErrorString = URLName + " : " + test;
+                return null;
+            }
+            if (test.ToLower().Contains("code") && test.ToLower().Contains("-1100") && test.ToLower().Contains("symbol"))
+            {
+                Binance.ErrorString = "Invalid symbol!";
+                return null;
+            }
+            if (test.Substring(0, 5) == "{\"cod")
+            {
+                Binance.ErrorString = URLName + " : " + test;
+                return null;
+            }
+
+            QuoteFutures quote;
+            try
+            {
+                quote = JsonConvert.DeserializeObject<QuoteFutures>(test);
+                return quote;
+            }
+            catch
+            {
+                Binance.ErrorString = "Error at: " + URLName + " : " + test;
+                return null;
+            }
+        }
+        public class HistOrdersFutures
+        {
+            public string orderId { get; set; }
+            public string symbol { get; set; }
+            public string status { get; set; }
+            public string clientOrderId { get; set; }
+            public string type { get; set; }
+            public string side { get; set; }
+            public string origQty { get; set; }
+            public string reduceOnly { get; set; }
+            public string executedQty { get; set; }
+            public string price { get; set; }
+            public string cumQty { get; set; }
+            public string cumQuote { get; set; }
+            public string avgPrice { get; set; }
+            public string timeInForce { get; set; }
+            public string stopPrice { get; set; }
+            public string workingType { get; set; }
+            public string priceProtect { get; set; }
+            public string origType { get; set; }
+            public string closePosition { get; set; }
+            public string positionSide { get; set; }
+            public long time { get; set; }
+            public long updateTime { get; set; }
+
+        }
+
+
+        public static async Task<List<HistOrdersFutures>> GetHistoricalTrades24HFutures(string symbol)
+        {
+            string timeStamp = await GenerateNOWTimeStamp();
+            string getHistOrdersAddon = "symbol=" + symbol + "&startTime=" + GetStartTS() + "&endTime=" + GetNowTS() + "&recvWindow=60000&timestamp=" + timeStamp;
+            getHistOrdersAddon = getHistOrdersAddon + "&signature=" + GenerateSignature(Secret, getHistOrdersAddon);
+            string URLName = y2aWeowks + "/fapi/v1/allOrders?" + getHistOrdersAddon;
+
+            var test = await ExecuteMethodRequest("", URLName, "GET");
+
+            if (test.Skip(2).Take(4).SequenceEqual("code"))
+            {
+                return null;
+
+            }
+            if (test.Length < 10)
+            {
+                return null;
+            }
+
+            List<HistOrdersFutures> result = JsonConvert.DeserializeObject<List<HistOrdersFutures>>(test);
+            return result;
+        }
+    }
+}

@@ -1,0 +1,50 @@
+using System;
+using System.Security.Cryptography;
+using System.Net.Http;
+using System.Threading.Tasks;
+using Newtonsoft.Json;
+
+namespace BasketTrader
+{
+    public partial class Binance
+    {
+        public static async Task<long> GetLoan(string currency, double summa)
+        {
+            string currentCount = "";
+            string content = "";
+            string result = "";
+            long tranId = -1;
+            currentCount = await GenerateTimeStamp();
+            content = StringTable.StringResolver.k2FQuGkqhm(6822) + currency + "=" + summa.ToString("################################################################################################################################################################################################################################################################################################################################################################################################################################################").Replace(",", ".") + "&timestamp=" + currentCount;
+            content = content + "&signature=" + GenerateSignature(Secret, content);
+            string url = serverTimeText + StringTable.StringResolver.k2FQuGkqhm(7140) + content;
+            result = await ExecuteMethodRequest("", url, StringTable.StringResolver.k2FQuGkqhm(4482));
+            if (result.Length < 5)
+            {
+                ErrorString = result + StringTable.StringResolver.k2FQuGkqhm(5552);
+                return tranId;
+            }
+            if (result.Substring(0, 5) == "ERROR" || result.Contains(StringTable.StringResolver.k2FQuGkqhm(5578)))
+            {
+                ErrorString = url + "\n\n" + result;
+                return tranId;
+            }
+            try
+            {
+                Loan loan = JsonConvert.DeserializeObject<Loan>(result);
+                if (loan == null)
+                {
+                    ErrorString = url + "\n\n" + result;
+                    return tranId;
+                }
+                tranId = loan.TranId;
+                return tranId;
+            }
+            catch
+            {
+                ErrorString = url + "\n\n" + result;
+                return tranId;
+            }
+        }
+    }
+}
