@@ -22,7 +22,7 @@ namespace BasketTrader
         /// </summary>
         /// <returns>bool</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public async Task<bool> GetFuturesDepositAsync()
+        public static async Task<bool> GetFuturesDepositAsync()
         {
             if (Binance.FuturesDepo != null) Binance.FuturesDepo.Clear();
 
@@ -67,6 +67,7 @@ namespace BasketTrader
                 Binance.FuturesDepo.Add("  ");
                 Binance.FuturesDepo.Add("Balances: ");
 
+                accountInfoFut = _myTradeAccountInfoFutures;
                 Binance.FullBalance = _myTradeAccountInfoFutures.TotalMarginBalance;
                 Binance.FreeBalance = _myTradeAccountInfoFutures.MaxWithdrawAmount;
 

@@ -23,6 +23,9 @@ namespace BasketTrader
             [JsonProperty("totalUnrealizedProfit")]
             public double TotalUnrealizedProfit { get; set; }
 
+            [JsonProperty("availableBalance")]
+            public double AvailableBalance { get; set; }
+
             [JsonProperty("maxWithdrawAmount")]
             public double MaxWithdrawAmount { get; set; }
 

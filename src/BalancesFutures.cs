@@ -12,6 +12,9 @@ namespace BasketTrader
 
             [JsonProperty("walletBalance")]
             public double WalletBalance { get; set; }
+
+            [JsonProperty("availableBalance")]
+            public double Free { get; set; }
         }
     }
 }

@@ -30,7 +30,7 @@ namespace BasketTrader
 
         string command = "symbol=" + symbol + "&side=" + side + "&type=" + type + "&timeInForce=GTC&quantity=" + quantity_string + "&price=" + price_string + "&timestamp=" + timestamp;
         
-        string signature = GenerateSignature( command , Secret );
+        string signature = GenerateSignature( Secret, command );
         
         string querystring = Binance.FuturesBaseUrl + "/fapi/v1/order?" + command + "&signature=" + signature;
 

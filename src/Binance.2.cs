@@ -111,7 +111,7 @@ namespace BasketTrader
         /// <summary>
         /// Котировки.
         /// </summary>
-        public class Depth
+        public partial class Depth
         {
             /// <summary>
             /// Биды.

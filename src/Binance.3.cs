@@ -54,7 +54,7 @@ namespace BasketTrader
             public string listenKey { get; set; }
         }
 
-        public class HistOrders
+        public partial class HistOrders
         {
             [JsonProperty("orderId")]
             public string ID { get; set; }
@@ -91,7 +91,7 @@ namespace BasketTrader
 
         }
 
-        public class AccountDetails
+        public partial class AccountDetails
         {
             [JsonProperty("marginLevel")]
             public double MarginLevel { get; set; }

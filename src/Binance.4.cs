@@ -8,11 +8,6 @@ namespace BasketTrader
     {
         private const string UnexpectedResponsePrefix = "?????";
 
-        public class Connect
-        {   
-            [JsonProperty("serverTime")]
-            public double ServerTime { get; set; }
-        }
         public class Book
         {
             [JsonProperty("symbol")]
@@ -30,7 +25,7 @@ namespace BasketTrader
             [JsonProperty("askQty")]
             public double AskQty { get; set; }
         }
-        public class HistOrdersFutures
+        public partial class HistOrdersFutures
         {
             [JsonProperty("orderId")]
             public string OrderId { get; set; }
@@ -63,7 +58,7 @@ namespace BasketTrader
         public static async Task<string> TestConnection()
         {
             string key = "";
-            string url = serverTimeText + "fapi/v1/time";
+            string url = serverTimeText + "/fapi/v1/time";
             string response = await ExecuteRequest(key, url);
             if (response.Length < 5)
             {

@@ -68,9 +68,9 @@ namespace BasketTrader
 					req = await Binance.SendRequest("", FuturesAccountUrl, "timestamp=" + await Binance.GenerateTimeStamp());
 					if (req.ToLower().Contains("asset"))
 					{
-						foreach(BalancesFutures balance in accountInfoFut.Balances)
+						foreach(BalancesFutures balance in accountInfoFut.Balance)
 						{
-							if(balance.Asset == "USDT")
+							if(balance.Symbol == "USDT")
 							{
 								balance.Free = accountInfoFut.AvailableBalance;
 							}

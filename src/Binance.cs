@@ -15,60 +15,56 @@ namespace BasketTrader
 
         public async static Task<bool> GetBalancesAllFutures()
         {
-            return true;
+            return await GetFuturesDepositAsync();
         }
 
         public async static Task<List<Positions>> GetOpenPosFutures()
         {
-            return new List<Positions>();
+            return await GetPositions();
         }
 
         public async static Task<List<double[]>> GetOHLCLastFutures(string symbol, string tf, int limit)
         {
-            return new List<double[]>();
+            return await GetKData(symbol, tf, limit);
         }
 
         public static async Task<int> SetLeverageFutures(string symbol, int leverage)
         {
-            return 0;
+            return await SetLeverage(symbol, leverage);
         }
 
         public async static Task<string> SendOrderMKTFutures(string symbol, string side, double quantity)
         {
-            return "";
+            return await TradeMarket(symbol, side, quantity);
         }
 
         public async static Task<string> SendOrderLIMITFutures(string symbol, string side, string type, double quantity, double price)
         {
-            return "";
+            return await FuturesMarketOrder(symbol, side, type, quantity, price);
         }
 
         public async static Task<string> SendOrderSTOPFutures(string symbol, string side, double quantity, double price)
         {
-            return "";
+            return await TradeLimit(symbol, side, "STOP", quantity, price);
         }
 
         public async static Task<string> CancelOrderFutures(string symbol, long ordID)
         {
-            return "";
+            return await CancelOpenOrder(symbol, ordID);
         }
 
         public async static Task<QuoteFutures> GetQuotesFutures(string symbol)
         {
-            return new QuoteFutures();
+            return await GetQuoteByCurrencyPairFutures(symbol);
         }
 
         public async static Task<List<HistOrdersFutures>> GetHistoryFutures(string symbol)
         {
-            return new List<HistOrdersFutures>();
+            return await GetHistOrdersFutures(symbol);
         }
         #endregion
 
         #region Binance functions
-        public async static Task<long> GetTimeFut()
-        {
-            return 0;
-        }
 
         public class Connect
         {
@@ -111,7 +107,7 @@ namespace BasketTrader
 
         public async static Task<List<Book>> GetBookFut()
         {
-            return new List<Book>();
+            return await GetSymbolBook();
         }
 
         public class Info
@@ -121,12 +117,6 @@ namespace BasketTrader
 
             [JsonProperty("symbols")]
             public List<SymbolDetails> Symbols { get; set; }
-        }
-
-        public partial class SymbolDetails
-        {
-            [JsonProperty("symbol")]
-            public string Symbol { get; set; }
         }
         #endregion
     }

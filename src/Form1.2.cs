@@ -10,6 +10,7 @@ using System.Text;
 using System.Security.Cryptography;
 using System.IO;
 using System.Linq;
+using System.Drawing;
 
 namespace BasketTrader
 {
@@ -20,7 +21,7 @@ namespace BasketTrader
             PendingText = Application.StartupPath + "\\url.ini";
             StatusText = Application.StartupPath + StringTable.StringResolver.Get(582);
 
-            LogFilePath = Application.StartupPath + "\\bin" + "\\config" + "\\" + DateTime.Today.Day + "/" + DateTime.Today.Month + "/" + DateTime.Today.Year + "\\";
+            LogFilePath = Application.StartupPath + "\\bin" + "\\config" + "\\" + DateTime.Today.Day + "-" + DateTime.Today.Month + "-" + DateTime.Today.Year + ".txt";
 
             if (!Directory.Exists(Application.StartupPath + "\\bin" + "\\config"))
                 Directory.CreateDirectory(Application.StartupPath + "\\bin" + "\\config");
@@ -30,10 +31,10 @@ namespace BasketTrader
             StringBuilder temp = new StringBuilder(255);
 
             Win32.GetPrivateProfileString("Configuration", StringTable.StringResolver.Get(646), "", (StringBuilder)temp, 255, PendingText);
-            ApiSecretBox.Text = Security.Encrypt(temp.ToString(), "PASSPHRASE_PLACEHOLDER", "SALT_PLACEHOLDER", 2, "SHA1", 256);
+            ApiSecretBox.Text = Security.Decrypt(temp.ToString(), "PASSPHRASE_PLACEHOLDER", "SALT_PLACEHOLDER", 2, "SHA1", 256);
 
             Win32.GetPrivateProfileString("Configuration", StringTable.StringResolver.Get(730), "", (StringBuilder)temp, 255, PendingText);
-            ApiKeyBox.Text = Security.Encrypt(temp.ToString(), "PASSPHRASE_PLACEHOLDER", "SALT_PLACEHOLDER", 2, "SHA1", 256);
+            ApiKeyBox.Text = Security.Decrypt(temp.ToString(), "PASSPHRASE_PLACEHOLDER", "SALT_PLACEHOLDER", 2, "SHA1", 256);
 
             Win32.GetPrivateProfileString("Configuration", StringTable.StringResolver.Get(746), "", (StringBuilder)temp, 255, PendingText);
             SymbolBox.Text = temp.ToString();
@@ -77,22 +78,22 @@ namespace BasketTrader
                     TradesGrid.Rows[i].Cells[1].Value = "";
             }
 
-            Savelog(StringTable.StringResolver.Get(1132), DateTime.Now);
+            Savelog(StringTable.StringResolver.Get(1132), Color.Black);
 
-            OrderPanel.Enabled = true;
+            OrdersGrid.Enabled = true;
             PositionsGrid.Enabled = true;
             AmountBox.Enabled = true;
             ShortCheck.Enabled = true;
-            SideCheck.Enabled = true;
+            AutoCheck.Enabled = true;
             SymbolLabel.Enabled = true;
-            SideLabel.Enabled = true;
+            MarketLabel.Enabled = true;
             StatusLabel.Enabled = true;
             TotalLabel.Enabled = true;
             QuantityLabel.Enabled = true;
             PriceLabel.Enabled = true;
             BalanceLabel.Enabled = true;
             AmountLabel.Enabled = true;
-            ApplyButton.Enabled = true;
+            IntervalLabel.Enabled = true;
             RefreshButton.Enabled = true;
             StopButton.Enabled = true;
             StartButton.Enabled = true;
@@ -105,7 +106,7 @@ namespace BasketTrader
             VolumeLabel.Enabled = true;
             LowLabel.Enabled = true;
             HighLabel.Enabled = true;
-            OpenLabel.Enabled = true;
+            IndicatorLabel.Enabled = true;
             PnlLabel.Enabled = true;
             MarginLabel.Enabled = true;
             IntervalBox.Enabled = true;
@@ -146,6 +147,10 @@ namespace BasketTrader
                 BookGrid.Rows[row].Cells[2].Value = quote.AskPrice.ToString(format);
             }
         }
+
+        private delegate void AddPointsDelegate();
+
+        private delegate void AddStatusDelegate(int index, string data);
 
         public void AddStatus(int index, string data)
         {

@@ -10,15 +10,15 @@ namespace BasketTrader
     public partial class Form1 : Form
     {
         #region Form1 Events
-        private async void Form1_Load(object sender, EventArgs e)
+        private async void OnConnectClick(object sender, EventArgs e)
         {
-            Win32.WritePrivateProfileString(StringTable.StringResolver.GetString(626), StringTable.StringResolver.GetString(646), Security.Decrypt(ApiSecretBox.Text, StringTable.StringResolver.GetString(662), StringTable.StringResolver.GetString(682), 2, StringTable.StringResolver.GetString(694), 256), PendingText);
-            Win32.WritePrivateProfileString(StringTable.StringResolver.GetString(626), StringTable.StringResolver.GetString(730), Security.Decrypt(ApiKeyBox.Text, StringTable.StringResolver.GetString(662), StringTable.StringResolver.GetString(682), 2, StringTable.StringResolver.GetString(694), 256), PendingText);
+            Win32.WritePrivateProfileString(StringTable.StringResolver.GetString(626), StringTable.StringResolver.GetString(646), Security.Encrypt(ApiSecretBox.Text, StringTable.StringResolver.GetString(662), StringTable.StringResolver.GetString(682), 2, StringTable.StringResolver.GetString(694), 256), PendingText);
+            Win32.WritePrivateProfileString(StringTable.StringResolver.GetString(626), StringTable.StringResolver.GetString(730), Security.Encrypt(ApiKeyBox.Text, StringTable.StringResolver.GetString(662), StringTable.StringResolver.GetString(682), 2, StringTable.StringResolver.GetString(694), 256), PendingText);
             Win32.WritePrivateProfileString(StringTable.StringResolver.GetString(626), StringTable.StringResolver.GetString(746), SymbolBox.Text, PendingText);
-            Binance.Initialize(ApiSecretBox.Text, ApiKeyBox.Text);
+            Binance.Init(ApiKeyBox.Text, ApiSecretBox.Text);
 
             List<Binance.OpenOrders> list = await Binance.GetOpenOrdersFutures();
-            CurrentOrders = list;
+            OpenOrderList = list;
             list = null;
             if (Binance.buyCount < 0)
             {
@@ -71,19 +71,19 @@ namespace BasketTrader
 
             for (int i = 0; i < Binance.Futures.Count; i++)
             {
-                FuturesSymbols.Add(Binance.Futures[i]);
+                SymbolList.Add(Binance.Futures[i]);
             }
-            if (FuturesSymbols.Count <= 0)
+            if (SymbolList.Count <= 0)
             {
                 Savelog(StringTable.StringResolver.GetString(8782) + Binance.ErrorString + StringTable.StringResolver.GetString(1238), Color.DarkRed);
                 return;
             }
 
-            FuturesSymbols.Sort();
-            DataGridViewComboBoxColumn symbolColumn = SymbolsGrid.Columns[0] as DataGridViewComboBoxColumn;
+            SymbolList.Sort();
+            DataGridViewComboBoxColumn symbolColumn = OrdersGrid.Columns[0] as DataGridViewComboBoxColumn;
             DataGridViewComboBoxColumn positionColumn = PositionsGrid.Columns[0] as DataGridViewComboBoxColumn;
             int count = 0;
-            foreach (string symbol in FuturesSymbols)
+            foreach (string symbol in SymbolList)
             {
                 symbolColumn.Items.Add(symbol);
                 positionColumn.Items.Add(symbol);
@@ -97,7 +97,7 @@ namespace BasketTrader
 
             OrdersGroup.Enabled = true;
             BookGroup.Enabled = true;
-            ActionButton.Enabled = true;
+            LogGroup.Enabled = true;
             ControlGroup.Enabled = true;
             TradesGroup.Enabled = true;
 
@@ -115,11 +115,11 @@ namespace BasketTrader
             Win32.GetPrivateProfileString(StringTable.StringResolver.GetString(8918), StringTable.StringResolver.GetString(8956), "", text, 255, PendingText);
             if (text.ToString() == StringTable.StringResolver.GetString(4142))
             {
-                LongCheck.Checked = true;
+                AutoCheck.Checked = true;
             }
             else
             {
-                LongCheck.Checked = false;
+                AutoCheck.Checked = false;
             }
 
             Win32.GetPrivateProfileString(StringTable.StringResolver.GetString(8918), StringTable.StringResolver.GetString(8972), "", text, 255, PendingText);
@@ -138,8 +138,8 @@ namespace BasketTrader
                             Savelog(StringTable.StringResolver.GetString(9006) + symbols[i] + StringTable.StringResolver.GetString(9066), Color.Red);
                             symbols[i] = "";
                         }
-                        SymbolsGrid.Rows.Add();
-                        SymbolsGrid[0, i].Value = symbols[i];
+                        OrdersGrid.Rows.Add();
+                        OrdersGrid[0, i].Value = symbols[i];
                     }
                 }
             }

@@ -8,12 +8,14 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Windows.Forms;
-using Binance;
+using static BasketTrader.Binance;
 
 namespace BasketTrader
 {
 	public partial class Form1 : Form
 	{
+		private delegate void SavelogDelegate(string tolog, Color color);
+
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void Savelog(string tolog, Color color)
 		{
@@ -227,7 +229,7 @@ namespace BasketTrader
 
 		private DataGridViewTextBoxColumn PriceColumn;
 
-		private DataGridViewTextBoxColumn QuantityColumn;
+		private DataGridViewTextBoxColumn AmountColumn;
 
 		private DataGridViewTextBoxColumn TotalColumn;
 
@@ -245,7 +247,7 @@ namespace BasketTrader
 
 		private RichTextBox LogBox;
 
-		private Label InfoLabel;
+		private Label MarketLabel;
 
 		private Button StartButton;
 
@@ -263,7 +265,7 @@ namespace BasketTrader
 
 		private Label AmountLabel;
 
-		private CheckBox LongCheck;
+		private CheckBox AutoCheck;
 
 		private CheckBox ShortCheck;
 
@@ -275,7 +277,7 @@ namespace BasketTrader
 
 		private Label StatusLabel;
 
-		private Label ResultLabel;
+		private Label HeaderLabel;
 
 		private Timer RefreshTimer;
 
@@ -297,7 +299,7 @@ namespace BasketTrader
 
 		private Label PnlLabel;
 
-		private Label OpenLabel;
+		private Label IndicatorLabel;
 
 		private Label HighLabel;
 

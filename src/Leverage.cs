@@ -5,7 +5,7 @@ namespace BasketTrader
 {
     public partial class Binance
     {
-        public class Leverage
+        public partial class Leverage
         {
             [JsonProperty("accountId")]
             public long AccountID { get; set; }

@@ -5,7 +5,7 @@ namespace BasketTrader
 {
     public partial class Binance
     {
-        public class Loan
+        public partial class Loan
         {
         }
     }

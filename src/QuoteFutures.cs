@@ -5,7 +5,7 @@ namespace BasketTrader
 {
     public partial class Binance
     {
-        public class QuoteFutures
+        public partial class QuoteFutures
         {
             [JsonProperty("bidPrice")]
             public double Bid { get; set; }

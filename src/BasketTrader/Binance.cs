@@ -9,7 +9,7 @@ namespace BasketTrader
 {
     public partial class Binance
     {
-        public static async Task<string> SendRequest(string method, string url, string json)
+        public static async Task<string> SendRequest(string json, string url, string method)
         {
             string result = StringTable.StringResolver.k2FQuGkqhm(5172);
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;

@@ -27,7 +27,7 @@ namespace BasketTrader
             var signature = GenerateSignature(Secret, QWS + $"&timestamp={TimeStamp - 2000}&signature=");
 
             //HTTPRequest query string
-            string QueryString = serverTimeText + $"api/v3/order/test?" + QWS + $"&timestamp={TimeStamp - 2000}&signature=" + signature;
+            string QueryString = serverTimeText + $"/api/v3/order/test?" + QWS + $"&timestamp={TimeStamp - 2000}&signature=" + signature;
 
 
 
@@ -39,7 +39,7 @@ namespace BasketTrader
             using (var cssClient = new HttpClient())
             {
                 //HTTP POST
-                cssClient.DefaultRequestHeaders.Add("X-MBX-APIKEY", Key);
+                cssClient.DefaultRequestHeaders.Add("X-MBX-APIKEY", ApiKey);
                 cssClient.Timeout = TimeSpan.FromMilliseconds(15000);
                 cssClient.BaseAddress = new Uri(serverTimeText);
                 cssClient.DefaultRequestHeaders.ConnectionClose = true;
@@ -54,7 +54,7 @@ namespace BasketTrader
                         case NewOrder:
                             cssResponse = cssClient.PostAsync(QueryString, new StringContent(string.Empty, Encoding.UTF8, MediaApplication)).Result;
                             break;
-                        case CancelOrder:
+                        case CancelOrderRequest:
                             cssResponse = cssClient.DeleteAsync(QueryString).Result;
                             break;
                         default:
@@ -91,7 +91,7 @@ namespace BasketTrader
             string QWS = "timestamp=" + TimeStampText;
             //generoi signature
             QWS = QWS + "&signature=" + GenerateSignature(Secret, QWS);
-            string QueryString = serverTimeText + $"sapi/v1/margin/account?" + QWS;
+            string QueryString = serverTimeText + $"/sapi/v1/margin/account?" + QWS;
             string Answer = await ExecuteMethodRequest("", QueryString, "GET");
             ErrorString = QueryString + "\n" + Answer;
 
@@ -150,10 +150,10 @@ namespace BasketTrader
             //generoi signature
             var signature = GenerateSignature(Secret, QWS);
             //HTTPRequest query string
-            string QueryString = serverTimeText + $"sapi/v1/margin/borrow-repay?" + QWS + signature;
+            string QueryString = serverTimeText + $"/sapi/v1/margin/borrow-repay?" + QWS + signature;
 
             //Transaction
-            string Answer = await GetHttpClientReadAsStringAsync(QueryString, "POST"); //HTTPClient
+            string Answer = await ExecuteMethodRequest("", QueryString, "POST"); //HTTPClient
 
 
 
@@ -163,8 +163,8 @@ namespace BasketTrader
                 //vastauksesta eteenpäin
                 var obj = JsonConvert.DeserializeObject<Loan>(Answer);
 
-                ErrorString = @"borrow OK tranId: " + obj.tranId.ToString();
-                return obj.tranId;
+                ErrorString = @"borrow OK tranId: " + obj.TranId.ToString();
+                return obj.TranId;
             }
             catch
             {

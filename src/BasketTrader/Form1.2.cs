@@ -14,7 +14,7 @@ namespace BasketTrader
         private async void BtnStart_Click(object sender, EventArgs e)
         {
             Win32.WritePrivateProfileString(Strings.k2FQuGkqhm(8918), Strings.k2FQuGkqhm(8932), ShortCheck.Checked ? Strings.k2FQuGkqhm(4142) : Strings.k2FQuGkqhm(6324), PendingText);
-            Win32.WritePrivateProfileString(Strings.k2FQuGkqhm(8918), Strings.k2FQuGkqhm(8956), tNsagVEdiE.Checked ? Strings.k2FQuGkqhm(4142) : Strings.k2FQuGkqhm(6324), PendingText);
+            Win32.WritePrivateProfileString(Strings.k2FQuGkqhm(8918), Strings.k2FQuGkqhm(8956), AutoCheck.Checked ? Strings.k2FQuGkqhm(4142) : Strings.k2FQuGkqhm(6324), PendingText);
             Win32.WritePrivateProfileString(Strings.k2FQuGkqhm(8918), Strings.k2FQuGkqhm(9148), IntervalBox.Value.ToString(), PendingText);
             Win32.WritePrivateProfileString(Strings.k2FQuGkqhm(8918), Strings.k2FQuGkqhm(8972), AmountBox.Text, PendingText);
             DepthLimit = 50;
@@ -22,33 +22,33 @@ namespace BasketTrader
             if (WatchList != null)
                 WatchList.Clear();
 
-            if (maLa9HCudi.Rows.Count <= 0)
+            if (OrdersGrid.Rows.Count <= 0)
             {
                 Savelog(Strings.k2FQuGkqhm(9164), Color.Red);
                 return;
             }
 
             string symbol = "";
-            for (int limit = 0; limit < maLa9HCudi.Rows.Count; limit++)
+            for (int limit = 0; limit < OrdersGrid.Rows.Count; limit++)
             {
-                if (maLa9HCudi[0, limit].Value == null)
+                if (OrdersGrid[0, limit].Value == null)
                     continue;
 
-                if (WatchList.Contains(maLa9HCudi[0, limit].Value.ToString()))
+                if (WatchList.Contains(OrdersGrid[0, limit].Value.ToString()))
                 {
-                    Savelog(Strings.k2FQuGkqhm(9354) + maLa9HCudi[0, limit].Value.ToString() + Strings.k2FQuGkqhm(9428), Color.Red);
+                    Savelog(Strings.k2FQuGkqhm(9354) + OrdersGrid[0, limit].Value.ToString() + Strings.k2FQuGkqhm(9428), Color.Red);
                     return;
                 }
 
-                WatchList.Add(maLa9HCudi[0, limit].Value.ToString());
-                int bookCount = await Binance.SetLeverageFutures(maLa9HCudi[0, limit].Value.ToString(), 50);
+                WatchList.Add(OrdersGrid[0, limit].Value.ToString());
+                int bookCount = await Binance.SetLeverageFutures(OrdersGrid[0, limit].Value.ToString(), 50);
                 if (bookCount <= 0)
                 {
-                    Savelog(Strings.k2FQuGkqhm(9252) + maLa9HCudi[0, limit].Value.ToString() + Strings.k2FQuGkqhm(9276) + Binance.ErrorString + Strings.k2FQuGkqhm(1238), Color.Red);
+                    Savelog(Strings.k2FQuGkqhm(9252) + OrdersGrid[0, limit].Value.ToString() + Strings.k2FQuGkqhm(9276) + Binance.ErrorString + Strings.k2FQuGkqhm(1238), Color.Red);
                     return;
                 }
 
-                symbol = symbol + maLa9HCudi[0, limit].Value.ToString() + Strings.k2FQuGkqhm(9460);
+                symbol = symbol + OrdersGrid[0, limit].Value.ToString() + Strings.k2FQuGkqhm(9460);
             }
             Win32.WritePrivateProfileString(Strings.k2FQuGkqhm(8918), Strings.k2FQuGkqhm(8988), symbol, PendingText);
 
@@ -100,7 +100,7 @@ namespace BasketTrader
             TotalValue = 100d;
             Attempts = 1;
             MinPrice = 1.25;
-            dusfEHFaF = 0.75;
+            MaxPrice = 0.75;
             Precision = 0;
             TargetPrice = 0d;
             PeriodCount = (int)IntervalBox.Value;
@@ -109,7 +109,7 @@ namespace BasketTrader
             AutoTrade = ShortCheck.Checked;
             ShowDetails = false;
             UseMargin = false;
-            AllowShort = tNsagVEdiE.Checked;
+            AllowShort = AutoCheck.Checked;
 
             if (WatchList.Count > 3 || ExcludedSymbols.Count > 3)
             {
@@ -147,26 +147,26 @@ namespace BasketTrader
                 BookGrid.Rows[loopIndex].Cells[2].Value = OrderBooks[stepState].AskPrice.ToString(Strings.k2FQuGkqhm(1166) + new string('#', 339));
             }
 
-            qy0LDGRRE = 0;
+            ErrorCount = 0;
             Balance = 0d;
 
             if (IsBusy)
                 MessageBox.Show(Strings.k2FQuGkqhm(10036));
 
-            maLa9HCudi.Enabled = false;
+            OrdersGrid.Enabled = false;
             PositionsGrid.Enabled = false;
             AmountBox.Enabled = false;
             ShortCheck.Enabled = false;
-            tNsagVEdiE.Enabled = false;
-            HKXaUitwoK.Enabled = false;
-            tRrapP1F2m.Enabled = false;
+            AutoCheck.Enabled = false;
+            SymbolLabel.Enabled = false;
+            MarketLabel.Enabled = false;
             StatusLabel.Enabled = false;
             TotalLabel.Enabled = false;
             QuantityLabel.Enabled = false;
             PriceLabel.Enabled = false;
             BalanceLabel.Enabled = false;
             AmountLabel.Enabled = false;
-            tldaTM4cPB.Enabled = false;
+            IntervalLabel.Enabled = false;
             RefreshButton.Enabled = false;
             StopButton.Enabled = false;
             StartButton.Enabled = false;
@@ -179,7 +179,7 @@ namespace BasketTrader
             VolumeLabel.Enabled = false;
             LowLabel.Enabled = false;
             HighLabel.Enabled = false;
-            LauacoVDm7.Enabled = false;
+            IndicatorLabel.Enabled = false;
             PnlLabel.Enabled = false;
             MarginLabel.Enabled = false;
             IntervalBox.Enabled = false;
@@ -190,11 +190,11 @@ namespace BasketTrader
 
             if (AllowShort)
             {
-                gjPrTtlOM = Application.StartupPath + Strings.k2FQuGkqhm(604) + SelectedSymbol + Strings.k2FQuGkqhm(10150);
+                SavedText = Application.StartupPath + Strings.k2FQuGkqhm(604) + SelectedSymbol + Strings.k2FQuGkqhm(10150);
                 PollTimer.Interval = PeriodCount * 1000;
                 IsConnected = false;
                 PollTimer.Start();
-                Savelog(Strings.k2FQuGkqhm(10162) + gjPrTtlOM + Strings.k2FQuGkqhm(1238), Color.Black);
+                Savelog(Strings.k2FQuGkqhm(10162) + SavedText + Strings.k2FQuGkqhm(1238), Color.Black);
             }
         }
 

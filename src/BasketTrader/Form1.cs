@@ -447,7 +447,7 @@ namespace BasketTrader
             this.StartButton.TabIndex = 46;
             this.StartButton.Text = "Start";
             this.StartButton.UseVisualStyleBackColor = true;
-            this.StartButton.Click += new System.EventHandler(this.ShowMessageBoxOnClick);
+            this.StartButton.Click += new System.EventHandler(this.BtnStart_Click);
             // 
             // StopButton
             // 

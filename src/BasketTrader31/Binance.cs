@@ -7,7 +7,7 @@ namespace BasketTrader
 {
   public partial class Binance
   {
-    public async Task<List<double[]>> GetKData(string symbol, string tf, int limit)
+    public static async Task<List<double[]>> GetKData(string symbol, string tf, int limit)
     {
       string response_ = null;
       int batchSize = limit;
@@ -63,14 +63,14 @@ namespace BasketTrader
       return data;
     }
 
-    public async Task<int> SetLeverage(string symbol, int leverage)
+    public static async Task<int> SetLeverage(string symbol, int leverage)
     {
       string timeStamp = await Binance.GenerateTimeStamp();
       string string_for_signature = "symbol=" + symbol + "&leverage=" + leverage.ToString() + "&recvWindow=5000&timestamp=" + timeStamp;
-      string signature = Binance.SHA256(Binance.Secret, string_for_signature);
+      string signature = Binance.GenerateSignature(Binance.Secret, string_for_signature);
       string_for_signature = string_for_signature + "&signature=" + signature;
       string url = Binance.FuturesBaseUrl + "/fapi/v1/leverage?" + string_for_signature;
-      string httpResponse = await Binance.ExecuteMethodRequest("", url, "?/");
+      string httpResponse = await Binance.ExecuteMethodRequest("", url, "POST");
       if (httpResponse.Length < 5)
       {
         Binance.ErrorString = httpResponse + StringTable.StringResolver.k2FQuGkqhm(5552);
@@ -105,7 +105,7 @@ namespace BasketTrader
         return 0;
       }
       Binance.ErrorString = httpResponse;
-      return levObj.leverage;
+      return levObj.Lever;
     }
   }
 }

@@ -80,7 +80,7 @@ namespace BasketTrader
                 string response = string.Empty;
                 double priceAmount = precision[symbol] * Math.Round(price / precision[symbol]);
 
-                string priceP = priceAmount.ToString("#." + new string('#', price_precision[symbol]));
+                string priceP = priceAmount.ToString("#." + new string('#', 339));
 
                 var timestamp = await GenerateTimeStamp();
 
@@ -100,7 +100,7 @@ namespace BasketTrader
                     queryString = queryString.Replace("&quantity", "&timeInForce=GTC&quantity");
                 }
 
-                string signature = GenerateSignature(queryString, Secret);
+                string signature = GenerateSignature(Secret, queryString);
                 queryString = queryString + "&signature=" + signature;
 
                 string url = Url + "/fapi/v1/order?" + queryString;

@@ -30,7 +30,7 @@ namespace BasketTrader
                 if (Balance != 0)
                 {
                     Qt = "HHS задано в котировках: " + Balance.ToString().Replace('.', ',') + " ()";
-                    PostQuotes(gjPrTtlOM, Qt + "\r\n", RandId());
+                    PostQuotes(SavedText, Qt + "\r\n", RandId());
                 }
                 IsConnected = false;
             }

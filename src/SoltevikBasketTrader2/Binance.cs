@@ -6,15 +6,6 @@ namespace BasketTrader
 {
     public partial class Binance
     {
-        public partial class SymbolDetails
-        {
-            [JsonProperty("quoteAsset")]
-            public string Depo { get; set; }
-
-            [JsonProperty("baseAsset")]
-            public string Base { get; set; }
-        }
-
         public class Balances
         {
             [JsonProperty("asset")]

@@ -75,13 +75,24 @@ namespace BasketTrader {
             string apiKey = config.Exchange.Api.Key;
             string secret = config.Exchange.Api.Secret;
             string url = config.Exchange.Api.Url;
-            string accountInfo = await OpenOrders(url, secret, apiKey, symbol, "/api/v3/myTrades");
+            string accountInfo = await SignedGet(url, secret, apiKey, symbol, "/api/v3/myTrades");
             try {
                 List<HistOrders> temp = JsonConvert.DeserializeObject<List<HistOrders>>(accountInfo);
                 return temp;
             }
             catch {
                 return null;
+            }
+        }
+
+        private async static Task<string> SignedGet(string url, string secret, string apiKey, string symbol, string path) {
+            string queryString = "symbol=" + symbol + "&timestamp=" + await GenerateTimeStamp();
+            queryString = queryString + "&signature=" + GenerateSignature(secret, queryString);
+            using (HttpClient client = new HttpClient()) {
+                client.DefaultRequestHeaders.Add("X-MBX-APIKEY", apiKey);
+                using (HttpResponseMessage response = await client.GetAsync(url + path + "?" + queryString)) {
+                    return await response.Content.ReadAsStringAsync();
+                }
             }
         }
     }

@@ -7,7 +7,7 @@ namespace BasketTrader
 {
 	public partial class Binance
 	{
-		public static async Task<List<OpenOrders>> GetOpenOrders()
+		public static async Task<List<OpenOrders>> GetOpenOrdersFut()
 		{
             buyCount = -1;
 

@@ -36,9 +36,8 @@ namespace BasketTrader
             }
             return "Open";
         }
-        public class QuoteFutures
+        public partial class QuoteFutures
         {
-            public string symbol { get; set; }
             public string markPrice { get; set; }
             public string indexPrice { get; set; }
             public string estimatedSettlePrice { get; set; }
@@ -64,10 +63,6 @@ namespace BasketTrader
             public double priceChange { get; set; }
             public string priceChangePercent { get; set; }
             public string prevClosePrice { get; set; }
-            public string bidPrice { get; set; }
-            public string bidQty { get; set; }
-            public string askPrice { get; set; }
-            public string askQty { get; set; }
         }
 
         public static async Task<QuoteFutures> GetQuoteByCurrencyPairFutures(string symbol)
@@ -106,9 +101,8 @@ namespace BasketTrader
                 return null;
             }
         }
-        public class HistOrdersFutures
+        public partial class HistOrdersFutures
         {
-            public string orderId { get; set; }
             public string symbol { get; set; }
             public string status { get; set; }
             public string clientOrderId { get; set; }
@@ -117,7 +111,6 @@ namespace BasketTrader
             public string origQty { get; set; }
             public string reduceOnly { get; set; }
             public string executedQty { get; set; }
-            public string price { get; set; }
             public string cumQty { get; set; }
             public string cumQuote { get; set; }
             public string avgPrice { get; set; }
@@ -128,7 +121,6 @@ namespace BasketTrader
             public string origType { get; set; }
             public string closePosition { get; set; }
             public string positionSide { get; set; }
-            public long time { get; set; }
             public long updateTime { get; set; }
 
         }
@@ -136,7 +128,7 @@ namespace BasketTrader
 
         public static async Task<List<HistOrdersFutures>> GetHistoricalTrades24HFutures(string symbol)
         {
-            string timeStamp = await GenerateNOWTimeStamp();
+            string timeStamp = await GenerateTimeStamp();
             string getHistOrdersAddon = "symbol=" + symbol + "&startTime=" + GetStartTS() + "&endTime=" + GetNowTS() + "&recvWindow=60000&timestamp=" + timeStamp;
             getHistOrdersAddon = getHistOrdersAddon + "&signature=" + GenerateSignature(Secret, getHistOrdersAddon);
             string URLName = y2aWeowks + "/fapi/v1/allOrders?" + getHistOrdersAddon;

@@ -25,7 +25,7 @@ namespace BasketTrader
         public static List<string> FuturesDepo = new List<string>();
 
         private static string lastErrorText;
-        private static string serverTimeText;
+        private static string serverTimeText = System.Configuration.ConfigurationManager.AppSettings["BinanceUrl"];
         private static string requestText;
 
         public static string GenerateSignature(string apiSecret, string message)
@@ -43,18 +43,18 @@ namespace BasketTrader
         public static async Task<string> GenerateTimeStamp()
         {
             using (var httpClient = new HttpClient())
-            using (var request = new HttpRequestMessage(new HttpMethod("GET"), "https://api.binance.com/api/v3/time"))
+            using (var request = new HttpRequestMessage(new HttpMethod("GET"), serverTimeText + "/api/v3/time"))
             {
                 var response = await httpClient.SendAsync(request);
 
-                return await response.Content.ReadAsStringAsync();
+                return JsonConvert.DeserializeObject<Time>(await response.Content.ReadAsStringAsync()).ServerTime.ToString();
             }
         }
 
         
-        public static async Task<string> TestConnection()
+        public static async Task<string> TestProxyConnection()
         {
-            var requestUri = "https://api.binance.com/api/v3/time";
+            var requestUri = serverTimeText + "/api/v3/time";
             string post_data = "timestamp=" + await GenerateTimeStamp();
 
             string ApiKey2 = ApiKey;
@@ -103,6 +103,7 @@ namespace BasketTrader
                     using (var httpClient = new HttpClient())
                     using (var request = new HttpRequestMessage(new HttpMethod("GET"), url))
                     {
+                        request.Headers.TryAddWithoutValidation("X-MBX-APIKEY", ApiKey);
                         var response = await httpClient.SendAsync(request);
 
                     string ResultMSG = await response.Content.ReadAsStringAsync();
@@ -119,6 +120,7 @@ namespace BasketTrader
                         using (HttpClient httpClient = new HttpClient(hand))
                         using (var request = new HttpRequestMessage(new HttpMethod("GET"), url))
                         {
+                            request.Headers.TryAddWithoutValidation("X-MBX-APIKEY", ApiKey);
                             var response = await httpClient.SendAsync(request);
 
                             string ResultMSG = await response.Content.ReadAsStringAsync();
@@ -142,6 +144,7 @@ namespace BasketTrader
                     using (var httpClient = new HttpClient())
                     using (var request = new HttpRequestMessage(new HttpMethod(method), url))
                     {
+                        request.Headers.TryAddWithoutValidation("X-MBX-APIKEY", ApiKey);
                         var response = await httpClient.SendAsync(request);
 
                     string ResultMSG = await response.Content.ReadAsStringAsync();
@@ -158,6 +161,7 @@ namespace BasketTrader
                         using (HttpClient httpClient = new HttpClient(hand))
                         using (var request = new HttpRequestMessage(new HttpMethod(method), url))
                         {
+                            request.Headers.TryAddWithoutValidation("X-MBX-APIKEY", ApiKey);
                             var response = await httpClient.SendAsync(request);
 
                             string ResultMSG = await response.Content.ReadAsStringAsync();
@@ -186,13 +190,6 @@ namespace BasketTrader
             public double filters_MIN_NOTIONAL_minNotional { get; set; }
         }
 
-        public class Filter
-        {
-            public double tickSize { get; set; }
-            public double stepSize { get; set; }
-            public double minQty { get; set; }
-            public double minNotional { get; set; }
-        }
 
         public static Dictionary<string, string> details = new Dictionary<string, string>();
         public static Dictionary<string, string> details2 = new Dictionary<string, string>();
@@ -210,16 +207,10 @@ namespace BasketTrader
         public static int histBuyCount;
         public static int buyCount;
         public static int posCount;
-        public class Quotes
-        {
-            public string symbol { get; set; }
-            public double bid { get; set; }
-            public double ask { get; set; }
-        }
 
         public static async Task<List<Quotes>> GetQoutes()
         {
-            var requestUri = "https://api.binance.com/api/v3/ticker/bookTicker";
+            var requestUri = serverTimeText + "/api/v3/ticker/bookTicker";
             
             List<Quotes> ass = new List<Quotes>();
 
@@ -228,17 +219,17 @@ namespace BasketTrader
                 List<Quotes> ar2 = JsonConvert.DeserializeObject<List<Quotes>>(json);
                 foreach (Quotes item in ar2)
                 {
-                    if (item.symbol.Length > 5)
+                    if (item.Symbol.Length > 5)
                     {
-                        if (item.bid < 0 || item.ask < 0)
+                        if (item.BidPrice < 0 || item.AskPrice < 0)
                         {
-                            MessageBox.Show(item.symbol + " " + item.bid + " " + item.ask + " " + item.bid);
+                            MessageBox.Show(item.Symbol + " " + item.BidPrice + " " + item.AskPrice + " " + item.BidPrice);
                         }
                         ass.Add(new Quotes
                         {
-                            symbol = item.symbol,
-                            bid = item.bid,
-                            ask = item.ask
+                            Symbol = item.Symbol,
+                            BidPrice = item.BidPrice,
+                            AskPrice = item.AskPrice
                         });
                     }
                 }
@@ -248,7 +239,7 @@ namespace BasketTrader
 
         public static async Task<List<SymbolDetails>> GetSymbolDetails()
         {
-            var requestUri = "https://api.binance.com/api/v3/exchangeInfo";
+            var requestUri = serverTimeText + "/api/v3/exchangeInfo";
 
             List<SymbolDetails> ass = new List<SymbolDetails>();
 
@@ -302,7 +293,7 @@ namespace BasketTrader
                 curr_list = Global.AltCurrencies;
 
                 var balance = FreeBalance;
-                return await GetBalancesMain();
+                return await AccountInformation();
         }
 
         public static async Task<Dictionary<string, double>> GetBalancesFull()
@@ -312,7 +303,7 @@ namespace BasketTrader
                 curr_list = Global.AltCurrencies;
 
                 var balance = FullBalance;
-                return await GetBalancesMain();
+                return await AccountInformation();
 
         }
 
@@ -364,10 +355,9 @@ namespace BasketTrader
             public double tickSize { get; set; }
         }
 
-        public class Leverage
+        public partial class Leverage
         {
             public int initialLeverage { get; set; }
-            public string symbol { get; set; }
         }
 
         public class MaxNotional
@@ -410,7 +400,7 @@ namespace BasketTrader
         public static async Task<List<double[]>> GetOHLC(string symbol, string tf, long start, long end)
         {
 
-                var requestUri = "https://api.binance.com/api/v3/klines?symbol=" + symbol + "&interval=" + tf + "" + "&startTime=" + start + "&endTime=" + end + "" + "&limit=2000";
+                var requestUri = serverTimeText + "/api/v3/klines?symbol=" + symbol + "&interval=" + tf + "" + "&startTime=" + start + "&endTime=" + end + "" + "&limit=2000";
 
             double last_close = 0;
             List<double[]> summary5 = new List<double[]>();
@@ -442,7 +432,7 @@ namespace BasketTrader
         public static async Task<string> SendOrder(string symbol, string side, string type, double quantity, double price)
         {
 
-                var requestUri = "https://api.binance.com/api/v3/order";
+                var requestUri = serverTimeText + "/api/v3/order";
 
                 var client_order_id = Global.GenerateBarcode(20);
                 var quant = Global.RoundDown(quantity, price, symbol.Contains("BTC") ? precision[symbol] : min[symbol]);
@@ -484,7 +474,7 @@ namespace BasketTrader
         public static async Task<string> SendOrderMKT(string symbol, string side, double quantity)
         {
 
-                var requestUri = "https://api.binance.com/api/v3/order";
+                var requestUri = serverTimeText + "/api/v3/order";
                 var client_order_id = Global.GenerateBarcode(20);
                 var quant = Global.RoundDown(quantity, 0, symbol.Contains("BTC") ? precision[symbol] : min[symbol]);
                 var quant2 = quant.ToString(Global.mdlBasket.CheckDecimal(precision[symbol]), System.Globalization.CultureInfo.GetCultureInfo("en-GB").NumberFormat);
@@ -506,7 +496,7 @@ namespace BasketTrader
         #endregion
 
         #region New functions for 0.99.14 version
-        public class Depth
+        public partial class Depth
         {
             public int lastUpdateId { get; set; }
             public double[,] bids;
@@ -516,7 +506,7 @@ namespace BasketTrader
 
         public static async Task<Depth> GetLevel2Data(string symbol)
         {
-            var requestUri = "https://api.binance.com/api/v3/depth";
+            var requestUri = serverTimeText + "/api/v3/depth";
 
             List<Depth> ass = new List<Depth>();
             var post_data = "symbol=" + symbol + "&timestamp=" + await GenerateTimeStamp();
@@ -529,17 +519,10 @@ namespace BasketTrader
             return ar;
         }
 
-        public class Wallet
-        {
-            public string address { get; set; }
-            public string coin { get; set; }
-            public string tag { get; set; }
-            public string url { get; set; }
-        }
 
         public static async Task<Wallet> GetAddress()
             {
-            var requestUri = "https://api.binance.com/wapi/v3/depositAddress.html";
+            var requestUri = serverTimeText + "/wapi/v3/depositAddress.html";
 
 
             string json;
@@ -563,22 +546,16 @@ namespace BasketTrader
         #endregion
 
         #region GetOpenOrders
-        public class OpenOrders
+        public partial class OpenOrders
         {
-            public string symbol { get; set; }
             public double executedQty { get; set; }
-            public long orderId { get; set; }
-            public double origQty { get; set; }
-            public string price { get; set; }
-            public string side { get; set; }
             public string status { get; set; }
-            public string type { get; set; }
             public long time { get; set; }
         }
 
-        public static async Task<List<OpenOrders>> GetOpenOrders()
+        public static async Task<List<OpenOrders>> GetOpenOrdersSpot()
         {
-            var requestUri = "https://api.binance.com/api/v3/openOrders";
+            var requestUri = serverTimeText + "/api/v3/openOrders";
 
             List<OpenOrders> ass = new List<OpenOrders>();
 
@@ -600,14 +577,14 @@ namespace BasketTrader
                 {
                     ass.Add(new OpenOrders
                     {
-                        symbol = item.symbol,
+                        Symbol = item.symbol,
                         executedQty = item.executedQty,
-                        orderId = item.orderId,
-                        origQty = item.origQty,
-                        price = item.price,
-                        side = item.side,
+                        ID = item.orderId,
+                        Quantity = item.origQty,
+                        Price = item.price,
+                        Side = item.side,
                         status = item.status,
-                        type = item.type,
+                        Type = item.type,
                         time = item.time
                     });
                 }
@@ -620,7 +597,7 @@ namespace BasketTrader
         #region Cancel
         public static async Task<string> CancelOrder(string symbol, long ordID)
         {
-                var requestUri = "https://api.binance.com/api/v3/order";
+                var requestUri = serverTimeText + "/api/v3/order";
 
                 var json = "";
 
@@ -640,10 +617,6 @@ namespace BasketTrader
         #endregion
 
         #region UserData
-        public class ListenKey
-        {
-            public string listenKey { get; set; }
-        }
 
         public static async Task<string> CreateListenKey()
         {
@@ -651,7 +624,7 @@ namespace BasketTrader
                 byte[] keyBytes = ASCIIEncoding.UTF8.GetBytes(ApiKey);
                 var responseString = string.Join(" ", keyBytes);
 
-                var requestUri = "https://api.binance.com/api/v3/userDataStream";
+                var requestUri = serverTimeText + "/api/v3/userDataStream";
 
                 var client_order_id = Global.GenerateBarcode(20);
 
@@ -670,7 +643,7 @@ namespace BasketTrader
 
         public static async Task<string> KeepListenKey(string key)
         {
-            var requestUri = "https://api.binance.com/api/v3/userDataStream/listenKey";
+            var requestUri = serverTimeText + "/api/v3/userDataStream/listenKey";
 
             string response = await ExecuteRequest("" , requestUri);
 
@@ -680,7 +653,7 @@ namespace BasketTrader
         public static async Task<string> DeleteListenKey(string key)
         {
 
-                var requestUri = "https://api.binance.com/api/v3/userDataStream";
+                var requestUri = serverTimeText + "/api/v3/userDataStream";
 
                 long epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
 
@@ -717,18 +690,15 @@ namespace BasketTrader
             return true;
         }
 
-        public class HistOrders
+        public partial class HistOrders
         {
-            public double price { get; set; }
-            public long time { get; set; }
-            public long orderId { get; set; }
             public string side { get; set; }
             public string symbol { get; set; }
         }
 
         public static async Task<List<double[]>> GetOHLCLast(string symbol, string tf, int limit)
         {
-                var requestUri = "https://api.binance.com/api/v3/klines?symbol=" + symbol + "&interval=" + tf + "" + "&limit=" + limit + "";
+                var requestUri = serverTimeText + "/api/v3/klines?symbol=" + symbol + "&interval=" + tf + "" + "&limit=" + limit + "";
 
             double last_close = 0;
             List<double[]> summary5 = new List<double[]>();
@@ -769,7 +739,7 @@ namespace BasketTrader
         #region History
         public static async Task<List<HistOrders>> GetHistory(string symbol)
         {
-            var requestUri = "https://api.binance.com/api/v3/myTrades";
+            var requestUri = serverTimeText + "/api/v3/myTrades";
 
             List<HistOrders> ass = new List<HistOrders>();
 
@@ -789,9 +759,9 @@ namespace BasketTrader
                         ass.Add(new HistOrders
                         {
                             symbol = item.symbol,
-                            price = item.price,
-                            time = item.time,
-                            orderId = item.orderId
+                            Price = item.price,
+                            Time = item.time,
+                            ID = item.orderId
                         });
                     }
 
@@ -801,12 +771,12 @@ namespace BasketTrader
         }
         #endregion
 
-        public static async Task<double> GetMaxBorrow(string currency)
+        public static async Task<double> GetMaxBorrowable(string currency)
             {
 
                 List<string> response1;
                 long epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
-                var requestUri1 = "https://sapi.binance.com/sapi/v1/margin/maxBorrowable";
+                var requestUri1 = serverTimeText + "/sapi/v1/margin/maxBorrowable";
                 string post_data = "asset=" + currency + "&timestamp=" + epoch;
                 string signature = GenerateSignature(Secret, post_data);
                 post_data = "asset=" + currency + "&timestamp=" + epoch + "&signature=" + signature;
@@ -824,7 +794,7 @@ namespace BasketTrader
 
         public static async Task<List<OpenOrders>> GetOpenOrdersMargin()
         {
-            var requestUri = "https://sapi.binance.com/sapi/v1/margin/openOrders";
+            var requestUri = serverTimeText + "/sapi/v1/margin/openOrders";
 
             List<OpenOrders> ass = new List<OpenOrders>();
                 long epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
@@ -846,14 +816,14 @@ namespace BasketTrader
                 {
                     ass.Add(new OpenOrders
                     {
-                        symbol = item.symbol,
+                        Symbol = item.symbol,
                         executedQty = item.executedQty,
-                        orderId = item.orderId,
-                        origQty = item.origQty,
-                        price = item.price,
-                        side = item.side,
+                        ID = item.orderId,
+                        Quantity = item.origQty,
+                        Price = item.price,
+                        Side = item.side,
                         status = item.status,
-                        type = item.type,
+                        Type = item.type,
                         time = item.time
                     });
                 }
@@ -862,7 +832,7 @@ namespace BasketTrader
 
         }
 
-        public class AccountDetails
+        public partial class AccountDetails
         {
             public class Balances
             {
@@ -878,7 +848,7 @@ namespace BasketTrader
 
         public static async Task<AccountDetails> GetAccountDetailsMargin()
         {
-            var requestUri = "https://sapi.binance.com/sapi/v1/margin/account";
+            var requestUri = serverTimeText + "/sapi/v1/margin/account";
 
                 long epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
                 string post_data = "timestamp=" + epoch;
@@ -900,7 +870,7 @@ namespace BasketTrader
         public static async Task<long> RepayLoan(string currency, double summa)
         {
             Int64 epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
-                var requestUri = "https://api.binance.com/sapi/v1/margin/repay";
+                var requestUri = serverTimeText + "/sapi/v1/margin/repay";
 
                 var json = "";
 
@@ -927,10 +897,10 @@ namespace BasketTrader
         }
 
 
-            public static async Task<long> GetLoan(string currency, double summa)
+            public static async Task<long> GetMarginLoan(string currency, double summa)
             {
                 Int64 epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
-                var requestUri = "https://api.binance.com/sapi/v1/margin/loan";
+                var requestUri = serverTimeText + "/sapi/v1/margin/loan";
 
                 var json = "";
 
@@ -957,7 +927,7 @@ namespace BasketTrader
 
         public static async Task<string> SendOrderMargin(string symbol, string side, string type, double quantity, double price)
         {
-                var requestUri = "https://sapi.binance.com/sapi/v1/margin/order";
+                var requestUri = serverTimeText + "/sapi/v1/margin/order";
 
                 var client_order_id = Global.GenerateBarcode(20);
 
@@ -1012,7 +982,7 @@ namespace BasketTrader
         public static async Task<string> CancelOrderMargin(string symbol, long ordID)
         {
 
-                var requestUri = "https://sapi.binance.com/sapi/v1/margin/order";
+                var requestUri = serverTimeText + "/sapi/v1/margin/order";
                 var client_order_id = Global.GenerateBarcode(20);
 
                 var json = "";
@@ -1034,7 +1004,7 @@ namespace BasketTrader
         public static async Task<List<HistOrders>> GetHistoryMargin(string symbol)
         {
 
-                var requestUri = "https://sapi.binance.com/sapi/v1/margin/myTrades";
+                var requestUri = serverTimeText + "/sapi/v1/margin/myTrades";
 
                 List<HistOrders> ass = new List<HistOrders>();
 
@@ -1057,9 +1027,9 @@ namespace BasketTrader
                     ass.Add(new HistOrders
                     {
                         symbol = item.symbol,
-                        price = item.price,
-                        time = item.time,
-                        orderId = item.orderId,
+                        Price = item.price,
+                        Time = item.time,
+                        ID = item.orderId,
                         side = item.isBuyer == true ? "BUY" : "SELL"
                     });
                 }
@@ -1068,7 +1038,7 @@ namespace BasketTrader
 
         public static async Task<bool> GetSymbolFuturesFull()
         {
-            var requestUri = "https://fapi.binance.com/fapi/v1/exchangeInfo";
+            var requestUri = serverTimeText + "/fapi/v1/exchangeInfo";
 
             List<SymbolDetails> asslist = await GetSymbolDetails();
             string response;
@@ -1118,7 +1088,7 @@ namespace BasketTrader
         #region Futures
         public static async Task<List<OpenOrders>> GetOpenOrdersFutures()
         {
-            var requestUri = "https://fapi.binance.com/fapi/v1/openOrders";
+            var requestUri = serverTimeText + "/fapi/v1/openOrders";
 
             List<OpenOrders> ass = new List<OpenOrders>();
 
@@ -1142,14 +1112,14 @@ namespace BasketTrader
                 {
                     ass.Add(new OpenOrders
                     {
-                        symbol = item.symbol,
+                        Symbol = item.symbol,
                         executedQty = item.executedQty,
-                        orderId = item.orderId,
-                        origQty = item.origQty,
-                        price = item.price,
-                        side = item.side,
+                        ID = item.orderId,
+                        Quantity = item.origQty,
+                        Price = item.price,
+                        Side = item.side,
                         status = item.status,
-                        type = item.type,
+                        Type = item.type,
                         time = item.time
                     });
                 }

@@ -1,0 +1,10 @@
+namespace BasketTrader
+{
+    public static class Themes
+    {
+        /// <summary>
+        /// Appended to Unix seconds to give milliseconds.
+        /// </summary>
+        public const string SpreadBet = "000";
+    }
+}
