@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 
 namespace BasketTrader
@@ -17,7 +18,7 @@ namespace BasketTrader
             Win32.WritePrivateProfileString(StringTable.StringResolver.GetString(626), StringTable.StringResolver.GetString(746), SymbolBox.Text, PendingText);
             Binance.Init(ApiKeyBox.Text, ApiSecretBox.Text);
 
-            List<Binance.OpenOrders> list = await Binance.GetOpenOrdersFutures();
+            List<Binance.OpenOrders> list = await Binance.OpenOrdersAsync();
             OpenOrderList = list;
             list = null;
             if (Binance.buyCount < 0)
@@ -55,6 +56,14 @@ namespace BasketTrader
                 return;
             }
 
+            await LoadSymbolsBehindLicense();
+        }
+
+        /// <summary>
+        /// What Connect does once the licence is accepted: loads the futures symbols and restores the baskets.
+        /// </summary>
+        private async Task LoadSymbolsBehindLicense()
+        {
             Savelog(StringTable.StringResolver.GetString(8534), Color.Blue);
             bool loaded = await Binance.GetSymbolFuturesFull();
             if (!loaded)

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -20,7 +21,9 @@ namespace BasketTrader.Tests
             var shown = new ManualResetEventSlim();
             var thread = new Thread(() =>
             {
+                WindowsFormsSynchronizationContext.AutoInstall = false;
                 Form = new Form1();
+                SynchronizationContext.SetSynchronizationContext(new FormContext(Form));
                 Form.Shown += (s, e) => shown.Set();
                 Application.Run(Form);
             });
@@ -56,6 +59,52 @@ namespace BasketTrader.Tests
 
         public string Log => On(() => Get<RichTextBox>("LogBox").Text);
 
-        public void Dispose() => On(() => Form.Close());
+        /// <summary>Waits for a message box (a second open form).</summary>
+        public Form WaitForMessageBox()
+        {
+            DateTime end = DateTime.Now.AddSeconds(30);
+            Form box;
+            while ((box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != Form)) == null)
+            {
+                Assert.True(DateTime.Now < end, "no message box; log: " + Log);
+                Thread.Sleep(100);
+            }
+            return box;
+        }
+
+        public void Dispose()
+        {
+            if (!Form.IsDisposed)
+                On(() => Form.Close());
+        }
+    }
+
+    /// <summary>
+    /// Resumes awaits on the form's own thread (Mono's WinForms context posts to the first UI thread of the process).
+    /// </summary>
+    sealed class FormContext : SynchronizationContext
+    {
+        readonly Control control;
+
+        public FormContext(Control control) => this.control = control;
+
+        public override void Post(SendOrPostCallback d, object state) => control.BeginInvoke(d, state);
+
+        public override void Send(SendOrPostCallback d, object state) => control.Invoke(d, state);
+    }
+
+    /// <summary>The exchange stand-in, started once on the port of the tests' BinanceUrl setting.</summary>
+    static class TestExchange
+    {
+        public const string Key = "test-key", Secret = "test-secret";
+
+        public static readonly BinanceStub.Exchange Instance = Start();
+
+        static BinanceStub.Exchange Start()
+        {
+            var exchange = new BinanceStub.Exchange(18190, Key, Secret);
+            exchange.Start();
+            return exchange;
+        }
     }
 }
