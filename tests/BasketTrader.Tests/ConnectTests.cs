@@ -18,7 +18,7 @@ namespace BasketTrader.Tests
                 ui.Get<TextBox>("ApiKeyBox").Text = TestExchange.Key;
                 ui.Get<TextBox>("SymbolBox").Text = "LIC-42";
             });
-            ui.Call("OnConnectClick", null, System.EventArgs.Empty);
+            ui.Click("ConnectButton");
             return ui;
         }
 

@@ -72,6 +72,26 @@ namespace BasketTrader.Tests
             return box;
         }
 
+        /// <summary>A form in the state that Connect leaves it in behind the licence check, with the baskets of url.ini.</summary>
+        public static FormRunner BehindLicence(string first, string second, bool shortChecked = false, bool autoChecked = false, string amount = "q")
+        {
+            Assert.NotNull(TestExchange.Instance);
+            string ini = Application.StartupPath + "\\url.ini";
+            System.IO.File.Delete(ini);
+            Win32.WritePrivateProfileString("Trade", "Symbols", first, ini);
+            Win32.WritePrivateProfileString("Trade", "Symbols2", second, ini);
+            Win32.WritePrivateProfileString("Trade", "Short", shortChecked ? "true" : "false", ini);
+            Win32.WritePrivateProfileString("Trade", "Auto", autoChecked ? "true" : "false", ini);
+            Win32.WritePrivateProfileString("Trade", "Amount", amount, ini);
+            Binance.Init(TestExchange.Key, TestExchange.Secret);
+            var ui = new FormRunner();
+            ui.On(() => ui.Call("LoadSymbolsBehindLicense"));
+            ui.WaitFor(() => !ui.Get<GroupBox>("SettingsGroup").Enabled);
+            return ui;
+        }
+
+        public void Click(string button) => On(() => Get<Button>(button).PerformClick());
+
         public void Dispose()
         {
             if (!Form.IsDisposed)
@@ -88,7 +108,11 @@ namespace BasketTrader.Tests
 
         public FormContext(Control control) => this.control = control;
 
-        public override void Post(SendOrPostCallback d, object state) => control.BeginInvoke(d, state);
+        public override void Post(SendOrPostCallback d, object state)
+        {
+            if (!control.IsDisposed)
+                control.BeginInvoke(d, state);
+        }
 
         public override void Send(SendOrPostCallback d, object state) => control.Invoke(d, state);
     }
