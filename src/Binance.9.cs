@@ -65,7 +65,8 @@ namespace BasketTrader
 				string req = "";
 				try
 				{
-					req = await Binance.SendRequest("", FuturesAccountUrl, "timestamp=" + await Binance.GenerateTimeStamp());
+					string query = "timestamp=" + await Binance.GenerateTimeStamp();
+					req = await Binance.SendRequest("", FuturesAccountUrl + "?" + query + "&signature=" + GenerateSignature(Secret, query), "GET");
 					if (req.ToLower().Contains("asset"))
 					{
 						foreach(BalancesFutures balance in accountInfoFut.Balance)

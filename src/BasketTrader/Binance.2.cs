@@ -18,7 +18,7 @@ namespace BasketTrader
             string query = string.Concat("symbol=", symbol, "&recvWindow=8000&timestamp=", timeStamp);
             query = string.Concat(query, "&signature=", GenerateSignature(Secret, query));
 
-            string data = await ExecuteMethodRequest("", serverTimeText + "/fapi/v1/allOrders?" + query, "");
+            string data = await ExecuteMethodRequest("", serverTimeText + "/fapi/v1/allOrders?" + query, "GET");
 
             if (data == StringResources.StringTable.k2FQuGkqhm(6294))
             {

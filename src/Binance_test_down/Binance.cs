@@ -78,7 +78,7 @@ namespace BasketTrader
             try
             {
                 string response = string.Empty;
-                double priceAmount = precision[symbol] * Math.Round(price / precision[symbol]);
+                double priceAmount = price_precision[symbol] * Math.Round(price / price_precision[symbol]);
 
                 string priceP = priceAmount.ToString("#." + new string('#', 339));
 

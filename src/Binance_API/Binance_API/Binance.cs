@@ -17,7 +17,7 @@ namespace BasketTrader
 
             query = query + "&signature=" + GenerateSignature(Secret, query);
 
-            string website = String.Concat(Binance.BaseUrl, "/fapi/v2/account?", query);
+            string website = String.Concat(Binance.BaseUrl, "/api/v3/account?", query);
 
             string url = await SendRequest("", website, StringResources.StringTable.k2FQuGkqhm(4752));
 

@@ -15,7 +15,7 @@ namespace BasketTrader
         public static async Task<string> GetOrderByOrderId(string symbol, long ordID)
         {
             string timeStamp = await GenerateTimeStamp();
-            string getOrderAddon = "symbol=" + symbol + "&origClientOrderId=" + ordID + "&timestamp=" + timeStamp;
+            string getOrderAddon = "symbol=" + symbol + "&orderId=" + ordID + "&timestamp=" + timeStamp;
             getOrderAddon = getOrderAddon + "&signature=" + GenerateSignature(Secret, getOrderAddon);
 
             string URLName = y2aWeowks + "/fapi/v1/order?" + getOrderAddon;

@@ -315,7 +315,7 @@ namespace BasketTrader
             {
                 foreach (var item in asslist)
                 {
-                    if (item.symbol.Contains(sym))
+                    if (item.symbol.Contains(sym) && !details2.ContainsKey(sym))
                     {
                         details.Add(item.symbol, sym);
                         details2.Add(sym, item.symbol);
