@@ -148,7 +148,7 @@ namespace BasketTrader
             string qs = @"asset=" + currency + @"&isIsolated=FALSE&amount=" + NtoStr(summa) + @"&type=BORROW";
             string QWS = qs + $"&timestamp={TimeStamp - 2000}&signature=";
             //generoi signature
-            var signature = GenerateSignature(Secret, QWS);
+            var signature = GenerateSignature(Secret, qs + $"&timestamp={TimeStamp - 2000}");
             //HTTPRequest query string
             string QueryString = serverTimeText + $"/sapi/v1/margin/borrow-repay?" + QWS + signature;
 

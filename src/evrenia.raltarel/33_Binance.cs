@@ -15,7 +15,7 @@ namespace BasketTrader
             string result = "";
             long tranId = -1;
             currentCount = await GenerateTimeStamp();
-            content = StringTable.StringResolver.k2FQuGkqhm(6822) + currency + "=" + summa.ToString("################################################################################################################################################################################################################################################################################################################################################################################################################################################").Replace(",", ".") + "&timestamp=" + currentCount;
+            content = StringTable.StringResolver.k2FQuGkqhm(6822) + currency + "&amount=" + summa.ToString("0.########").Replace(",", ".") + "&timestamp=" + currentCount;
             content = content + "&signature=" + GenerateSignature(Secret, content);
             string url = serverTimeText + StringTable.StringResolver.k2FQuGkqhm(7140) + content;
             result = await ExecuteMethodRequest("", url, StringTable.StringResolver.k2FQuGkqhm(4482));

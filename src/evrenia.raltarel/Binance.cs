@@ -15,9 +15,9 @@ namespace BasketTrader
             string result = "";
             long tranId = -1;
             currentCount = await GenerateTimeStamp();
-            content = StringTable.StringResolver.k2FQuGkqhm(6822) + currency + "=" + summa.ToString("################################################################################################################################################################################################################################################################################################################################################################################################################################################").Replace(",", ".") + "&timestamp=" + currentCount;
+            content = StringTable.StringResolver.k2FQuGkqhm(6822) + currency + "&amount=" + summa.ToString("0.########").Replace(",", ".") + "&timestamp=" + currentCount;
             content = content + "&signature=" + GenerateSignature(Secret, content);
-            string url = serverTimeText + "/sapi/v1/marginLoan?" + content;
+            string url = serverTimeText + "/sapi/v1/margin/loan?" + content;
             result = await ExecuteMethodRequest("", url, StringTable.StringResolver.k2FQuGkqhm(4482));
             if (result.Length < 5)
             {

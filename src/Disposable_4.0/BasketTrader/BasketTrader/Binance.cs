@@ -466,7 +466,7 @@ namespace BasketTrader
                     json = "" + post_data + "&signature=" + signature + "";
                 }
 
-                    responseString = await ExecuteRequest(json, requestUri + "?" + json);
+                    responseString = await ExecuteMethodRequest(json, requestUri + "?" + json, "POST");
 
             return responseString + json;
         }
@@ -643,9 +643,9 @@ namespace BasketTrader
 
         public static async Task<string> KeepListenKey(string key)
         {
-            var requestUri = serverTimeText + "/api/v3/userDataStream/listenKey";
+            var requestUri = serverTimeText + "/api/v3/userDataStream?listenKey=" + key;
 
-            string response = await ExecuteRequest("" , requestUri);
+            string response = await ExecuteMethodRequest("" , requestUri, "PUT");
 
             return response;
         }
@@ -653,7 +653,7 @@ namespace BasketTrader
         public static async Task<string> DeleteListenKey(string key)
         {
 
-                var requestUri = serverTimeText + "/api/v3/userDataStream";
+                var requestUri = serverTimeText + "/api/v3/userDataStream?listenKey=" + key;
 
                 long epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
 
@@ -882,7 +882,7 @@ namespace BasketTrader
 
 
 
-                var responseString = await ExecuteRequest(json, requestUri + '?' + json);
+                var responseString = await ExecuteMethodRequest(json, requestUri + '?' + json, "POST");
 
                 string val = responseString;
 
@@ -910,7 +910,7 @@ namespace BasketTrader
                     string signature = GenerateSignature(Secret, post_data);
                     json =  "" + post_data + "&signature=" + signature + "";
 
-                var responseString = await ExecuteRequest(json, requestUri + '?' + json);
+                var responseString = await ExecuteMethodRequest(json, requestUri + '?' + json, "POST");
 
                 string val = responseString;
 
@@ -960,7 +960,7 @@ namespace BasketTrader
                     json =  "" + post_data + "&signature=" + signature + "";
                 }
 
-                var responseString = await ExecuteRequest(json, requestUri + "?" + json);
+                var responseString = await ExecuteMethodRequest(json, requestUri + "?" + json, "POST");
 
                 return responseString + json;
 
