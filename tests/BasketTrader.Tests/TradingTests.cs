@@ -107,6 +107,7 @@ namespace BasketTrader.Tests
                 Assert.NotEqual(0, Amount("BNBUSDT"));
 
                 ui.On(() => ui.Get<Timer>("RefreshTimer").Stop());
+                ui.WaitFor(() => !ui.Get<bool>("IsRunning"));
                 ui.Set("TargetPrice", ui.Get<double>("Balance") * 2);
                 var pass = ui.On(() => (Task)ui.Call("Thrad"));
                 for (int i = 0; i < 300 && !pass.IsCompleted; i++)
