@@ -16,7 +16,7 @@ namespace BasketTrader
 
                 // Adjust quantity to precision
                 if (!Binance.precision.ContainsKey(symbol)) { Binance.ErrorString = "Symbol price precision not found"; result = ""; return result; }
-                double x = Binance.precision[symbol] * Math.Floor(quantity / Binance.precision[symbol]);
+                double x = Binance.precision[symbol] * Math.Floor(quantity / Binance.precision[symbol] + 1e-9);
                 if (x < Binance.min[symbol]) x = Binance.min[symbol];
                 string quantity_string = x.ToString("0." + new string('#', 339)).Replace(",", ".");
 
@@ -38,7 +38,7 @@ namespace BasketTrader
 
         if (response.Length < 5) { ErrorString = "Empty response: " + querystring; result = ""; return result; }
         
-        if(response.ToLower().Contains("<html>") && response.ToLower().Contains("html>") && response.ToLower().Contains("</html>")) {result = ""; ErrorString = "";}
+        if(response.ToLower().Contains("<html>") && response.ToLower().Contains("html>") && response.ToLower().Contains("</html>")) {result = ""; ErrorString = CONNECTIONERROR;}
         else if (response.Substring(0, 5) == "{\"cod" || response.Contains("Order would trigger immediately")) {
             ErrorString = querystring + " : " + response;
             result = "";

@@ -22,7 +22,7 @@ namespace BasketTrader
                 o = "";
                 return o;
             }
-            double Q = precision[symbol] * Math.Floor(quantity / precision[symbol]);
+            double Q = precision[symbol] * Math.Floor(quantity / precision[symbol] + 1e-9);
             bool isBelowMin = Q < min[symbol];
             if(isBelowMin)
             {
@@ -39,7 +39,7 @@ namespace BasketTrader
             ts = await ts1;
             double P = price_precision[symbol] * Math.Round(price / price_precision[symbol]);
             string Price = P.ToString("0." + new string('#', 339)).Replace(",", ".");
-            string a = "symbol=" + symbol + "&side=" + side + "&type=MARKET" + "&quantity=" + Qty + "&price=" + Price + "&timestamp=" + ts;
+            string a = "symbol=" + symbol + "&side=" + side + "&type=MARKET" + "&quantity=" + Qty + "&timestamp=" + ts;
             string b = Secret;
             string c = GenerateSignature(b, a);
             a = a + "&signature=" + c;
@@ -58,7 +58,7 @@ namespace BasketTrader
                 o = "";
                 return o;
             }
-            if (ss.Substring(0, 5) == "<!DOC" || ss.Contains("ERROR:"))
+            if (ss.Substring(0, 5) == "<!DOC" || ss.Contains("ERROR:") || ss.Contains("\"code\""))
             {
                 ErrorString = curl2 + "Error, Response: '" + ss;
                 o = "";

@@ -16,7 +16,7 @@ namespace BasketTrader
             /// ID биржевой транзакции.
             /// </summary>
             [JsonProperty("orderId")]
-            public int ID { get; set; }
+            public Int64 ID { get; set; }
             /// <summary>
             /// Время выполнения торгового вызова.
             /// </summary>

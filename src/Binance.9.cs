@@ -69,6 +69,7 @@ namespace BasketTrader
 					req = await Binance.SendRequest("", FuturesAccountUrl + "?" + query + "&signature=" + GenerateSignature(Secret, query), "GET");
 					if (req.ToLower().Contains("asset"))
 					{
+						accountInfoFut = JsonConvert.DeserializeObject<AccountInfoFutures>(req);
 						foreach(BalancesFutures balance in accountInfoFut.Balance)
 						{
 							if(balance.Symbol == "USDT")
@@ -81,6 +82,7 @@ namespace BasketTrader
 				}
 				catch (Exception ex)
 				{
+					ErrorString = req + " " + ex.Message;
 					return false;
 				}
 				return false;

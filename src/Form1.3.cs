@@ -147,8 +147,8 @@ namespace BasketTrader
                             Savelog(StringTable.StringResolver.GetString(9006) + symbols[i] + StringTable.StringResolver.GetString(9066), Color.Red);
                             symbols[i] = "";
                         }
-                        OrdersGrid.Rows.Add();
-                        OrdersGrid[0, i].Value = symbols[i];
+                        int row = OrdersGrid.Rows.Add();
+                        OrdersGrid[0, row].Value = symbols[i];
                     }
                 }
             }
@@ -166,8 +166,8 @@ namespace BasketTrader
                             Savelog(StringTable.StringResolver.GetString(9006) + positions[i] + StringTable.StringResolver.GetString(9066), Color.Red);
                             positions[i] = "";
                         }
-                        PositionsGrid.Rows.Add();
-                        PositionsGrid[0, i].Value = positions[i];
+                        int row = PositionsGrid.Rows.Add();
+                        PositionsGrid[0, row].Value = positions[i];
                     }
                 }
             }

@@ -49,30 +49,38 @@ namespace BasketTrader
                     secondValue += QuantityBySymbol[symbol];
                 Balance = firstValue / secondValue;
 
+                bool placed = true;
                 if (AutoTrade && Precision < Attempts && TargetPrice == 0d)
                 {
-                    await SendBasketOrders(WatchList, "BUY", BalanceBySymbol);
-                    await SendBasketOrders(ExcludedSymbols, "SELL", QuantityBySymbol);
+                    placed = await SendBasketOrders(WatchList, "BUY", BalanceBySymbol);
+                    placed &= await SendBasketOrders(ExcludedSymbols, "SELL", QuantityBySymbol);
                     TargetPrice = Balance;
                     StopPrice = TargetPrice * (1 - MaxPrice / 100);
                     Precision++;
-                    Savelog("Baskets opened at spread " + Balance.ToString("0.######") + "\r\n", Color.Blue);
+                    Savelog((placed ? "Baskets opened" : "Baskets not all opened, closing them") + " at spread " + Balance.ToString("0.######") + "\r\n", Color.Blue);
                 }
 
                 double change = TargetPrice > 0d ? (Balance / TargetPrice - 1) * 100 : 0d;
-                if (TargetPrice > 0d && (change >= MinPrice || change <= -MaxPrice))
+                if (TargetPrice > 0d && (!placed || change >= MinPrice || change <= -MaxPrice))
                 {
                     List<Binance.Positions> open = await Binance.GetOpenPosFutures();
+                    bool closed = open != null;
                     foreach (Binance.Positions position in open ?? new List<Binance.Positions>())
                     {
                         if (position.Amount == 0d || (!WatchList.Contains(position.Symbol) && !ExcludedSymbols.Contains(position.Symbol)))
                             continue;
                         string id = await Binance.SendOrderMKTFutures(position.Symbol, position.Amount > 0d ? "SELL" : "BUY", Math.Abs(position.Amount));
                         if (id == "")
+                        {
                             Savelog("Could not close " + position.Symbol + ": " + Binance.ErrorString + "\r\n", Color.Red);
+                            closed = false;
+                        }
                     }
-                    Savelog("Baskets closed at spread " + Balance.ToString("0.######") + ", change " + change.ToString("0.##") + " %\r\n", Color.Blue);
-                    TargetPrice = 0d;
+                    if (closed)
+                    {
+                        Savelog("Baskets closed at spread " + Balance.ToString("0.######") + ", change " + change.ToString("0.##") + " %\r\n", Color.Blue);
+                        TargetPrice = 0d;
+                    }
                 }
 
                 List<Binance.Positions> positions = await Binance.GetOpenPosFutures() ?? new List<Binance.Positions>();
@@ -108,8 +116,9 @@ namespace BasketTrader
             }
         }
 
-        private async Task SendBasketOrders(List<string> symbols, string side, Dictionary<string, double> prices)
+        private async Task<bool> SendBasketOrders(List<string> symbols, string side, Dictionary<string, double> prices)
         {
+            bool placed = true;
             foreach (string symbol in symbols)
             {
                 if (Binance.precision == null || !Binance.precision.ContainsKey(symbol))
@@ -117,8 +126,12 @@ namespace BasketTrader
                 double quantity = TotalValue / symbols.Count / prices[symbol];
                 string id = await Binance.SendOrderMKTFutures(symbol, side, quantity);
                 if (id == "")
+                {
                     Savelog("Order " + side + " " + symbol + " failed: " + Binance.ErrorString + "\r\n", Color.Red);
+                    placed = false;
+                }
             }
+            return placed;
         }
 
         /// <summary>

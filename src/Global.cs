@@ -41,7 +41,7 @@ namespace BasketTrader
         {
             string response = await GetURLBasketSetUp(Binance.BaseUrl + "/api/v3/ticker/bookTicker?symbol=" + symbol);
             Binance.Quotes quote = JsonConvert.DeserializeObject<Binance.Quotes>(response);
-            return ((side == "BUY" ? quote.AskPrice : quote.BidPrice) ?? 0).ToString(CultureInfo.InvariantCulture);
+            return ((side == "BUY" ? quote?.AskPrice : quote?.BidPrice) ?? 0).ToString(CultureInfo.InvariantCulture);
         }
 
         public static async Task<string> GetURLBasketSetUp(string url)

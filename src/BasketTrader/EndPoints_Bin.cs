@@ -24,10 +24,10 @@ namespace BasketTrader
             //getserver time binance
             await GetAsyncGETServerTime();
             //generoi signature
-            var signature = GenerateSignature(Secret, QWS + $"&timestamp={TimeStamp - 2000}&signature=");
+            var signature = GenerateSignature(Secret, QWS + $"&timestamp={TimeStamp - 2000}");
 
             //HTTPRequest query string
-            string QueryString = serverTimeText + $"/api/v3/order/test?" + QWS + $"&timestamp={TimeStamp - 2000}&signature=" + signature;
+            string QueryString = serverTimeText + (method == TestOrder ? "/api/v3/order/test?" : "/api/v3/order?") + QWS + $"&timestamp={TimeStamp - 2000}&signature=" + signature;
 
 
 
@@ -68,7 +68,7 @@ namespace BasketTrader
             string JsonString = await cssResponse.Content.ReadAsStringAsync();
 
 
-            if (JsonString.Length < 120) return JsonString; //ei taida olla JSON-muoto
+            if (JsonString.Length < 120 || !JsonString.StartsWith("[")) return JsonString; //ei taida olla JSON-muoto
             //fetch information from user account
             var ger = JsonConvert.DeserializeObject<List<OpenOrders>>(JsonString);
             if (ger.Count == 0)
@@ -103,7 +103,7 @@ namespace BasketTrader
 
             if (Answer == "") return null;
             if (Answer.Length < 5) return null;
-            if (Answer.Substring(0, 5) == "{\"cod\"" || Answer.Contains("\"msg\""))
+            if (Answer.Substring(0, 5) == "{\"cod" || Answer.Contains("\"msg\""))
             {
                 return null;
             }
@@ -163,7 +163,7 @@ namespace BasketTrader
                 //vastauksesta eteenpäin
                 var obj = JsonConvert.DeserializeObject<Loan>(Answer);
 
-                ErrorString = @"borrow OK tranId: " + obj.TranId.ToString();
+                ErrorString = obj.TranId != 0 ? @"borrow OK tranId: " + obj.TranId.ToString() : "borrow failed";
                 return obj.TranId;
             }
             catch

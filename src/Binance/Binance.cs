@@ -29,7 +29,7 @@ namespace BasketTrader
                 return null;
             }
             bool error = false;
-            if (result.Contains("code") || result.Substring(0,5)=="<HTML>")
+            if (result.Contains("code") || result.Substring(0,5)=="<HTML")
             {
                 error = true;
             }
@@ -72,7 +72,7 @@ namespace BasketTrader
                 ErrorString = url + "-" + resp;
                 return resultNull;
             }
-            if (resp.Substring(0, 5) == "<HTML>")
+            if (resp.Substring(0, 5) == "<HTML")
             {
                 ErrorString = url + "-" + resp;
                 return resultNull;

@@ -78,9 +78,14 @@ namespace BasketTrader
             try
             {
                 string response = string.Empty;
+                if (!price_precision.ContainsKey(symbol))
+                {
+                    ErrorString = "Can't get pricing exponent for smb= " + symbol;
+                    return "";
+                }
                 double priceAmount = price_precision[symbol] * Math.Round(price / price_precision[symbol]);
 
-                string priceP = priceAmount.ToString("#." + new string('#', 339));
+                string priceP = priceAmount.ToString("#." + new string('#', 339), System.Globalization.CultureInfo.InvariantCulture);
 
                 var timestamp = await GenerateTimeStamp();
 
@@ -88,7 +93,7 @@ namespace BasketTrader
                 string queryString = "symbol=" + symbol +
                     "&side=" + side +
                     "&type=" + type +
-                    "&quantity=" + quantity +
+                    "&quantity=" + NtoStr(quantity) +
                     "&price=" + priceP + 
                     (type == "STOP" ? "&stopPrice=" + priceP: "")+
                     (type == "STOP_MARKET" ? "&stopPrice=" + priceP : "") +
@@ -111,7 +116,7 @@ namespace BasketTrader
 
                 response = t.Result;
 
-                if (response.Substring(0, 5) != "Error")
+                if (response.Length >= 5 && response.Substring(0, 5) != "Error" && !response.Contains("\"code\""))
                 {
                     TradeResultFutures TR = new TradeResultFutures();
 
@@ -132,12 +137,14 @@ namespace BasketTrader
                 }
                 else
                 {
+                    ErrorString = url + "\n" + response;
                     return "";
                 }
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                ErrorString = ex.Message;
                 return "";
             }
         }

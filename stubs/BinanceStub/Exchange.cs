@@ -147,6 +147,9 @@ namespace BinanceStub
             int at = query.LastIndexOf("&signature=", StringComparison.Ordinal);
             if (at < 0 || Sign(query.Substring(0, at)) != query.Substring(at + "&signature=".Length))
                 throw new ApiError(-1022, "Signature for this request is not valid.");
+            long stamp = long.Parse(Required(parameters, "timestamp"));
+            if (stamp > Market.Now + 1000 || Market.Now - stamp > long.Parse(parameters["recvWindow"] ?? "5000"))
+                throw new ApiError(-1021, "Timestamp for this request is outside of the recvWindow.");
             return signed(parameters);
         }
 
@@ -161,7 +164,7 @@ namespace BinanceStub
         private static string Required(NameValueCollection q, string name) =>
             string.IsNullOrEmpty(q[name]) ? throw new ApiError(-1102, "Mandatory parameter '" + name + "' was not sent, was empty/null, or malformed.") : q[name];
 
-        private static double Number(NameValueCollection q, string name) => double.Parse(Required(q, name), Inv);
+        private static double Number(NameValueCollection q, string name) => double.Parse(Required(q, name), NumberStyles.Float, Inv);
 
         private static bool InRange(long time, NameValueCollection q) =>
             (q["startTime"] == null || time >= long.Parse(q["startTime"])) && (q["endTime"] == null || time <= long.Parse(q["endTime"]));
@@ -260,6 +263,8 @@ namespace BinanceStub
             string type = Required(q, "type");
             if (type == "LIMIT" && q["timeInForce"] == null)
                 throw new ApiError(-1102, "Mandatory parameter 'timeInForce' was not sent, was empty/null, or malformed.");
+            if (type == "MARKET" && q["price"] != null)
+                throw new ApiError(-1106, "Parameter 'price' sent when not required.");
             double price = type == "MARKET" || type == "STOP_MARKET" ? 0 : Number(q, "price");
             double stop = type.StartsWith("STOP") || type == "TAKE_PROFIT" ? Number(q, "stopPrice") : 0;
             return Market.Place(book, Required(q, "symbol"), Required(q, "side"), type, Number(q, "quantity"), price, stop, q["newClientOrderId"]);

@@ -68,7 +68,7 @@ namespace BinanceStub
         public readonly List<Order> Orders = new List<Order>();
         public readonly List<Trade> Trades = new List<Trade>();
         public readonly HashSet<string> ListenKeys = new HashSet<string>();
-        private long nextId = 1000;
+        private long nextId = 8000000000;
 
         public static long Now => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 

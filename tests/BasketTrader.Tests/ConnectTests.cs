@@ -64,8 +64,8 @@ namespace BasketTrader.Tests
             Assert.NotNull(TestExchange.Instance);
             string ini = Application.StartupPath + "\\url.ini";
             File.Delete(ini);
-            Win32.WritePrivateProfileString("Trade", "Symbols", "SOLUSDT#NOPEUSDT#", ini);
-            Win32.WritePrivateProfileString("Trade", "Symbols2", "ETHUSDT#", ini);
+            Win32.WritePrivateProfileString("Trade", "Symbols", "SOLUSDT##NOPEUSDT#", ini);
+            Win32.WritePrivateProfileString("Trade", "Symbols2", "#ETHUSDT#", ini);
             Win32.WritePrivateProfileString("Trade", "Short", "true", ini);
             Win32.WritePrivateProfileString("Trade", "Amount", "q1", ini);
             using (var ui = new FormRunner())

@@ -1,7 +1,9 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Xunit;
 
@@ -129,6 +131,21 @@ namespace BasketTrader.Tests
             var exchange = new BinanceStub.Exchange(18190, Key, Secret);
             exchange.Start();
             return exchange;
+        }
+
+        /// <summary>Makes a call as on a machine whose culture writes a decimal comma.</summary>
+        public static async Task<T> InCommaCulture<T>(Func<Task<T>> call)
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                return await call();
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }

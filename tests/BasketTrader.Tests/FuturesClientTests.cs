@@ -91,7 +91,9 @@ namespace BasketTrader.Tests
             Assert.NotEqual("", await Binance.TradeMarket("ETHUSDT", "SELL", 0.03));
 
             string limit = await Binance.SendOrderLIMITFutures("ETHUSDT", "BUY", "LIMIT", 0.01, 2000.123);
-            string other = await Binance.TradeLimit("BTCUSDT", "BUY", "LIMIT", 0.001, 40000.37);
+            string other = await TestExchange.InCommaCulture(() => Binance.TradeLimit("BTCUSDT", "BUY", "LIMIT", 0.001, 40000.37));
+            Assert.Equal("", await Binance.TradeLimit("BTCUSDT", "BUY", "LIMIT", 0.0001, 40000));
+            Assert.Contains("-1013", Binance.ErrorString);
             string stop = await Binance.SendOrderSTOPFutures("ETHUSDT", "SELL", 0.01, 2500.001);
             var open = await Binance.OpenOrdersAsync();
             Assert.Equal(new[] { limit, other, stop }, open.Select(o => o.ID.ToString()));
@@ -99,6 +101,7 @@ namespace BasketTrader.Tests
             Assert.Equal("STOP", open[2].Type);
             Assert.Equal("Open", await Binance.GetOrderByOrderId("ETHUSDT", long.Parse(limit)));
             Assert.Equal("", await Binance.CancelOrderFutures("ETHUSDT", long.Parse(limit)));
+            Assert.Equal("Closed", await Binance.GetOrderByOrderId("ETHUSDT", long.Parse(limit)));
             Assert.Equal("", await Binance.CancelOpenOrder("BTCUSDT", long.Parse(other)));
             Assert.Equal("", await Binance.CancelOpenOrder("ETHUSDT", long.Parse(stop)));
             Assert.Null(await Binance.GetOpenOrdersFut());
@@ -116,7 +119,13 @@ namespace BasketTrader.Tests
             Assert.True(await Binance.GetBalancesAllFutures());
             Assert.True(Binance.FullBalance > 0 && Binance.FreeBalance > 0);
             Assert.Contains(Binance.FuturesDepo, line => line.EndsWith("  USDT"));
+            double margin = Binance.accountInfoFut.TotalMarginBalance;
+            lock (TestExchange.Instance.Market)
+                TestExchange.Instance.Market.FuturesWallet += 1000;
             Assert.True(await Binance.GetFutAccountInfoAsyn());
+            lock (TestExchange.Instance.Market)
+                TestExchange.Instance.Market.FuturesWallet -= 1000;
+            Assert.InRange(Binance.accountInfoFut.TotalMarginBalance - margin, 990, 1010);
             Assert.Equal(Binance.accountInfoFut.AvailableBalance, Binance.accountInfoFut.Balance.Single(b => b.Symbol == "USDT").Free);
             Assert.Equal(0.5, (await Binance.AccountInformation())["BTC"]);
         }

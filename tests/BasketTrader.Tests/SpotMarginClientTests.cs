@@ -33,12 +33,13 @@ namespace BasketTrader.Tests
             Assert.Null(await Binance.GetOpenOrders());
             Assert.Equal(0, Binance.buyCount);
 
-            string market = await Binance.StartTrade("ETHUSDT", "BUY", "MARKET", 0.01, 0);
+            string market = await Binance.StartTrade("ETHUSDT", "BUY", "MARKET", 0.043, 0);
             Assert.Contains("\"status\":\"FILLED\"", await Binance.SendOrder("ETHUSDT", "BUY", "MARKET", 0.02, 0));
             Assert.True(await Binance.GetAccount());
-            Assert.Equal(eth + 0.03, Binance.balFree["ETH"], 6);
-            Assert.Equal(new[] { 0.01, 0.02 }, (await Binance.GetHistoricalOrders("ETHUSDT")).Select(t => t.Quantity));
+            Assert.Equal(eth + 0.063, Binance.balFree["ETH"], 6);
+            Assert.Equal(new[] { 0.043, 0.02 }, (await Binance.GetHistoricalOrders("ETHUSDT")).Select(t => t.Quantity));
             Assert.Equal(market, (await Binance.GetHistory("ETHUSDT"))[0].ID);
+            Assert.Contains("\"status\":\"FILLED\"", await Binance.SendOrderMKT("BNBUSDT", "SELL", 0.1));
 
             string config = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "config.json");
             File.WriteAllText(config, "{\"Exchange\":{\"Api\":{\"Key\":\"" + TestExchange.Key + "\",\"Secret\":\"" + TestExchange.Secret + "\",\"Url\":\"http://127.0.0.1:18190\"}}}");
@@ -56,6 +57,8 @@ namespace BasketTrader.Tests
             Assert.True(await Binance.GetMarginLoan("USDT", 10) > 0);
             Assert.True(await Binance.GetAsyncBorrow("USDT", 10) > 0);
             Assert.True(await Binance.RepayLoan("USDT", 5) > 0);
+            Assert.True(await TestExchange.InCommaCulture(() => Binance.GetMarginLoan("USDT", 0.5)) > 0);
+            Assert.True(await TestExchange.InCommaCulture(() => Binance.RepayLoan("USDT", 0.5)) > 0);
             Assert.Equal(borrowed + 35.5, (await Binance.GetAccountDetailsMargin()).Assets.Single(a => a.Asset == "USDT").Borrowed, 6);
             Assert.NotNull(await Binance.GetAsyncGETAccountDetailsAndBalances());
             Assert.Equal(borrowed + 35.5, Binance.balBorrowedMargin["USDT"], 6);

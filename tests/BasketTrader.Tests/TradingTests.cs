@@ -108,15 +108,52 @@ namespace BasketTrader.Tests
 
                 ui.On(() => ui.Get<Timer>("RefreshTimer").Stop());
                 ui.WaitFor(() => !ui.Get<bool>("IsRunning"));
-                ui.Set("TargetPrice", ui.Get<double>("Balance") * 2);
-                var pass = ui.On(() => (Task)ui.Call("Thrad"));
-                for (int i = 0; i < 300 && !pass.IsCompleted; i++)
-                    System.Threading.Thread.Sleep(100);
+                StopPass(ui);
 
                 Assert.Contains("Baskets closed", ui.Log);
                 Assert.Equal(0, Amount("BNBUSDT"));
                 Assert.Equal(0, Amount("SOLUSDT"));
                 Assert.Equal(0d, ui.Get<double>("TargetPrice"));
+
+                lock (Market)
+                    Market.PositionOf("BNBUSDT").Amount = 0.004;
+                StopPass(ui);
+                lock (Market)
+                    Market.PositionOf("BNBUSDT").Amount = 0;
+                Assert.Contains("Could not close BNBUSDT", ui.Log);
+                Assert.NotEqual(0d, ui.Get<double>("TargetPrice"));
+            }
+        }
+
+        /// <summary>Runs one pass with the spread at half the entry, below the stop.</summary>
+        static void StopPass(FormRunner ui)
+        {
+            ui.Set("TargetPrice", ui.Get<double>("Balance") * 2);
+            var pass = ui.On(() => (Task)ui.Call("Thrad"));
+            for (int i = 0; i < 300 && !pass.IsCompleted; i++)
+                System.Threading.Thread.Sleep(100);
+        }
+
+        [Fact]
+        public void APassWhoseOrdersAreRejectedRecordsNoEntry()
+        {
+            double drained;
+            lock (Market)
+                Market.FuturesWallet -= drained = Market.AvailableBalance() + 1;
+            try
+            {
+                using (var ui = FormRunner.BehindLicence("BTCUSDT#", "SOLUSDT#", shortChecked: true))
+                {
+                    ui.Click("StartButton");
+                    ui.WaitFor(() => ui.Log.Contains("Order BUY BTCUSDT failed") && !ui.Get<bool>("IsRunning"));
+                    Assert.DoesNotContain("Baskets opened", ui.Log);
+                    Assert.Equal(0d, ui.Get<double>("TargetPrice"));
+                }
+            }
+            finally
+            {
+                lock (Market)
+                    Market.FuturesWallet += drained;
             }
         }
 

@@ -81,6 +81,7 @@ namespace BasketTrader {
                 return temp;
             }
             catch {
+                Binance.ErrorString = url + @". Trades response\: " + accountInfo;
                 return null;
             }
         }

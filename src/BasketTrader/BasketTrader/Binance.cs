@@ -18,7 +18,7 @@ namespace BasketTrader
                 ErrorString = "Unknown symbol";
                 return "";
             }
-            double qty = precision[symbol] * Math.Floor(quantity / precision[symbol]);
+            double qty = precision[symbol] * Math.Floor(quantity / precision[symbol] + 1e-9);
             if (qty < min[symbol])
                 qty = min[symbol];
             var qty_str = qty.ToString("0." + new string('#', 339)).Replace("E-", "");
@@ -30,7 +30,7 @@ namespace BasketTrader
             string timeStamp = await GenerateTimeStamp();
             double prc = price_precision[symbol] * Math.Round(price / price_precision[symbol]);
             var price_str = prc.ToString("0." + new string('#', 339)).Replace("E-", "");
-            string url = "symbol=" + symbol + "&side=" + side + "&type=" + type + "&quantity=" + qty_str + "&price=" + price_str + "&timestamp=" + timeStamp;
+            string url = "symbol=" + symbol + "&side=" + side + "&type=" + type + "&quantity=" + qty_str + (type == "MARKET" ? "" : "&price=" + price_str) + "&timestamp=" + timeStamp;
             url += "&signature=" + GenerateSignature(Secret, url);
             string requestUrl = serverTimeText + "/api/v3/order?" + url;
             if (qty < precision[symbol])

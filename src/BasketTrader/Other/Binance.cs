@@ -31,7 +31,7 @@ namespace BasketTrader
                 return null;
             }
 
-            if (json.Substring(0, 5) == "<html>" || json.Contains("Error"))
+            if (json.Substring(0, 5) == "<html" || json.Contains("Error"))
             {
                 return null;
             }
@@ -70,7 +70,7 @@ namespace BasketTrader
                 return "";
             }
 
-            if (result.Substring(0, 5) == "<html>" || result.Contains("Error"))
+            if (result.Substring(0, 5) == "<html" || result.Contains("Error"))
             {
                 return apiCall + System.Environment.NewLine + result;
             }

@@ -30,11 +30,12 @@ namespace BasketTrader
                 ErrorString = "Invalid symbol!";
                 return "Closed";
             }
-            if (test.Substring(0, 5) == "{\"cod" || test.Contains("\"code\""))
+            if (test.Substring(0, 5) == "{\"cod" || test.Contains("\"code\"") || !test.StartsWith("{"))
             {
                 return URLName + " : " + test;
             }
-            return "Open";
+            string status = JsonConvert.DeserializeObject<HistOrdersFutures>(test).status;
+            return status == "NEW" || status == "PARTIALLY_FILLED" ? "Open" : "Closed";
         }
         public partial class QuoteFutures
         {
@@ -145,8 +146,15 @@ namespace BasketTrader
                 return null;
             }
 
-            List<HistOrdersFutures> result = JsonConvert.DeserializeObject<List<HistOrdersFutures>>(test);
-            return result;
+            try
+            {
+                List<HistOrdersFutures> result = JsonConvert.DeserializeObject<List<HistOrdersFutures>>(test);
+                return result;
+            }
+            catch
+            {
+                return null;
+            }
         }
     }
 }

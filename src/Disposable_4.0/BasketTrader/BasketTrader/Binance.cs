@@ -254,8 +254,8 @@ namespace BasketTrader
                         Convert.ToString(symbol.quoteAsset) == "XRP" || Convert.ToString(symbol.quoteAsset) == "TUSD" || Convert.ToString(symbol.quoteAsset) == "USD" ||
                         Convert.ToString(symbol.quoteAsset) == "USDT" || Convert.ToString(symbol.quoteAsset) == "USDC" ||
                         Convert.ToString(symbol.baseAsset) == "BTC" || Convert.ToString(symbol.baseAsset) == "BNB" || 
-                        Convert.ToString(symbol.baseAsset) == "ETH" || Convert.ToString(symbol.baseAsset) == "XRP" || Convert.ToString(symbol.quoteAsset) == "TUSD" ||
-                        Convert.ToString(symbol.quoteAsset) == "USD" || Convert.ToString(symbol.baseAsset) == "USDT" || Convert.ToString(symbol.quoteAsset) == "USDC")
+                        Convert.ToString(symbol.baseAsset) == "ETH" || Convert.ToString(symbol.baseAsset) == "XRP" || Convert.ToString(symbol.baseAsset) == "TUSD" ||
+                        Convert.ToString(symbol.baseAsset) == "USD" || Convert.ToString(symbol.baseAsset) == "USDT" || Convert.ToString(symbol.baseAsset) == "USDC")
                     {
                         double filters_LOT_SIZE_stepSize = 0, filters_PRICE_FILTER_tickSize = 0, filters_MIN_NOTIONAL_minNotional = 0;
                         foreach (var f in symbol.filters)
@@ -446,7 +446,7 @@ namespace BasketTrader
 
                 var responseString = "";
                 var json = "";
-                long epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
+                long epoch = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
                 if (type == "LIMIT")
                 {
                     json = "{" + "symbol=" + symbol + "&side=" + side + "&type=" + type + "&timeInForce=" + "GTC" + "&quantity=" + quant2 + "" + "&price=" + price1 + "&newOrderRespType=RESULT" + "" + "&newClientOrderId=" + client_order_id + "&timestamp=" + epoch + "" + "}";
@@ -488,8 +488,9 @@ namespace BasketTrader
 
 
 
-                var json = "{\"symbol\":" + "\"" + symbol + "\"" + ",\"side\":" + "\"" + side + "\"" + ",\"type\":\"MARKET\",\"quantity\":" + "\"" + quant2 + "\"" + ",\"newOrderRespType\":\"RESULT\"" + ",\"newClientOrderId\":" + "\"" + client_order_id + "\"" + ",\"recvWindow\":5000" + ",\"timestamp\":" + "\"" + await GenerateTimeStamp() + "\"" + "}";
-                var responseString = await ExecuteRequest(json, requestUri + "?" + json);
+                var json = "symbol=" + symbol + "&side=" + side + "&type=MARKET&quantity=" + quant2 + "&newOrderRespType=RESULT&newClientOrderId=" + client_order_id + "&recvWindow=5000&timestamp=" + await GenerateTimeStamp();
+                json = json + "&signature=" + GenerateSignature(Secret, json);
+                var responseString = await ExecuteMethodRequest(json, requestUri + "?" + json, "POST");
 
                 return responseString + json;
         }
@@ -559,7 +560,7 @@ namespace BasketTrader
 
             List<OpenOrders> ass = new List<OpenOrders>();
 
-            Int64 epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
+            Int64 epoch = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
             string post_data = "timestamp=" + epoch;
                 string signature = GenerateSignature(Secret, post_data);
                 post_data = post_data + "&signature=" + signature;
@@ -601,7 +602,7 @@ namespace BasketTrader
 
                 var json = "";
 
-                long epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
+                long epoch = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 
 
                     json = "{" + "symbol=" + symbol + "&orderId=" + ordID + "&timestamp=" + epoch + "" + "}";
@@ -630,14 +631,16 @@ namespace BasketTrader
 
                 long epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
 
-                HttpClient httpClient = new HttpClient();
-                httpClient.DefaultRequestHeaders.Add("X-MBX-APIKEY", ApiKey);
+                using (HttpClient httpClient = new HttpClient())
+                {
+                    httpClient.DefaultRequestHeaders.Add("X-MBX-APIKEY", ApiKey);
 
-                var content = await httpClient.PostAsync(requestUri, new StringContent(""));
+                    var content = await httpClient.PostAsync(requestUri, new StringContent(""));
 
-                string response = await content.Content.ReadAsStringAsync();
+                    string response = await content.Content.ReadAsStringAsync();
 
-                return response;
+                    return response;
+                }
 
         }
 
@@ -743,7 +746,7 @@ namespace BasketTrader
 
             List<HistOrders> ass = new List<HistOrders>();
 
-                long epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
+                long epoch = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 
                 string post_data = "symbol=" + symbol + "&timestamp=" + epoch;
 
@@ -775,7 +778,7 @@ namespace BasketTrader
             {
 
                 List<string> response1;
-                long epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
+                long epoch = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
                 var requestUri1 = serverTimeText + "/sapi/v1/margin/maxBorrowable";
                 string post_data = "asset=" + currency + "&timestamp=" + epoch;
                 string signature = GenerateSignature(Secret, post_data);
@@ -797,7 +800,7 @@ namespace BasketTrader
             var requestUri = serverTimeText + "/sapi/v1/margin/openOrders";
 
             List<OpenOrders> ass = new List<OpenOrders>();
-                long epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
+                long epoch = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
                 string post_data = "timestamp=" + epoch;
                 string signature = GenerateSignature(Secret, post_data);
                 post_data = post_data + "&signature=" + signature;
@@ -850,7 +853,7 @@ namespace BasketTrader
         {
             var requestUri = serverTimeText + "/sapi/v1/margin/account";
 
-                long epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
+                long epoch = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
                 string post_data = "timestamp=" + epoch;
                 string signature = GenerateSignature(Secret, post_data);
                 post_data = post_data + "&signature=" + signature;
@@ -869,14 +872,14 @@ namespace BasketTrader
 
         public static async Task<long> RepayLoan(string currency, double summa)
         {
-            Int64 epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
+            Int64 epoch = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
                 var requestUri = serverTimeText + "/sapi/v1/margin/repay";
 
                 var json = "";
 
                     json = "{" + "asset=" + currency + "&amount=" + summa + "&type=EXACT" + "&timestamp=" + epoch + "" + "}";
 
-                    string post_data = "asset=" + currency + "&amount=" + summa + "&type=EXACT" + "&timestamp=" + epoch + "";
+                    string post_data = "asset=" + currency + "&amount=" + NtoStr(summa) + "&type=EXACT" + "&timestamp=" + epoch + "";
                     string signature = GenerateSignature(Secret, post_data);
                     json =  "" + post_data + "&signature=" + signature + "";
 
@@ -899,14 +902,14 @@ namespace BasketTrader
 
             public static async Task<long> GetMarginLoan(string currency, double summa)
             {
-                Int64 epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
+                Int64 epoch = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
                 var requestUri = serverTimeText + "/sapi/v1/margin/loan";
 
                 var json = "";
 
                     json = "{" + "asset=" + currency + "&amount=" + summa + "&timestamp=" + epoch + "" + "}";
 
-                    string post_data = "asset=" + currency + "&amount=" + summa + "&timestamp=" + epoch + "";
+                    string post_data = "asset=" + currency + "&amount=" + NtoStr(summa) + "&timestamp=" + epoch + "";
                     string signature = GenerateSignature(Secret, post_data);
                     json =  "" + post_data + "&signature=" + signature + "";
 
@@ -944,7 +947,7 @@ namespace BasketTrader
 
                 if (type == "LIMIT")
                 {
-                    Int64 epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
+                    Int64 epoch = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
                     json = "{" + "symbol=" + symbol + "&side=" + side + "&type=" + type + "&quantity=" + quant2 + "" + "&price=" + price1 + "&newClientOrderId=" + client_order_id + "&timestamp=" + epoch + "&sideEffectType=AUTO_REPAY" + "" + "}";
                     string post_data = "symbol=" + symbol + "&side=" + side + "&type=" + type + "&quantity=" + quant2 + "" + "&price=" + price1 + "&newClientOrderId=" + client_order_id + "&timestamp=" + epoch + "&sideEffectType=AUTO_REPAY";
                     string signature = GenerateSignature(Secret, post_data);
@@ -952,7 +955,7 @@ namespace BasketTrader
                 }
                 else
                 {
-                    Int64 epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
+                    Int64 epoch = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
                     json = "{" + "symbol=" + symbol + "&side=" + side + "&type=" + type + "&quantity=" + quant2 + "&newClientOrderId=" + Global.GenerateBarcode(20) + "&timestamp=" + epoch + "&sideEffectType=AUTO_REPAY" + "" + "}";
 
                     string post_data = "symbol=" + symbol + "&side=" + side + "&type=" + type + "&quantity=" + quant2 + "&newClientOrderId=" + Global.GenerateBarcode(20) + "&timestamp=" + epoch + "&sideEffectType=AUTO_REPAY";
@@ -987,7 +990,7 @@ namespace BasketTrader
 
                 var json = "";
 
-                long epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
+                long epoch = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 
                     json = "{" + "symbol=" + symbol + "&orderId=" + ordID + "&recvWindow=" + 5000 + "&timestamp=" + epoch + "" + "}";
 
@@ -1009,7 +1012,7 @@ namespace BasketTrader
                 List<HistOrders> ass = new List<HistOrders>();
 
 
-            Int64 epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
+            Int64 epoch = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 
             string post_data = "symbol=" + symbol + "&timestamp=" + epoch;
                 string signature = GenerateSignature(Secret, post_data);
@@ -1092,7 +1095,7 @@ namespace BasketTrader
 
             List<OpenOrders> ass = new List<OpenOrders>();
 
-                long epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
+                long epoch = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
                 string post_data = "timestamp=" + epoch;
                 string signature = GenerateSignature(Secret, post_data);
                 post_data = post_data + "&signature=" + signature;
