@@ -139,7 +139,7 @@ namespace BasketTrader.Tests
         {
             double drained;
             lock (Market)
-                Market.FuturesWallet -= drained = Market.AvailableBalance() + 1;
+                Market.FuturesWallet -= drained = Market.AvailableBalance() + 100;
             try
             {
                 using (var ui = FormRunner.BehindLicence("BTCUSDT#", "SOLUSDT#", shortChecked: true))
