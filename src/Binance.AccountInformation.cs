@@ -19,17 +19,17 @@ namespace BasketTrader
 
             string website = String.Concat(Binance.BaseUrl, "/api/v3/account?", query);
 
-            string url = await SendRequest("", website, StringResources.StringTable.k2FQuGkqhm(4752));
+            string url = await SendRequest("", website, StringTable.StringResolver.Get(4752));
 
             if (url.Length < 5)
             {
-                ErrorString = url + StringResources.StringTable.k2FQuGkqhm(5552);
+                ErrorString = url + StringTable.StringResolver.Get(5552);
                 return null;
             }
 
-            if (url.Substring(0, 5) == "Error" || url.Contains(StringResources.StringTable.k2FQuGkqhm(5578)))
+            if (url.Substring(0, 5) == "Error" || url.Contains(StringTable.StringResolver.Get(5578)))
             {
-                ErrorString = website + StringResources.StringTable.k2FQuGkqhm(1238) + url;
+                ErrorString = website + StringTable.StringResolver.Get(1238) + url;
                 return null;
             }
 
@@ -50,12 +50,12 @@ namespace BasketTrader
                 }
                 else
                 {
-                    ErrorString = website + StringResources.StringTable.k2FQuGkqhm(1238) + url;
+                    ErrorString = website + StringTable.StringResolver.Get(1238) + url;
                 }
             }
             catch
             {
-                ErrorString = website + StringResources.StringTable.k2FQuGkqhm(1238) + url;
+                ErrorString = website + StringTable.StringResolver.Get(1238) + url;
             }
             return null;
         }

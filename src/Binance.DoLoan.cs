@@ -15,16 +15,16 @@ namespace BasketTrader
             string result = "";
             long tranId = -1;
             currentCount = await GenerateTimeStamp();
-            content = StringTable.StringResolver.k2FQuGkqhm(6822) + currency + "&amount=" + summa.ToString("0.########").Replace(",", ".") + "&timestamp=" + currentCount;
+            content = StringTable.StringResolver.Get(6822) + currency + "&amount=" + summa.ToString("0.########").Replace(",", ".") + "&timestamp=" + currentCount;
             content = content + "&signature=" + GenerateSignature(Secret, content);
             string url = serverTimeText + "/sapi/v1/margin/loan?" + content;
-            result = await ExecuteMethodRequest("", url, StringTable.StringResolver.k2FQuGkqhm(4482));
+            result = await ExecuteMethodRequest("", url, StringTable.StringResolver.Get(4482));
             if (result.Length < 5)
             {
-                ErrorString = result + StringTable.StringResolver.k2FQuGkqhm(5552);
+                ErrorString = result + StringTable.StringResolver.Get(5552);
                 return tranId;
             }
-            if (result.Substring(0, 5) == "ERROR" || result.Contains(StringTable.StringResolver.k2FQuGkqhm(5578)))
+            if (result.Substring(0, 5) == "ERROR" || result.Contains(StringTable.StringResolver.Get(5578)))
             {
                 ErrorString = url + "\n\n" + result;
                 return tranId;

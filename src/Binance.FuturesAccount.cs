@@ -17,12 +17,12 @@ namespace BasketTrader
 		{
 			buyCount = -1;
 			string timeStamp = await GenerateTimeStamp();
-			string parms = StringTable.StringResolver.GetString(5432) + timeStamp;
-			parms = parms + StringTable.StringResolver.GetString(5490) + GenerateSignature(Secret, parms);
-			string url = FuturesEndpoint + StringTable.StringResolver.GetString(7418) + parms;
-			string req = await SendRequest("", url, StringTable.StringResolver.GetString(4752));
-			ErrorString = url + StringTable.StringResolver.GetString(1238) + req;
-			if (req == StringTable.StringResolver.GetString(6294))
+			string parms = StringTable.StringResolver.Get(5432) + timeStamp;
+			parms = parms + StringTable.StringResolver.Get(5490) + GenerateSignature(Secret, parms);
+			string url = FuturesEndpoint + StringTable.StringResolver.Get(7418) + parms;
+			string req = await SendRequest("", url, StringTable.StringResolver.Get(4752));
+			ErrorString = url + StringTable.StringResolver.Get(1238) + req;
+			if (req == StringTable.StringResolver.Get(6294))
 			{
 				buyCount = 0;
 				return null;
@@ -31,14 +31,14 @@ namespace BasketTrader
 			{
 				return null;
 			}
-			if (req.ToLower().Contains(StringTable.StringResolver.GetString(7334))
-				&& req.ToLower().Contains(StringTable.StringResolver.GetString(7348))
-				&& req.ToLower().Contains(StringTable.StringResolver.GetString(7362)))
+			if (req.ToLower().Contains(StringTable.StringResolver.Get(7334))
+				&& req.ToLower().Contains(StringTable.StringResolver.Get(7348))
+				&& req.ToLower().Contains(StringTable.StringResolver.Get(7362)))
 			{
-				ErrorString = StringTable.StringResolver.GetString(7376);
+				ErrorString = StringTable.StringResolver.Get(7376);
 				return null;
 			}
-			if (req.Substring(0, 5) == StringTable.StringResolver.GetString(5158) || req.Contains(StringTable.StringResolver.GetString(5578)))
+			if (req.Substring(0, 5) == StringTable.StringResolver.Get(5158) || req.Contains(StringTable.StringResolver.Get(5578)))
 			{
 				return null;
 			}

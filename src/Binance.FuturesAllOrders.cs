@@ -20,13 +20,13 @@ namespace BasketTrader
 
             string data = await ExecuteMethodRequest("", serverTimeText + "/fapi/v1/allOrders?" + query, "GET");
 
-            if (data == StringResources.StringTable.k2FQuGkqhm(6294))
+            if (data == StringTable.StringResolver.Get(6294))
             {
                 histBuyCount = 0;
                 return null;
             }
 
-            if (data.Length < 5 || data.Substring(0, 5) == StringResources.StringTable.k2FQuGkqhm(5158) || data.Contains(StringResources.StringTable.k2FQuGkqhm(5578)))
+            if (data.Length < 5 || data.Substring(0, 5) == StringTable.StringResolver.Get(5158) || data.Contains(StringTable.StringResolver.Get(5578)))
             {
                 histBuyCount = -1;
                 return null;

@@ -17,7 +17,7 @@ namespace BasketTrader
 
             ip = await ExecuteRequest(query, data);
 
-            ErrorString = data + StringTable.StringResolver.k2FQuGkqhm(1238) + ip;
+            ErrorString = data + StringTable.StringResolver.Get(1238) + ip;
 
             if (ip.Length < 5)
             {
@@ -30,15 +30,15 @@ namespace BasketTrader
                 return success = false;
             }
 
-            if (ip.ToLower().Contains(StringTable.StringResolver.k2FQuGkqhm(7334))
-                && ip.ToLower().Contains(StringTable.StringResolver.k2FQuGkqhm(7348))
-                && ip.ToLower().Contains(StringTable.StringResolver.k2FQuGkqhm(7362)))
+            if (ip.ToLower().Contains(StringTable.StringResolver.Get(7334))
+                && ip.ToLower().Contains(StringTable.StringResolver.Get(7348))
+                && ip.ToLower().Contains(StringTable.StringResolver.Get(7362)))
             {
-                ErrorString = StringTable.StringResolver.k2FQuGkqhm(7376);
+                ErrorString = StringTable.StringResolver.Get(7376);
                 return success = false;
             }
 
-            if (ip.Substring(0, 5) == StringTable.StringResolver.k2FQuGkqhm(5158))
+            if (ip.Substring(0, 5) == StringTable.StringResolver.Get(5158))
             {
                 precision = null;
                 details = null;

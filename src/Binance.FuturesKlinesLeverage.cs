@@ -24,14 +24,14 @@ namespace BasketTrader
         Binance.ErrorString = api + "，RESPONSE_:" + response_;
         return null;
       }
-      if (response_.ToLower().Contains(StringTable.StringResolver.k2FQuGkqhm(7334))
-        && response_.ToLower().Contains(StringTable.StringResolver.k2FQuGkqhm(7348))
-        && response_.ToLower().Contains(StringTable.StringResolver.k2FQuGkqhm(7362)))
+      if (response_.ToLower().Contains(StringTable.StringResolver.Get(7334))
+        && response_.ToLower().Contains(StringTable.StringResolver.Get(7348))
+        && response_.ToLower().Contains(StringTable.StringResolver.Get(7362)))
       {
-        Binance.ErrorString = StringTable.StringResolver.k2FQuGkqhm(7376);
+        Binance.ErrorString = StringTable.StringResolver.Get(7376);
         return null;
       }
-      if (response_.Substring(0, 5) == StringTable.StringResolver.k2FQuGkqhm(5158))
+      if (response_.Substring(0, 5) == StringTable.StringResolver.Get(5158))
       {
         Binance.ErrorString = api + "，RESPONSE_:" + response_;
         return null;
@@ -73,18 +73,18 @@ namespace BasketTrader
       string httpResponse = await Binance.ExecuteMethodRequest("", url, "POST");
       if (httpResponse.Length < 5)
       {
-        Binance.ErrorString = httpResponse + StringTable.StringResolver.k2FQuGkqhm(5552);
+        Binance.ErrorString = httpResponse + StringTable.StringResolver.Get(5552);
         return 0;
       }
-      if (httpResponse.ToLower().Contains(StringTable.StringResolver.k2FQuGkqhm(7334))
-        && httpResponse.ToLower().Contains(StringTable.StringResolver.k2FQuGkqhm(7348))
-        && httpResponse.ToLower().Contains(StringTable.StringResolver.k2FQuGkqhm(7362)))
+      if (httpResponse.ToLower().Contains(StringTable.StringResolver.Get(7334))
+        && httpResponse.ToLower().Contains(StringTable.StringResolver.Get(7348))
+        && httpResponse.ToLower().Contains(StringTable.StringResolver.Get(7362)))
       {
-        Binance.ErrorString = StringTable.StringResolver.k2FQuGkqhm(7376);
+        Binance.ErrorString = StringTable.StringResolver.Get(7376);
         return 0;
       }
-      if (httpResponse.Substring(0, 5) == StringTable.StringResolver.k2FQuGkqhm(5158)
-        || httpResponse.Contains(StringTable.StringResolver.k2FQuGkqhm(5578)))
+      if (httpResponse.Substring(0, 5) == StringTable.StringResolver.Get(5158)
+        || httpResponse.Contains(StringTable.StringResolver.Get(5578)))
       {
         Binance.ErrorString = url + "，RESPONSE_:" + httpResponse;
         return 0;

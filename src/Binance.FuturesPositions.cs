@@ -21,24 +21,24 @@ namespace BasketTrader
             posCount = -1;
             var rTime = await GenerateTimeStamp();
             q = "timestamp=" + rTime;
-            q = q + StringTable.StringResolver.GetString(5490) + GenerateSignature(Secret, q);
-            url = FuturesBaseUrl + StringTable.StringResolver.GetString(7718) + q;
-            response = await ExecuteMethodRequest("", url, StringTable.StringResolver.GetString(4752));
+            q = q + StringTable.StringResolver.Get(5490) + GenerateSignature(Secret, q);
+            url = FuturesBaseUrl + StringTable.StringResolver.Get(7718) + q;
+            response = await ExecuteMethodRequest("", url, StringTable.StringResolver.Get(4752));
             ErrorString = url + " - Binance Error: " + response;
-            if (response == StringTable.StringResolver.GetString(6294))
+            if (response == StringTable.StringResolver.Get(6294))
             {
                 posCount = 0;
                 return pos;
             }
             if (response.Length < 5) return pos;
-            if (response.ToLower().Contains(StringTable.StringResolver.GetString(7334))
-                && response.ToLower().Contains(StringTable.StringResolver.GetString(7348))
-                && response.ToLower().Contains(StringTable.StringResolver.GetString(7362)))
+            if (response.ToLower().Contains(StringTable.StringResolver.Get(7334))
+                && response.ToLower().Contains(StringTable.StringResolver.Get(7348))
+                && response.ToLower().Contains(StringTable.StringResolver.Get(7362)))
             {
-                ErrorString = StringTable.StringResolver.GetString(7376);
+                ErrorString = StringTable.StringResolver.Get(7376);
                 return pos;
             }
-            if (response.Substring(0, 5) == "Error" || response.Contains(StringTable.StringResolver.GetString(5578)))
+            if (response.Substring(0, 5) == "Error" || response.Contains(StringTable.StringResolver.Get(5578)))
                 return pos;
             try
             {

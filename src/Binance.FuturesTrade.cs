@@ -12,17 +12,17 @@ namespace BasketTrader
         {
             if (!precision.ContainsKey(symbol))
             {
-                ErrorString = StringTable.StringResolver.k2FQuGkqhm(5670);
+                ErrorString = StringTable.StringResolver.Get(5670);
                 return "";
             }
 
             double quantityP = precision[symbol] * Math.Round(quantity / precision[symbol]);
-            string quantityText = quantityP.ToString(StringTable.StringResolver.k2FQuGkqhm(1166) + new string('#', 339))
-                .Replace(StringTable.StringResolver.k2FQuGkqhm(5716), StringTable.StringResolver.k2FQuGkqhm(328));
+            string quantityText = quantityP.ToString(StringTable.StringResolver.Get(1166) + new string('#', 339))
+                .Replace(StringTable.StringResolver.Get(5716), StringTable.StringResolver.Get(328));
 
             if (!price_precision.ContainsKey(symbol))
             {
-                ErrorString = StringTable.StringResolver.k2FQuGkqhm(5670);
+                ErrorString = StringTable.StringResolver.Get(5670);
                 return "";
             }
 
@@ -42,21 +42,21 @@ namespace BasketTrader
 
             if (response.Length < 5)
             {
-                ErrorString = StringTable.StringResolver.k2FQuGkqhm(7900) + response + StringTable.StringResolver.k2FQuGkqhm(1238) + url;
+                ErrorString = StringTable.StringResolver.Get(7900) + response + StringTable.StringResolver.Get(1238) + url;
                 return "";
             }
 
-            if (response.ToLower().Contains(StringTable.StringResolver.k2FQuGkqhm(7334)) &&
-                response.ToLower().Contains(StringTable.StringResolver.k2FQuGkqhm(7348)) &&
-                response.ToLower().Contains(StringTable.StringResolver.k2FQuGkqhm(7362)))
+            if (response.ToLower().Contains(StringTable.StringResolver.Get(7334)) &&
+                response.ToLower().Contains(StringTable.StringResolver.Get(7348)) &&
+                response.ToLower().Contains(StringTable.StringResolver.Get(7362)))
             {
-                ErrorString = StringTable.StringResolver.k2FQuGkqhm(7376);
+                ErrorString = StringTable.StringResolver.Get(7376);
                 return "";
             }
 
-            if (response.Substring(0, 5) == "Error" || response.Contains(StringTable.StringResolver.k2FQuGkqhm(5578)))
+            if (response.Substring(0, 5) == "Error" || response.Contains(StringTable.StringResolver.Get(5578)))
             {
-                ErrorString = url + StringTable.StringResolver.k2FQuGkqhm(7934) + response;
+                ErrorString = url + StringTable.StringResolver.Get(7934) + response;
                 return "";
             }
 

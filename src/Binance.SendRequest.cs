@@ -11,17 +11,17 @@ namespace BasketTrader
     {
         public static async Task<string> SendRequest(string json, string url, string method)
         {
-            string result = StringTable.StringResolver.k2FQuGkqhm(5172);
+            string result = StringTable.StringResolver.Get(5172);
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
 
-            if (method == StringTable.StringResolver.k2FQuGkqhm(4752))
+            if (method == StringTable.StringResolver.Get(4752))
             {
                 try
                 {
                     using (HttpClient client = new HttpClient())
                     {
-                        client.DefaultRequestHeaders.Add(StringTable.StringResolver.k2FQuGkqhm(5242), lastErrorText);
-                        client.DefaultRequestHeaders.Add(StringTable.StringResolver.k2FQuGkqhm(5266), ApiKey);
+                        client.DefaultRequestHeaders.Add(StringTable.StringResolver.Get(5242), lastErrorText);
+                        client.DefaultRequestHeaders.Add(StringTable.StringResolver.Get(5266), ApiKey);
                         using (HttpResponseMessage response = await client.GetAsync(new Uri(url)))
                         {
                             result = await response.Content.ReadAsStringAsync();
@@ -30,21 +30,21 @@ namespace BasketTrader
                 }
                 catch (Exception)
                 {
-                    result = StringTable.StringResolver.k2FQuGkqhm(5216);
+                    result = StringTable.StringResolver.Get(5216);
                 }
             }
 
-            if (method == StringTable.StringResolver.k2FQuGkqhm(4482))
+            if (method == StringTable.StringResolver.Get(4482))
             {
                 try
                 {
                     byte[] body = Encoding.UTF8.GetBytes(json);
                     ByteArrayContent content = new ByteArrayContent(body);
-                    content.Headers.ContentType = new MediaTypeHeaderValue(StringTable.StringResolver.k2FQuGkqhm(4494));
+                    content.Headers.ContentType = new MediaTypeHeaderValue(StringTable.StringResolver.Get(4494));
                     using (HttpClient client = new HttpClient())
                     {
-                        client.DefaultRequestHeaders.Add(StringTable.StringResolver.k2FQuGkqhm(5242), lastErrorText);
-                        client.DefaultRequestHeaders.Add(StringTable.StringResolver.k2FQuGkqhm(5266), ApiKey);
+                        client.DefaultRequestHeaders.Add(StringTable.StringResolver.Get(5242), lastErrorText);
+                        client.DefaultRequestHeaders.Add(StringTable.StringResolver.Get(5266), ApiKey);
                         using (HttpResponseMessage response = await client.PostAsync(new Uri(url), content))
                         {
                             byte[] reply = await response.Content.ReadAsByteArrayAsync();
@@ -54,21 +54,21 @@ namespace BasketTrader
                 }
                 catch (Exception)
                 {
-                    result = StringTable.StringResolver.k2FQuGkqhm(5216);
+                    result = StringTable.StringResolver.Get(5216);
                 }
             }
 
-            if (method == StringTable.StringResolver.k2FQuGkqhm(5294))
+            if (method == StringTable.StringResolver.Get(5294))
             {
                 try
                 {
                     byte[] body = Encoding.UTF8.GetBytes(json);
                     ByteArrayContent content = new ByteArrayContent(body);
-                    content.Headers.ContentType = new MediaTypeHeaderValue(StringTable.StringResolver.k2FQuGkqhm(4494));
+                    content.Headers.ContentType = new MediaTypeHeaderValue(StringTable.StringResolver.Get(4494));
                     using (HttpClient client = new HttpClient())
                     {
-                        client.DefaultRequestHeaders.Add(StringTable.StringResolver.k2FQuGkqhm(5242), lastErrorText);
-                        client.DefaultRequestHeaders.Add(StringTable.StringResolver.k2FQuGkqhm(5266), ApiKey);
+                        client.DefaultRequestHeaders.Add(StringTable.StringResolver.Get(5242), lastErrorText);
+                        client.DefaultRequestHeaders.Add(StringTable.StringResolver.Get(5266), ApiKey);
                         using (HttpResponseMessage response = await client.PutAsync(new Uri(url), content))
                         {
                             byte[] reply = await response.Content.ReadAsByteArrayAsync();
@@ -78,18 +78,18 @@ namespace BasketTrader
                 }
                 catch (Exception)
                 {
-                    result = StringTable.StringResolver.k2FQuGkqhm(5216);
+                    result = StringTable.StringResolver.Get(5216);
                 }
             }
 
-            if (method == StringTable.StringResolver.k2FQuGkqhm(5304))
+            if (method == StringTable.StringResolver.Get(5304))
             {
                 try
                 {
                     using (HttpClient client = new HttpClient())
                     {
-                        client.DefaultRequestHeaders.Add(StringTable.StringResolver.k2FQuGkqhm(5242), lastErrorText);
-                        client.DefaultRequestHeaders.Add(StringTable.StringResolver.k2FQuGkqhm(5266), ApiKey);
+                        client.DefaultRequestHeaders.Add(StringTable.StringResolver.Get(5242), lastErrorText);
+                        client.DefaultRequestHeaders.Add(StringTable.StringResolver.Get(5266), ApiKey);
                         using (HttpResponseMessage response = await client.DeleteAsync(new Uri(url)))
                         {
                             result = await response.Content.ReadAsStringAsync();
@@ -98,7 +98,7 @@ namespace BasketTrader
                 }
                 catch (Exception)
                 {
-                    result = StringTable.StringResolver.k2FQuGkqhm(5216);
+                    result = StringTable.StringResolver.Get(5216);
                 }
             }
 

@@ -15,7 +15,7 @@ namespace BasketTrader
         public static async Task<bool> FetchSymbolsInfo_()
         {
             string parameters = "";
-            string requestUri = serverTimeText + StringTable.StringResolver.GetString(5388);
+            string requestUri = serverTimeText + StringTable.StringResolver.Get(5388);
             string readTask = await ExecuteRequest(parameters, requestUri);
             if (readTask.Length < 5)
             {
@@ -27,7 +27,7 @@ namespace BasketTrader
                 minNotional = null;
                 return false;
             }
-            if (readTask.Substring(0, 5) == StringTable.StringResolver.GetString(5158))
+            if (readTask.Substring(0, 5) == StringTable.StringResolver.Get(5158))
             {
                 precision = null;
                 details = null;
@@ -64,16 +64,16 @@ namespace BasketTrader
                     for (int f = 0; f < symbolData.Filter.Count; f++)
                     {
                         Binance.Filter filter = symbolData.Filter[f];
-                        if (filter.Type == StringTable.StringResolver.GetString(5594))
+                        if (filter.Type == StringTable.StringResolver.Get(5594))
                         {
                             stepBySymbol.Add(symbolData.Symbol, filter.Step);
                             minBySymbol.Add(symbolData.Symbol, filter.Min);
                         }
-                        if (filter.Type == StringTable.StringResolver.GetString(5614))
+                        if (filter.Type == StringTable.StringResolver.Get(5614))
                         {
                             tickBySymbol.Add(symbolData.Symbol, filter.Tick);
                         }
-                        if (filter.Type == StringTable.StringResolver.GetString(5642))
+                        if (filter.Type == StringTable.StringResolver.Get(5642))
                         {
                             minNotionalBySymbol.Add(symbolData.Symbol, filter.MinNotional);
                         }

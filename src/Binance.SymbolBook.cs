@@ -13,23 +13,23 @@ namespace BasketTrader
             ErrorString = "";
 
             string method = "";
-            string url = y2aWeowks + StringTable.StringResolver.k2FQuGkqhm(8178);
+            string url = y2aWeowks + StringTable.StringResolver.Get(8178);
 
             string response = await ExecuteRequest(method, url);
 
-            ErrorString = url + StringTable.StringResolver.k2FQuGkqhm(1238) + response;
+            ErrorString = url + StringTable.StringResolver.Get(1238) + response;
 
             if (response.Length < 5) return null;
 
-            if (response.ToLower().Contains(StringTable.StringResolver.k2FQuGkqhm(7334))
-                && response.ToLower().Contains(StringTable.StringResolver.k2FQuGkqhm(7348))
-                && response.ToLower().Contains(StringTable.StringResolver.k2FQuGkqhm(7362)))
+            if (response.ToLower().Contains(StringTable.StringResolver.Get(7334))
+                && response.ToLower().Contains(StringTable.StringResolver.Get(7348))
+                && response.ToLower().Contains(StringTable.StringResolver.Get(7362)))
             {
-                ErrorString = StringTable.StringResolver.k2FQuGkqhm(7376);
+                ErrorString = StringTable.StringResolver.Get(7376);
                 return null;
             }
 
-            if (response.Substring(0, 5) == StringTable.StringResolver.k2FQuGkqhm(5158))
+            if (response.Substring(0, 5) == StringTable.StringResolver.Get(5158))
             {
                 return null;
             }

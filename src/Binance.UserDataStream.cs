@@ -17,17 +17,17 @@ namespace BasketTrader
             string _cmdString;
             _cmdString = "";
 
-            string _url = serverTimeText + StringResources.StringTable.k2FQuGkqhm(6338) + _cmdString;
-            string _postData = await ExecuteMethodRequest(_cmdString, _url, StringResources.StringTable.k2FQuGkqhm(4482));
+            string _url = serverTimeText + StringTable.StringResolver.Get(6338) + _cmdString;
+            string _postData = await ExecuteMethodRequest(_cmdString, _url, StringTable.StringResolver.Get(4482));
 
             if (_postData.Length < 5)
             {
-                return StringResources.StringTable.k2FQuGkqhm(6386);
+                return StringTable.StringResolver.Get(6386);
             }
 
-            if (_postData.ToLower().Contains(StringResources.StringTable.k2FQuGkqhm(5374)))
+            if (_postData.ToLower().Contains(StringTable.StringResolver.Get(5374)))
             {
-                return StringResources.StringTable.k2FQuGkqhm(6410);
+                return StringTable.StringResolver.Get(6410);
             }
 
             try
@@ -36,7 +36,7 @@ namespace BasketTrader
 
                 if (_listenKey == null)
                 {
-                    return StringResources.StringTable.k2FQuGkqhm(6438);
+                    return StringTable.StringResolver.Get(6438);
                 }
 
                 return _listenKey.listenKey;
@@ -50,16 +50,16 @@ namespace BasketTrader
         private static async Task<string> KeepAliveListenKeyAsync(string key)
         {
             string _cmdString = "";
-            string _url = serverTimeText + StringResources.StringTable.k2FQuGkqhm(6516) + key;
-            var response = await ExecuteMethodRequest(_cmdString, _url, StringResources.StringTable.k2FQuGkqhm(5294));
+            string _url = serverTimeText + StringTable.StringResolver.Get(6516) + key;
+            var response = await ExecuteMethodRequest(_cmdString, _url, StringTable.StringResolver.Get(5294));
             return response;
         }
 
         private static async Task<string> GetAccountDataAsync(string key)
         {
             string _cmdString = "";
-            string _url = serverTimeText + StringResources.StringTable.k2FQuGkqhm(6516) + key;
-            var response = await ExecuteMethodRequest(_cmdString, _url, StringResources.StringTable.k2FQuGkqhm(5304));
+            string _url = serverTimeText + StringTable.StringResolver.Get(6516) + key;
+            var response = await ExecuteMethodRequest(_cmdString, _url, StringTable.StringResolver.Get(5304));
 
             return response;
         }

@@ -13,9 +13,9 @@ namespace BasketTrader
         #region Form1 Events
         private async void OnConnectClick(object sender, EventArgs e)
         {
-            Win32.WritePrivateProfileString(StringTable.StringResolver.GetString(626), StringTable.StringResolver.GetString(646), Security.Encrypt(ApiSecretBox.Text, StringTable.StringResolver.GetString(662), StringTable.StringResolver.GetString(682), 2, StringTable.StringResolver.GetString(694), 256), PendingText);
-            Win32.WritePrivateProfileString(StringTable.StringResolver.GetString(626), StringTable.StringResolver.GetString(730), Security.Encrypt(ApiKeyBox.Text, StringTable.StringResolver.GetString(662), StringTable.StringResolver.GetString(682), 2, StringTable.StringResolver.GetString(694), 256), PendingText);
-            Win32.WritePrivateProfileString(StringTable.StringResolver.GetString(626), StringTable.StringResolver.GetString(746), SymbolBox.Text, PendingText);
+            Win32.WritePrivateProfileString(StringTable.StringResolver.Get(626), StringTable.StringResolver.Get(646), Security.Encrypt(ApiSecretBox.Text, StringTable.StringResolver.Get(662), StringTable.StringResolver.Get(682), 2, StringTable.StringResolver.Get(694), 256), PendingText);
+            Win32.WritePrivateProfileString(StringTable.StringResolver.Get(626), StringTable.StringResolver.Get(730), Security.Encrypt(ApiKeyBox.Text, StringTable.StringResolver.Get(662), StringTable.StringResolver.Get(682), 2, StringTable.StringResolver.Get(694), 256), PendingText);
+            Win32.WritePrivateProfileString(StringTable.StringResolver.Get(626), StringTable.StringResolver.Get(746), SymbolBox.Text, PendingText);
             Binance.Init(ApiKeyBox.Text, ApiSecretBox.Text);
 
             List<Binance.OpenOrders> list = await Binance.OpenOrdersAsync();
@@ -23,27 +23,27 @@ namespace BasketTrader
             list = null;
             if (Binance.buyCount < 0)
             {
-                Savelog(StringTable.StringResolver.GetString(8234) + Binance.ErrorString + StringTable.StringResolver.GetString(1238), Color.Red);
+                Savelog(StringTable.StringResolver.Get(8234) + Binance.ErrorString + StringTable.StringResolver.Get(1238), Color.Red);
                 return;
             }
 
-            Savelog(StringTable.StringResolver.GetString(8280), Color.Green);
+            Savelog(StringTable.StringResolver.Get(8280), Color.Green);
             Binance.Wallet wallet = await Binance.GetAddress();
             if (wallet == null || wallet.Address == null || wallet.Address.Length < 2)
             {
-                Savelog(StringTable.StringResolver.GetString(8314) + Binance.ErrorString + StringTable.StringResolver.GetString(1238), Color.Red);
+                Savelog(StringTable.StringResolver.Get(8314) + Binance.ErrorString + StringTable.StringResolver.Get(1238), Color.Red);
                 return;
             }
 
-            Savelog(StringTable.StringResolver.GetString(8362) + wallet.Address + StringTable.StringResolver.GetString(1238), Color.Green);
+            Savelog(StringTable.StringResolver.Get(8362) + wallet.Address + StringTable.StringResolver.Get(1238), Color.Green);
             Security.License = SymbolBox.Text;
-            Security.BotName = StringTable.StringResolver.GetString(8386);
+            Security.BotName = StringTable.StringResolver.Get(8386);
             Security.Wallet = wallet.Address;
             bool licensed = await Security.TestLicense();
             if (!licensed)
             {
-                Savelog(StringTable.StringResolver.GetString(8398), Color.Red);
-                MessageBox.Show(StringTable.StringResolver.GetString(8454) + Security.ErrorMessage + StringTable.StringResolver.GetString(1238));
+                Savelog(StringTable.StringResolver.Get(8398), Color.Red);
+                MessageBox.Show(StringTable.StringResolver.Get(8454) + Security.ErrorMessage + StringTable.StringResolver.Get(1238));
                 Application.Exit();
                 return;
             }
@@ -51,7 +51,7 @@ namespace BasketTrader
             IsBusy = Security.IsDemo;
             if (!IsBusy)
             {
-                Savelog(StringTable.StringResolver.GetString(8492), Color.Red);
+                Savelog(StringTable.StringResolver.Get(8492), Color.Red);
                 Thread.Sleep(2500);
                 return;
             }
@@ -64,17 +64,17 @@ namespace BasketTrader
         /// </summary>
         private async Task LoadSymbolsBehindLicense()
         {
-            Savelog(StringTable.StringResolver.GetString(8534), Color.Blue);
+            Savelog(StringTable.StringResolver.Get(8534), Color.Blue);
             bool loaded = await Binance.GetSymbolFuturesFull();
             if (!loaded)
             {
-                Savelog(StringTable.StringResolver.GetString(8594), Color.Red);
+                Savelog(StringTable.StringResolver.Get(8594), Color.Red);
                 return;
             }
 
             if (Binance.Futures == null || Binance.Futures.Count <= 0)
             {
-                Savelog(StringTable.StringResolver.GetString(8694) + Binance.ErrorString + StringTable.StringResolver.GetString(1238), Color.DarkRed);
+                Savelog(StringTable.StringResolver.Get(8694) + Binance.ErrorString + StringTable.StringResolver.Get(1238), Color.DarkRed);
                 return;
             }
 
@@ -84,7 +84,7 @@ namespace BasketTrader
             }
             if (SymbolList.Count <= 0)
             {
-                Savelog(StringTable.StringResolver.GetString(8782) + Binance.ErrorString + StringTable.StringResolver.GetString(1238), Color.DarkRed);
+                Savelog(StringTable.StringResolver.Get(8782) + Binance.ErrorString + StringTable.StringResolver.Get(1238), Color.DarkRed);
                 return;
             }
 
@@ -100,7 +100,7 @@ namespace BasketTrader
             }
             if (count <= 0)
             {
-                Savelog(StringTable.StringResolver.GetString(8848), Color.DarkRed);
+                Savelog(StringTable.StringResolver.Get(8848), Color.DarkRed);
                 return;
             }
 
@@ -111,8 +111,8 @@ namespace BasketTrader
             TradesGroup.Enabled = true;
 
             StringBuilder text = new StringBuilder(255);
-            Win32.GetPrivateProfileString(StringTable.StringResolver.GetString(8918), StringTable.StringResolver.GetString(8932), "", text, 255, PendingText);
-            if (text.ToString() == StringTable.StringResolver.GetString(4142))
+            Win32.GetPrivateProfileString(StringTable.StringResolver.Get(8918), StringTable.StringResolver.Get(8932), "", text, 255, PendingText);
+            if (text.ToString() == StringTable.StringResolver.Get(4142))
             {
                 ShortCheck.Checked = true;
             }
@@ -121,8 +121,8 @@ namespace BasketTrader
                 ShortCheck.Checked = false;
             }
 
-            Win32.GetPrivateProfileString(StringTable.StringResolver.GetString(8918), StringTable.StringResolver.GetString(8956), "", text, 255, PendingText);
-            if (text.ToString() == StringTable.StringResolver.GetString(4142))
+            Win32.GetPrivateProfileString(StringTable.StringResolver.Get(8918), StringTable.StringResolver.Get(8956), "", text, 255, PendingText);
+            if (text.ToString() == StringTable.StringResolver.Get(4142))
             {
                 AutoCheck.Checked = true;
             }
@@ -131,10 +131,10 @@ namespace BasketTrader
                 AutoCheck.Checked = false;
             }
 
-            Win32.GetPrivateProfileString(StringTable.StringResolver.GetString(8918), StringTable.StringResolver.GetString(8972), "", text, 255, PendingText);
+            Win32.GetPrivateProfileString(StringTable.StringResolver.Get(8918), StringTable.StringResolver.Get(8972), "", text, 255, PendingText);
             AmountBox.Text = text.ToString();
 
-            Win32.GetPrivateProfileString(StringTable.StringResolver.GetString(8918), StringTable.StringResolver.GetString(8988), "", text, 255, PendingText);
+            Win32.GetPrivateProfileString(StringTable.StringResolver.Get(8918), StringTable.StringResolver.Get(8988), "", text, 255, PendingText);
             string[] symbols = text.ToString().Split(new char[] { '#' });
             if (symbols.Length != 0)
             {
@@ -144,7 +144,7 @@ namespace BasketTrader
                     {
                         if (!symbolColumn.Items.Contains(symbols[i]))
                         {
-                            Savelog(StringTable.StringResolver.GetString(9006) + symbols[i] + StringTable.StringResolver.GetString(9066), Color.Red);
+                            Savelog(StringTable.StringResolver.Get(9006) + symbols[i] + StringTable.StringResolver.Get(9066), Color.Red);
                             symbols[i] = "";
                         }
                         int row = OrdersGrid.Rows.Add();
@@ -153,7 +153,7 @@ namespace BasketTrader
                 }
             }
 
-            Win32.GetPrivateProfileString(StringTable.StringResolver.GetString(8918), StringTable.StringResolver.GetString(9130), "", text, 255, PendingText);
+            Win32.GetPrivateProfileString(StringTable.StringResolver.Get(8918), StringTable.StringResolver.Get(9130), "", text, 255, PendingText);
             string[] positions = text.ToString().Split(new char[] { '#' });
             if (positions.Length != 0)
             {
@@ -163,7 +163,7 @@ namespace BasketTrader
                     {
                         if (!symbolColumn.Items.Contains(positions[i]))
                         {
-                            Savelog(StringTable.StringResolver.GetString(9006) + positions[i] + StringTable.StringResolver.GetString(9066), Color.Red);
+                            Savelog(StringTable.StringResolver.Get(9006) + positions[i] + StringTable.StringResolver.Get(9066), Color.Red);
                             positions[i] = "";
                         }
                         int row = PositionsGrid.Rows.Add();

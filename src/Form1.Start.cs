@@ -13,10 +13,10 @@ namespace BasketTrader
 
         private async void BtnStart_Click(object sender, EventArgs e)
         {
-            Win32.WritePrivateProfileString(Strings.k2FQuGkqhm(8918), Strings.k2FQuGkqhm(8932), ShortCheck.Checked ? Strings.k2FQuGkqhm(4142) : Strings.k2FQuGkqhm(6324), PendingText);
-            Win32.WritePrivateProfileString(Strings.k2FQuGkqhm(8918), Strings.k2FQuGkqhm(8956), AutoCheck.Checked ? Strings.k2FQuGkqhm(4142) : Strings.k2FQuGkqhm(6324), PendingText);
-            Win32.WritePrivateProfileString(Strings.k2FQuGkqhm(8918), Strings.k2FQuGkqhm(9148), IntervalBox.Value.ToString(), PendingText);
-            Win32.WritePrivateProfileString(Strings.k2FQuGkqhm(8918), Strings.k2FQuGkqhm(8972), AmountBox.Text, PendingText);
+            Win32.WritePrivateProfileString(Strings.Get(8918), Strings.Get(8932), ShortCheck.Checked ? Strings.Get(4142) : Strings.Get(6324), PendingText);
+            Win32.WritePrivateProfileString(Strings.Get(8918), Strings.Get(8956), AutoCheck.Checked ? Strings.Get(4142) : Strings.Get(6324), PendingText);
+            Win32.WritePrivateProfileString(Strings.Get(8918), Strings.Get(9148), IntervalBox.Value.ToString(), PendingText);
+            Win32.WritePrivateProfileString(Strings.Get(8918), Strings.Get(8972), AmountBox.Text, PendingText);
             DepthLimit = 50;
 
             if (WatchList != null)
@@ -24,7 +24,7 @@ namespace BasketTrader
 
             if (OrdersGrid.Rows.Count <= 0)
             {
-                Savelog(Strings.k2FQuGkqhm(9164), Color.Red);
+                Savelog(Strings.Get(9164), Color.Red);
                 return;
             }
 
@@ -36,7 +36,7 @@ namespace BasketTrader
 
                 if (WatchList.Contains(OrdersGrid[0, limit].Value.ToString()))
                 {
-                    Savelog(Strings.k2FQuGkqhm(9354) + OrdersGrid[0, limit].Value.ToString() + Strings.k2FQuGkqhm(9428), Color.Red);
+                    Savelog(Strings.Get(9354) + OrdersGrid[0, limit].Value.ToString() + Strings.Get(9428), Color.Red);
                     return;
                 }
 
@@ -44,20 +44,20 @@ namespace BasketTrader
                 int bookCount = await Binance.SetLeverageFutures(OrdersGrid[0, limit].Value.ToString(), 50);
                 if (bookCount <= 0)
                 {
-                    Savelog(Strings.k2FQuGkqhm(9252) + OrdersGrid[0, limit].Value.ToString() + Strings.k2FQuGkqhm(9276) + Binance.ErrorString + Strings.k2FQuGkqhm(1238), Color.Red);
+                    Savelog(Strings.Get(9252) + OrdersGrid[0, limit].Value.ToString() + Strings.Get(9276) + Binance.ErrorString + Strings.Get(1238), Color.Red);
                     return;
                 }
 
-                symbol = symbol + OrdersGrid[0, limit].Value.ToString() + Strings.k2FQuGkqhm(9460);
+                symbol = symbol + OrdersGrid[0, limit].Value.ToString() + Strings.Get(9460);
             }
-            Win32.WritePrivateProfileString(Strings.k2FQuGkqhm(8918), Strings.k2FQuGkqhm(8988), symbol, PendingText);
+            Win32.WritePrivateProfileString(Strings.Get(8918), Strings.Get(8988), symbol, PendingText);
 
             if (ExcludedSymbols != null)
                 ExcludedSymbols.Clear();
 
             if (PositionsGrid.Rows.Count <= 0)
             {
-                Savelog(Strings.k2FQuGkqhm(9466), Color.Red);
+                Savelog(Strings.Get(9466), Color.Red);
                 return;
             }
 
@@ -69,31 +69,31 @@ namespace BasketTrader
 
                 if (ExcludedSymbols.Contains(PositionsGrid[0, pageSize].Value.ToString()))
                 {
-                    Savelog(Strings.k2FQuGkqhm(9354) + PositionsGrid[0, pageSize].Value.ToString() + Strings.k2FQuGkqhm(9554), Color.Red);
+                    Savelog(Strings.Get(9354) + PositionsGrid[0, pageSize].Value.ToString() + Strings.Get(9554), Color.Red);
                     return;
                 }
 
                 int pageIndex = await Binance.SetLeverageFutures(PositionsGrid[0, pageSize].Value.ToString(), 50);
                 if (pageIndex <= 0)
                 {
-                    Savelog(Strings.k2FQuGkqhm(9252) + PositionsGrid[0, pageSize].Value.ToString() + Strings.k2FQuGkqhm(9276) + Binance.ErrorString + Strings.k2FQuGkqhm(1238), Color.Red);
+                    Savelog(Strings.Get(9252) + PositionsGrid[0, pageSize].Value.ToString() + Strings.Get(9276) + Binance.ErrorString + Strings.Get(1238), Color.Red);
                     return;
                 }
 
                 ExcludedSymbols.Add(PositionsGrid[0, pageSize].Value.ToString());
-                endpoint = endpoint + PositionsGrid[0, pageSize].Value.ToString() + Strings.k2FQuGkqhm(9460);
+                endpoint = endpoint + PositionsGrid[0, pageSize].Value.ToString() + Strings.Get(9460);
             }
-            Win32.WritePrivateProfileString(Strings.k2FQuGkqhm(8918), Strings.k2FQuGkqhm(9130), endpoint, PendingText);
+            Win32.WritePrivateProfileString(Strings.Get(8918), Strings.Get(9130), endpoint, PendingText);
 
             if (WatchList == null || WatchList.Count <= 0)
             {
-                Savelog(Strings.k2FQuGkqhm(9586), Color.Red);
+                Savelog(Strings.Get(9586), Color.Red);
                 return;
             }
 
             if (ExcludedSymbols == null || ExcludedSymbols.Count <= 0)
             {
-                Savelog(Strings.k2FQuGkqhm(9708), Color.Red);
+                Savelog(Strings.Get(9708), Color.Red);
                 return;
             }
 
@@ -113,14 +113,14 @@ namespace BasketTrader
 
             if (WatchList.Count > 3 || ExcludedSymbols.Count > 3)
             {
-                MessageBox.Show(Strings.k2FQuGkqhm(9830));
+                MessageBox.Show(Strings.Get(9830));
                 return;
             }
 
             OrderBooks = await Binance.GetBookFut();
             if (OrderBooks == null || OrderBooks.Count <= 0)
             {
-                Savelog(Strings.k2FQuGkqhm(9978) + Binance.ErrorString + Strings.k2FQuGkqhm(1238), Color.Red);
+                Savelog(Strings.Get(9978) + Binance.ErrorString + Strings.Get(1238), Color.Red);
                 return;
             }
 
@@ -143,15 +143,15 @@ namespace BasketTrader
                 QuantityBySymbol.Add(OrderBooks[stepState].Symbol, OrderBooks[stepState].BidPrice);
                 loopIndex = BookGrid.Rows.Add();
                 BookGrid.Rows[loopIndex].Cells[0].Value = OrderBooks[stepState].Symbol;
-                BookGrid.Rows[loopIndex].Cells[1].Value = OrderBooks[stepState].BidPrice.ToString(Strings.k2FQuGkqhm(1166) + new string('#', 339));
-                BookGrid.Rows[loopIndex].Cells[2].Value = OrderBooks[stepState].AskPrice.ToString(Strings.k2FQuGkqhm(1166) + new string('#', 339));
+                BookGrid.Rows[loopIndex].Cells[1].Value = OrderBooks[stepState].BidPrice.ToString(Strings.Get(1166) + new string('#', 339));
+                BookGrid.Rows[loopIndex].Cells[2].Value = OrderBooks[stepState].AskPrice.ToString(Strings.Get(1166) + new string('#', 339));
             }
 
             ErrorCount = 0;
             Balance = 0d;
 
             if (IsBusy)
-                MessageBox.Show(Strings.k2FQuGkqhm(10036));
+                MessageBox.Show(Strings.Get(10036));
 
             OrdersGrid.Enabled = false;
             PositionsGrid.Enabled = false;
@@ -186,15 +186,15 @@ namespace BasketTrader
             IsRunning = false;
             RefreshTimer.Start();
             StartTradingThread(null, EventArgs.Empty);
-            Savelog(Strings.k2FQuGkqhm(10118), Color.Black);
+            Savelog(Strings.Get(10118), Color.Black);
 
             if (AllowShort)
             {
-                SavedText = Application.StartupPath + Strings.k2FQuGkqhm(604) + SelectedSymbol + Strings.k2FQuGkqhm(10150);
+                SavedText = Application.StartupPath + Strings.Get(604) + SelectedSymbol + Strings.Get(10150);
                 PollTimer.Interval = PeriodCount * 1000;
                 IsConnected = false;
                 PollTimer.Start();
-                Savelog(Strings.k2FQuGkqhm(10162) + SavedText + Strings.k2FQuGkqhm(1238), Color.Black);
+                Savelog(Strings.Get(10162) + SavedText + Strings.Get(1238), Color.Black);
             }
         }
 

@@ -42,27 +42,6 @@ namespace BasketTrader
             {
                 return Strings[id];
             }
-
-            public static string GetString(int id)
-            {
-                return Get(id);
-            }
-
-            public static string k2FQuGkqhm(int id)
-            {
-                return Get(id);
-            }
-        }
-    }
-
-    public static class StringResources
-    {
-        public static class StringTable
-        {
-            public static string k2FQuGkqhm(int id)
-            {
-                return BasketTrader.StringTable.StringResolver.Get(id);
-            }
         }
     }
 }
