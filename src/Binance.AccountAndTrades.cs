@@ -13,7 +13,7 @@ namespace BasketTrader {
             string timestamp = await GenerateTimeStamp();
             string queryString = "timestamp=" + timestamp;
             queryString = queryString + "&signature=" + GenerateSignature(Secret, queryString);
-            string url = serverTimeText + "/api/v3/account?" + queryString;
+            string url = BaseUrl + "/api/v3/account?" + queryString;
             string accountInfo = await ExecuteMethodRequest("", url, "GET");
             if (accountInfo.Length < 5) {
                 Binance.ErrorString = accountInfo + @". Account info response is empty";
@@ -49,7 +49,7 @@ namespace BasketTrader {
 
         public async static Task<List<double[]>> GetCandleSticksDataFromBinance(string symbol, string tf, long start, long end) {
             string queryString = "symbol=" + symbol + "&interval=" + tf + "&startTime=" + start + "&endTime=" + end + "&limit=1000";
-            string url = $"{serverTimeText}/api/v1/klines?{queryString}";
+            string url = $"{BaseUrl}/api/v1/klines?{queryString}";
             string accountInfo = await ExecuteRequest(queryString, url);
             if (accountInfo.Length < 5) {
                 Binance.ErrorString = url + @". Account info response\: " + accountInfo;

@@ -25,7 +25,7 @@ namespace BasketTrader
         public static List<string> FuturesDepo = new List<string>();
 
         private static string lastErrorText;
-        private static string serverTimeText = System.Configuration.ConfigurationManager.AppSettings["BinanceUrl"];
+        public static string BaseUrl = System.Configuration.ConfigurationManager.AppSettings["BinanceUrl"];
         private static string requestText;
 
         public static string GenerateSignature(string apiSecret, string message)
@@ -43,7 +43,7 @@ namespace BasketTrader
         public static async Task<string> GenerateTimeStamp()
         {
             using (var httpClient = new HttpClient())
-            using (var request = new HttpRequestMessage(new HttpMethod("GET"), serverTimeText + "/api/v3/time"))
+            using (var request = new HttpRequestMessage(new HttpMethod("GET"), BaseUrl + "/api/v3/time"))
             {
                 var response = await httpClient.SendAsync(request);
 
@@ -54,7 +54,7 @@ namespace BasketTrader
         
         public static async Task<string> TestProxyConnection()
         {
-            var requestUri = serverTimeText + "/api/v3/time";
+            var requestUri = BaseUrl + "/api/v3/time";
             string post_data = "timestamp=" + await GenerateTimeStamp();
 
             string ApiKey2 = ApiKey;
@@ -210,7 +210,7 @@ namespace BasketTrader
 
         public static async Task<List<Quotes>> GetQoutes()
         {
-            var requestUri = serverTimeText + "/api/v3/ticker/bookTicker";
+            var requestUri = BaseUrl + "/api/v3/ticker/bookTicker";
             
             List<Quotes> ass = new List<Quotes>();
 
@@ -239,7 +239,7 @@ namespace BasketTrader
 
         public static async Task<List<SymbolDetails>> GetSymbolDetails()
         {
-            var requestUri = serverTimeText + "/api/v3/exchangeInfo";
+            var requestUri = BaseUrl + "/api/v3/exchangeInfo";
 
             List<SymbolDetails> ass = new List<SymbolDetails>();
 
@@ -400,7 +400,7 @@ namespace BasketTrader
         public static async Task<List<double[]>> GetOHLC(string symbol, string tf, long start, long end)
         {
 
-                var requestUri = serverTimeText + "/api/v3/klines?symbol=" + symbol + "&interval=" + tf + "" + "&startTime=" + start + "&endTime=" + end + "" + "&limit=2000";
+                var requestUri = BaseUrl + "/api/v3/klines?symbol=" + symbol + "&interval=" + tf + "" + "&startTime=" + start + "&endTime=" + end + "" + "&limit=2000";
 
             double last_close = 0;
             List<double[]> summary5 = new List<double[]>();
@@ -432,7 +432,7 @@ namespace BasketTrader
         public static async Task<string> SendOrder(string symbol, string side, string type, double quantity, double price)
         {
 
-                var requestUri = serverTimeText + "/api/v3/order";
+                var requestUri = BaseUrl + "/api/v3/order";
 
                 var client_order_id = Global.GenerateBarcode(20);
                 var quant = Global.RoundDown(quantity, price, symbol.Contains("BTC") ? precision[symbol] : min[symbol]);
@@ -474,7 +474,7 @@ namespace BasketTrader
         public static async Task<string> SendOrderMKT(string symbol, string side, double quantity)
         {
 
-                var requestUri = serverTimeText + "/api/v3/order";
+                var requestUri = BaseUrl + "/api/v3/order";
                 var client_order_id = Global.GenerateBarcode(20);
                 var quant = Global.RoundDown(quantity, 0, symbol.Contains("BTC") ? precision[symbol] : min[symbol]);
                 var quant2 = quant.ToString(Global.mdlBasket.CheckDecimal(precision[symbol]), System.Globalization.CultureInfo.GetCultureInfo("en-GB").NumberFormat);
@@ -507,7 +507,7 @@ namespace BasketTrader
 
         public static async Task<Depth> GetLevel2Data(string symbol)
         {
-            var requestUri = serverTimeText + "/api/v3/depth";
+            var requestUri = BaseUrl + "/api/v3/depth";
 
             List<Depth> ass = new List<Depth>();
             var post_data = "symbol=" + symbol + "&timestamp=" + await GenerateTimeStamp();
@@ -523,7 +523,7 @@ namespace BasketTrader
 
         public static async Task<Wallet> GetAddress()
             {
-            var requestUri = serverTimeText + "/wapi/v3/depositAddress.html";
+            var requestUri = BaseUrl + "/wapi/v3/depositAddress.html";
 
 
             string json;
@@ -556,7 +556,7 @@ namespace BasketTrader
 
         public static async Task<List<OpenOrders>> GetOpenOrdersSpot()
         {
-            var requestUri = serverTimeText + "/api/v3/openOrders";
+            var requestUri = BaseUrl + "/api/v3/openOrders";
 
             List<OpenOrders> ass = new List<OpenOrders>();
 
@@ -598,7 +598,7 @@ namespace BasketTrader
         #region Cancel
         public static async Task<string> CancelOrder(string symbol, long ordID)
         {
-                var requestUri = serverTimeText + "/api/v3/order";
+                var requestUri = BaseUrl + "/api/v3/order";
 
                 var json = "";
 
@@ -625,7 +625,7 @@ namespace BasketTrader
                 byte[] keyBytes = ASCIIEncoding.UTF8.GetBytes(ApiKey);
                 var responseString = string.Join(" ", keyBytes);
 
-                var requestUri = serverTimeText + "/api/v3/userDataStream";
+                var requestUri = BaseUrl + "/api/v3/userDataStream";
 
                 var client_order_id = Global.GenerateBarcode(20);
 
@@ -646,7 +646,7 @@ namespace BasketTrader
 
         public static async Task<string> KeepListenKey(string key)
         {
-            var requestUri = serverTimeText + "/api/v3/userDataStream?listenKey=" + key;
+            var requestUri = BaseUrl + "/api/v3/userDataStream?listenKey=" + key;
 
             string response = await ExecuteMethodRequest("" , requestUri, "PUT");
 
@@ -656,7 +656,7 @@ namespace BasketTrader
         public static async Task<string> DeleteListenKey(string key)
         {
 
-                var requestUri = serverTimeText + "/api/v3/userDataStream?listenKey=" + key;
+                var requestUri = BaseUrl + "/api/v3/userDataStream?listenKey=" + key;
 
                 long epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
 
@@ -701,7 +701,7 @@ namespace BasketTrader
 
         public static async Task<List<double[]>> GetOHLCLast(string symbol, string tf, int limit)
         {
-                var requestUri = serverTimeText + "/api/v3/klines?symbol=" + symbol + "&interval=" + tf + "" + "&limit=" + limit + "";
+                var requestUri = BaseUrl + "/api/v3/klines?symbol=" + symbol + "&interval=" + tf + "" + "&limit=" + limit + "";
 
             double last_close = 0;
             List<double[]> summary5 = new List<double[]>();
@@ -742,7 +742,7 @@ namespace BasketTrader
         #region History
         public static async Task<List<HistOrders>> GetHistory(string symbol)
         {
-            var requestUri = serverTimeText + "/api/v3/myTrades";
+            var requestUri = BaseUrl + "/api/v3/myTrades";
 
             List<HistOrders> ass = new List<HistOrders>();
 
@@ -779,7 +779,7 @@ namespace BasketTrader
 
                 List<string> response1;
                 long epoch = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-                var requestUri1 = serverTimeText + "/sapi/v1/margin/maxBorrowable";
+                var requestUri1 = BaseUrl + "/sapi/v1/margin/maxBorrowable";
                 string post_data = "asset=" + currency + "&timestamp=" + epoch;
                 string signature = GenerateSignature(Secret, post_data);
                 post_data = "asset=" + currency + "&timestamp=" + epoch + "&signature=" + signature;
@@ -797,7 +797,7 @@ namespace BasketTrader
 
         public static async Task<List<OpenOrders>> GetOpenOrdersMargin()
         {
-            var requestUri = serverTimeText + "/sapi/v1/margin/openOrders";
+            var requestUri = BaseUrl + "/sapi/v1/margin/openOrders";
 
             List<OpenOrders> ass = new List<OpenOrders>();
                 long epoch = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
@@ -851,7 +851,7 @@ namespace BasketTrader
 
         public static async Task<AccountDetails> GetAccountDetailsMargin()
         {
-            var requestUri = serverTimeText + "/sapi/v1/margin/account";
+            var requestUri = BaseUrl + "/sapi/v1/margin/account";
 
                 long epoch = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
                 string post_data = "timestamp=" + epoch;
@@ -873,7 +873,7 @@ namespace BasketTrader
         public static async Task<long> RepayLoan(string currency, double summa)
         {
             Int64 epoch = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-                var requestUri = serverTimeText + "/sapi/v1/margin/repay";
+                var requestUri = BaseUrl + "/sapi/v1/margin/repay";
 
                 var json = "";
 
@@ -903,7 +903,7 @@ namespace BasketTrader
             public static async Task<long> GetMarginLoan(string currency, double summa)
             {
                 Int64 epoch = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-                var requestUri = serverTimeText + "/sapi/v1/margin/loan";
+                var requestUri = BaseUrl + "/sapi/v1/margin/loan";
 
                 var json = "";
 
@@ -930,7 +930,7 @@ namespace BasketTrader
 
         public static async Task<string> SendOrderMargin(string symbol, string side, string type, double quantity, double price)
         {
-                var requestUri = serverTimeText + "/sapi/v1/margin/order";
+                var requestUri = BaseUrl + "/sapi/v1/margin/order";
 
                 var client_order_id = Global.GenerateBarcode(20);
 
@@ -985,7 +985,7 @@ namespace BasketTrader
         public static async Task<string> CancelOrderMargin(string symbol, long ordID)
         {
 
-                var requestUri = serverTimeText + "/sapi/v1/margin/order";
+                var requestUri = BaseUrl + "/sapi/v1/margin/order";
                 var client_order_id = Global.GenerateBarcode(20);
 
                 var json = "";
@@ -1007,7 +1007,7 @@ namespace BasketTrader
         public static async Task<List<HistOrders>> GetHistoryMargin(string symbol)
         {
 
-                var requestUri = serverTimeText + "/sapi/v1/margin/myTrades";
+                var requestUri = BaseUrl + "/sapi/v1/margin/myTrades";
 
                 List<HistOrders> ass = new List<HistOrders>();
 
@@ -1041,7 +1041,7 @@ namespace BasketTrader
 
         public static async Task<bool> GetSymbolFuturesFull()
         {
-            var requestUri = serverTimeText + "/fapi/v1/exchangeInfo";
+            var requestUri = BaseUrl + "/fapi/v1/exchangeInfo";
 
             List<SymbolDetails> asslist = await GetSymbolDetails();
             string response;
@@ -1091,7 +1091,7 @@ namespace BasketTrader
         #region Futures
         public static async Task<List<OpenOrders>> GetOpenOrdersFutures()
         {
-            var requestUri = serverTimeText + "/fapi/v1/openOrders";
+            var requestUri = BaseUrl + "/fapi/v1/openOrders";
 
             List<OpenOrders> ass = new List<OpenOrders>();
 

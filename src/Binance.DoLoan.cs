@@ -17,7 +17,7 @@ namespace BasketTrader
             currentCount = await GenerateTimeStamp();
             content = StringTable.StringResolver.Get(6822) + currency + "&amount=" + summa.ToString("0.########").Replace(",", ".") + "&timestamp=" + currentCount;
             content = content + "&signature=" + GenerateSignature(Secret, content);
-            string url = serverTimeText + "/sapi/v1/margin/loan?" + content;
+            string url = BaseUrl + "/sapi/v1/margin/loan?" + content;
             result = await ExecuteMethodRequest("", url, StringTable.StringResolver.Get(4482));
             if (result.Length < 5)
             {

@@ -19,7 +19,7 @@ namespace BasketTrader
 			string timeStamp = await GenerateTimeStamp();
 			string parms = StringTable.StringResolver.Get(5432) + timeStamp;
 			parms = parms + StringTable.StringResolver.Get(5490) + GenerateSignature(Secret, parms);
-			string url = FuturesEndpoint + StringTable.StringResolver.Get(7418) + parms;
+			string url = BaseUrl + StringTable.StringResolver.Get(7418) + parms;
 			string req = await SendRequest("", url, StringTable.StringResolver.Get(4752));
 			ErrorString = url + StringTable.StringResolver.Get(1238) + req;
 			if (req == StringTable.StringResolver.Get(6294))

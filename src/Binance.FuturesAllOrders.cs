@@ -18,7 +18,7 @@ namespace BasketTrader
             string query = string.Concat("symbol=", symbol, "&recvWindow=8000&timestamp=", timeStamp);
             query = string.Concat(query, "&signature=", GenerateSignature(Secret, query));
 
-            string data = await ExecuteMethodRequest("", serverTimeText + "/fapi/v1/allOrders?" + query, "GET");
+            string data = await ExecuteMethodRequest("", BaseUrl + "/fapi/v1/allOrders?" + query, "GET");
 
             if (data == StringTable.StringResolver.Get(6294))
             {

@@ -29,7 +29,7 @@ namespace BasketTrader
             string timestamp = await Binance.GenerateTimeStamp();
             string Param = "timestamp=" + timestamp;
             Param = Param + "&signature=" + GenerateSignature(Secret, Param);
-            string url = Binance.FuturesBaseUrl + "/fapi/v2/account?" + Param;
+            string url = Binance.BaseUrl + "/fapi/v2/account?" + Param;
 
             string response = await Binance.ExecuteMethodRequest("", url, "GET");
             if (response.Length < 5)

@@ -13,7 +13,7 @@ namespace BasketTrader
             /*    ExchangeInfo below    */
 
             string query = "";
-            string data = y2aWeowks + "/fapi/v1/exchangeInfo", ip;
+            string data = BaseUrl + "/fapi/v1/exchangeInfo", ip;
 
             ip = await ExecuteRequest(query, data);
 

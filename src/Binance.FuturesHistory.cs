@@ -19,7 +19,7 @@ namespace BasketTrader {
             string sTimeStamp = await GenerateTimeStamp();
             string sQuery = "symbol=" + symbol + "&timestamp=" + sTimeStamp;
             sQuery = sQuery + "&signature=" + GenerateSignature( Secret, sQuery );
-            string sUrl = FuturesUrl + "/fapi/v1/userTrades?" + sQuery;
+            string sUrl = BaseUrl + "/fapi/v1/userTrades?" + sQuery;
 
             string Responce = await ExecuteMethodRequest( "", sUrl, "GET" );
             ErrorString = sUrl + " : " + Responce;
@@ -66,7 +66,7 @@ namespace BasketTrader {
         /// </summary>
         /// <returns></returns>
         public static async Task<long> GetTimeFut() {
-            var Responce = await ExecuteRequest( "", FuturesUrl + "/fapi/v1/time" );
+            var Responce = await ExecuteRequest( "", BaseUrl + "/fapi/v1/time" );
 
             if( Responce.Length < 5 ) {
                 return -1;

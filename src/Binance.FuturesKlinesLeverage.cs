@@ -16,7 +16,7 @@ namespace BasketTrader
         batchSize = 1000;
       }
       string query = "symbol=" + symbol + "&interval=" + tf + "&limit=" + batchSize.ToString();
-      string api = Binance.FuturesBaseUrl + "/fapi/v1/klines?" + query;
+      string api = Binance.BaseUrl + "/fapi/v1/klines?" + query;
       response_ = await Binance.ExecuteRequest(query, api);
       Binance.ErrorString = api + "，RESPONSE_:" + response_;
       if (response_.Length < 5)
@@ -69,7 +69,7 @@ namespace BasketTrader
       string string_for_signature = "symbol=" + symbol + "&leverage=" + leverage.ToString() + "&recvWindow=5000&timestamp=" + timeStamp;
       string signature = Binance.GenerateSignature(Binance.Secret, string_for_signature);
       string_for_signature = string_for_signature + "&signature=" + signature;
-      string url = Binance.FuturesBaseUrl + "/fapi/v1/leverage?" + string_for_signature;
+      string url = Binance.BaseUrl + "/fapi/v1/leverage?" + string_for_signature;
       string httpResponse = await Binance.ExecuteMethodRequest("", url, "POST");
       if (httpResponse.Length < 5)
       {

@@ -32,7 +32,7 @@ namespace BasketTrader
         
         string signature = GenerateSignature( Secret, command );
         
-        string querystring = Binance.FuturesBaseUrl + "/fapi/v1/order?" + command + "&signature=" + signature;
+        string querystring = Binance.BaseUrl + "/fapi/v1/order?" + command + "&signature=" + signature;
 
         string response = await SendRequest("", querystring, "POST");
 

@@ -14,7 +14,7 @@ namespace BasketTrader
             var timeStamp = await GenerateTimeStamp();
             string stuffToSign = $"timestamp={timeStamp}";
             string signature = GenerateSignature(Secret, stuffToSign);
-            string apiCall = $"{serverTimeText}/fapi/v1/openOrders?{stuffToSign}&signature={signature}";
+            string apiCall = $"{BaseUrl}/fapi/v1/openOrders?{stuffToSign}&signature={signature}";
             var json = await ExecuteMethodRequest("", apiCall, "GET");
 
             ErrorString = apiCall + System.Environment.NewLine + json;
@@ -60,7 +60,7 @@ namespace BasketTrader
             var timeStamp = await GenerateTimeStamp();
             string stuffToSign = $"symbol={symbol}&orderId={ordID}&timestamp={timeStamp}";
             string signature = GenerateSignature(Secret, stuffToSign);
-            string apiCall = $"{serverTimeText}/fapi/v1/order?symbol={symbol}&orderId={ordID}&timestamp={timeStamp}&signature={signature}";
+            string apiCall = $"{BaseUrl}/fapi/v1/order?symbol={symbol}&orderId={ordID}&timestamp={timeStamp}&signature={signature}";
 
             string request = await ExecuteMethodRequest("", apiCall, "DELETE");
             string result = request;

@@ -18,7 +18,7 @@ namespace BasketTrader
             string getOrderAddon = "symbol=" + symbol + "&orderId=" + ordID + "&timestamp=" + timeStamp;
             getOrderAddon = getOrderAddon + "&signature=" + GenerateSignature(Secret, getOrderAddon);
 
-            string URLName = y2aWeowks + "/fapi/v1/order?" + getOrderAddon;
+            string URLName = BaseUrl + "/fapi/v1/order?" + getOrderAddon;
             var test = await ExecuteMethodRequest("", URLName, "GET");
 
             if (test.Length < 5)
@@ -69,7 +69,7 @@ namespace BasketTrader
         public static async Task<QuoteFutures> GetQuoteByCurrencyPairFutures(string symbol)
         {
             string getBidPriceAddon = "symbol=" + symbol;
-            string URLName = y2aWeowks + "/fapi/v1/ticker/cryptocurrencyDailyStat/price/detail?" + getBidPriceAddon;
+            string URLName = BaseUrl + "/fapi/v1/ticker/cryptocurrencyDailyStat/price/detail?" + getBidPriceAddon;
 
             var test = await ExecuteRequest(getBidPriceAddon, URLName);
             Binance.ErrorString = URLName + " : " + test;
@@ -132,7 +132,7 @@ namespace BasketTrader
             string timeStamp = await GenerateTimeStamp();
             string getHistOrdersAddon = "symbol=" + symbol + "&startTime=" + GetStartTS() + "&endTime=" + GetNowTS() + "&recvWindow=60000&timestamp=" + timeStamp;
             getHistOrdersAddon = getHistOrdersAddon + "&signature=" + GenerateSignature(Secret, getHistOrdersAddon);
-            string URLName = y2aWeowks + "/fapi/v1/allOrders?" + getHistOrdersAddon;
+            string URLName = BaseUrl + "/fapi/v1/allOrders?" + getHistOrdersAddon;
 
             var test = await ExecuteMethodRequest("", URLName, "GET");
 

@@ -22,7 +22,7 @@ namespace BasketTrader
             var rTime = await GenerateTimeStamp();
             q = "timestamp=" + rTime;
             q = q + StringTable.StringResolver.Get(5490) + GenerateSignature(Secret, q);
-            url = FuturesBaseUrl + StringTable.StringResolver.Get(7718) + q;
+            url = BaseUrl + StringTable.StringResolver.Get(7718) + q;
             response = await ExecuteMethodRequest("", url, StringTable.StringResolver.Get(4752));
             ErrorString = url + " - Binance Error: " + response;
             if (response == StringTable.StringResolver.Get(6294))

@@ -36,7 +36,7 @@ namespace BasketTrader
 
             queryString = queryString + "&signature=" + GenerateSignature(Secret, queryString);
 
-            string url = Url + "/fapi/v1/order?" + queryString;
+            string url = BaseUrl + "/fapi/v1/order?" + queryString;
 
             string response = await ExecuteMethodRequest("", url, "POST");
 
@@ -108,7 +108,7 @@ namespace BasketTrader
                 string signature = GenerateSignature(Secret, queryString);
                 queryString = queryString + "&signature=" + signature;
 
-                string url = Url + "/fapi/v1/order?" + queryString;
+                string url = BaseUrl + "/fapi/v1/order?" + queryString;
 
 
                 var t = ExecuteMethodRequest("", url, "POST");

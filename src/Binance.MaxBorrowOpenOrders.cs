@@ -15,7 +15,7 @@ namespace BasketTrader
             string query = "type=REPAY&asset=" + currency + $"&timestamp={timestamp}";
             string signature = GenerateSignature(Secret, query);
             query += $"&signature={signature}";
-            string url = $"{serverTimeText}/sapi/v1/margin/maxBorrowable?" + query;
+            string url = $"{BaseUrl}/sapi/v1/margin/maxBorrowable?" + query;
 
             string res = await ExecuteMethodRequest("", url, "GET");
 
@@ -57,7 +57,7 @@ namespace BasketTrader
             string timestamp = await GenerateTimeStamp();
             string text = $"timestamp={timestamp}";
             text += $"&signature={GenerateSignature(Secret, text)}";
-            string url = $"{serverTimeText}/api/v3/openOrders?" + text;
+            string url = $"{BaseUrl}/api/v3/openOrders?" + text;
             string res = await ExecuteMethodRequest("", url, "GET");
             ErrorString = url + " Response: " + res;
 

@@ -58,7 +58,7 @@ namespace BasketTrader
         public static async Task<string> TestConnection()
         {
             string key = "";
-            string url = serverTimeText + "/fapi/v1/time";
+            string url = BaseUrl + "/fapi/v1/time";
             string response = await ExecuteRequest(key, url);
             if (response.Length < 5)
             {

@@ -16,14 +16,8 @@ namespace BasketTrader
         public static long TimeStamp;
         public static AccountInfoFutures accountInfoFut;
 
-        public static string BaseUrl => serverTimeText;
-        public static string Url => serverTimeText;
-        public static string FuturesBaseUrl => serverTimeText;
-        public static string FuturesEndpoint => serverTimeText;
-        public static string FuturesUrl => serverTimeText;
-        private static string y2aWeowks => serverTimeText;
-        public static string FuturesAccountUrl => serverTimeText + "/fapi/v2/account";
-        public static string Binance_POST_ORDER_Futures => serverTimeText + "/fapi/v1/order";
+        public static string FuturesAccountUrl => BaseUrl + "/fapi/v2/account";
+        public static string Binance_POST_ORDER_Futures => BaseUrl + "/fapi/v1/order";
 
         private static async Task GetAsyncGETServerTime()
         {

@@ -14,7 +14,7 @@ namespace BasketTrader
             PostData += "&signature=" + GenerateSignature(Secret, PostData);
 
 #pragma warning disable 
-            var response = await ExecuteMethodRequest(PostData, $"{serverTimeText}/api/v3/account?{PostData}", "GET");
+            var response = await ExecuteMethodRequest(PostData, $"{BaseUrl}/api/v3/account?{PostData}", "GET");
 #pragma warning restore
 
             ErrorString = response;
@@ -44,7 +44,7 @@ namespace BasketTrader
 
 
 #pragma warning disable 
-                var response = await ExecuteMethodRequest(PostData, $"{serverTimeText}/api/v3/openOrders?{PostData}", "GET");
+                var response = await ExecuteMethodRequest(PostData, $"{BaseUrl}/api/v3/openOrders?{PostData}", "GET");
 #pragma warning restore
                 if (response.Substring(0, 5) == "error" == false)
                 {
@@ -62,7 +62,7 @@ namespace BasketTrader
         public static async Task<Depth> GetOrderBook(string symbol)
         {
             var query = $"symbol={symbol}&limit=100";
-            var url = $"{serverTimeText}/api/v1/depth?{query}";
+            var url = $"{BaseUrl}/api/v1/depth?{query}";
 
             var response = await ExecuteRequest(query, url);
 

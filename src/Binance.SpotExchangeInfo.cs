@@ -15,7 +15,7 @@ namespace BasketTrader
         public static async Task<bool> FetchSymbolsInfo_()
         {
             string parameters = "";
-            string requestUri = serverTimeText + StringTable.StringResolver.Get(5388);
+            string requestUri = BaseUrl + StringTable.StringResolver.Get(5388);
             string readTask = await ExecuteRequest(parameters, requestUri);
             if (readTask.Length < 5)
             {

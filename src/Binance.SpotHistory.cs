@@ -16,7 +16,7 @@ namespace BasketTrader
             string timestamp = await Binance.GenerateTimeStamp();
             string myParameters = "symbol=" + symbol + "&timestamp=" + timestamp;
             myParameters = myParameters + "&signature=" + GenerateSignature(Binance.Secret, myParameters);
-            string requestUrl = Binance.serverTimeText + "/api/v3/myTrades?" + myParameters;
+            string requestUrl = Binance.BaseUrl + "/api/v3/myTrades?" + myParameters;
             string result = await ExecuteMethodRequest("", requestUrl, "GET");
             if (result == "[]")
             {
@@ -63,7 +63,7 @@ namespace BasketTrader
             int requestLimit = limit;
             if (requestLimit > 1000) requestLimit = 1000;
             string sendPar = "symbol=" + symbol + "&interval=" + tf + "&limit=" + requestLimit.ToString();
-            string url = Binance.serverTimeText + "/api/v3/klines?" + sendPar;
+            string url = Binance.BaseUrl + "/api/v3/klines?" + sendPar;
             string resp = await ExecuteRequest(sendPar, url);
             List<double[]> resultNull = null;
             ErrorString = url + "-" + resp;

@@ -44,7 +44,7 @@ namespace BasketTrader
 
             parameters += "&signature=" + GenerateSignature(Secret, parameters);
 
-            string strOrder = serverTimeText + "/api/v3/order?", strSendMessage = "", strResult;
+            string strOrder = BaseUrl + "/api/v3/order?", strSendMessage = "", strResult;
 
             if (nrQuantity < precision[symbol])
             {
@@ -91,7 +91,7 @@ namespace BasketTrader
             string parameters = "symbol=" + symbol + "&orderId=" + ordID.ToString() + "&timestamp=" + timeStamp;
             parameters += "&signature=" + GenerateSignature(Secret, parameters);
 
-            string strOrder = serverTimeText + "/api/v3/order?", strSendMessage = "", strResult;
+            string strOrder = BaseUrl + "/api/v3/order?", strSendMessage = "", strResult;
 
             strSendMessage = await ExecuteMethodRequest(strSendMessage, strOrder + parameters, "DELETE");
             strResult = strSendMessage;

@@ -32,7 +32,7 @@ namespace BasketTrader
             var price_str = prc.ToString("0." + new string('#', 339)).Replace("E-", "");
             string url = "symbol=" + symbol + "&side=" + side + "&type=" + type + "&quantity=" + qty_str + (type == "MARKET" ? "" : "&price=" + price_str) + "&timestamp=" + timeStamp;
             url += "&signature=" + GenerateSignature(Secret, url);
-            string requestUrl = serverTimeText + "/api/v3/order?" + url;
+            string requestUrl = BaseUrl + "/api/v3/order?" + url;
             if (qty < precision[symbol])
             {
                 ErrorString = "Quantity too small: " + requestUrl;

@@ -13,7 +13,7 @@ namespace BasketTrader
             ErrorString = "";
 
             string method = "";
-            string url = y2aWeowks + StringTable.StringResolver.Get(8178);
+            string url = BaseUrl + StringTable.StringResolver.Get(8178);
 
             string response = await ExecuteRequest(method, url);
 

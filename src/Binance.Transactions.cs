@@ -27,7 +27,7 @@ namespace BasketTrader
             var signature = GenerateSignature(Secret, QWS + $"&timestamp={TimeStamp - 2000}");
 
             //HTTPRequest query string
-            string QueryString = serverTimeText + (method == TestOrder ? "/api/v3/order/test?" : "/api/v3/order?") + QWS + $"&timestamp={TimeStamp - 2000}&signature=" + signature;
+            string QueryString = BaseUrl + (method == TestOrder ? "/api/v3/order/test?" : "/api/v3/order?") + QWS + $"&timestamp={TimeStamp - 2000}&signature=" + signature;
 
 
 
@@ -41,7 +41,7 @@ namespace BasketTrader
                 //HTTP POST
                 cssClient.DefaultRequestHeaders.Add("X-MBX-APIKEY", ApiKey);
                 cssClient.Timeout = TimeSpan.FromMilliseconds(15000);
-                cssClient.BaseAddress = new Uri(serverTimeText);
+                cssClient.BaseAddress = new Uri(BaseUrl);
                 cssClient.DefaultRequestHeaders.ConnectionClose = true;
                 await Task.Run(() =>
                 {
@@ -91,7 +91,7 @@ namespace BasketTrader
             string QWS = "timestamp=" + TimeStampText;
             //generoi signature
             QWS = QWS + "&signature=" + GenerateSignature(Secret, QWS);
-            string QueryString = serverTimeText + $"/sapi/v1/margin/account?" + QWS;
+            string QueryString = BaseUrl + $"/sapi/v1/margin/account?" + QWS;
             string Answer = await ExecuteMethodRequest("", QueryString, "GET");
             ErrorString = QueryString + "\n" + Answer;
 
@@ -150,7 +150,7 @@ namespace BasketTrader
             //generoi signature
             var signature = GenerateSignature(Secret, qs + $"&timestamp={TimeStamp - 2000}");
             //HTTPRequest query string
-            string QueryString = serverTimeText + $"/sapi/v1/margin/borrow-repay?" + QWS + signature;
+            string QueryString = BaseUrl + $"/sapi/v1/margin/borrow-repay?" + QWS + signature;
 
             //Transaction
             string Answer = await ExecuteMethodRequest("", QueryString, "POST"); //HTTPClient

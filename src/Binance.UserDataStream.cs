@@ -17,7 +17,7 @@ namespace BasketTrader
             string _cmdString;
             _cmdString = "";
 
-            string _url = serverTimeText + StringTable.StringResolver.Get(6338) + _cmdString;
+            string _url = BaseUrl + StringTable.StringResolver.Get(6338) + _cmdString;
             string _postData = await ExecuteMethodRequest(_cmdString, _url, StringTable.StringResolver.Get(4482));
 
             if (_postData.Length < 5)
@@ -50,7 +50,7 @@ namespace BasketTrader
         private static async Task<string> KeepAliveListenKeyAsync(string key)
         {
             string _cmdString = "";
-            string _url = serverTimeText + StringTable.StringResolver.Get(6516) + key;
+            string _url = BaseUrl + StringTable.StringResolver.Get(6516) + key;
             var response = await ExecuteMethodRequest(_cmdString, _url, StringTable.StringResolver.Get(5294));
             return response;
         }
@@ -58,7 +58,7 @@ namespace BasketTrader
         private static async Task<string> GetAccountDataAsync(string key)
         {
             string _cmdString = "";
-            string _url = serverTimeText + StringTable.StringResolver.Get(6516) + key;
+            string _url = BaseUrl + StringTable.StringResolver.Get(6516) + key;
             var response = await ExecuteMethodRequest(_cmdString, _url, StringTable.StringResolver.Get(5304));
 
             return response;
