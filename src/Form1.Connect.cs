@@ -13,9 +13,9 @@ namespace BasketTrader
         #region Form1 Events
         private async void OnConnectClick(object sender, EventArgs e)
         {
-            Win32.WritePrivateProfileString(StringTable.StringResolver.Get(626), StringTable.StringResolver.Get(646), Security.Encrypt(ApiSecretBox.Text, StringTable.StringResolver.Get(662), StringTable.StringResolver.Get(682), 2, StringTable.StringResolver.Get(694), 256), PendingText);
-            Win32.WritePrivateProfileString(StringTable.StringResolver.Get(626), StringTable.StringResolver.Get(730), Security.Encrypt(ApiKeyBox.Text, StringTable.StringResolver.Get(662), StringTable.StringResolver.Get(682), 2, StringTable.StringResolver.Get(694), 256), PendingText);
-            Win32.WritePrivateProfileString(StringTable.StringResolver.Get(626), StringTable.StringResolver.Get(746), SymbolBox.Text, PendingText);
+            Win32.WritePrivateProfileString(StringTable.StringResolver.Get(626), StringTable.StringResolver.Get(646), Security.Encrypt(ApiSecretBox.Text, StringTable.StringResolver.Get(662), StringTable.StringResolver.Get(682), 2, StringTable.StringResolver.Get(694), 256), IniFilePath);
+            Win32.WritePrivateProfileString(StringTable.StringResolver.Get(626), StringTable.StringResolver.Get(730), Security.Encrypt(ApiKeyBox.Text, StringTable.StringResolver.Get(662), StringTable.StringResolver.Get(682), 2, StringTable.StringResolver.Get(694), 256), IniFilePath);
+            Win32.WritePrivateProfileString(StringTable.StringResolver.Get(626), StringTable.StringResolver.Get(746), SymbolBox.Text, IniFilePath);
             Binance.Init(ApiKeyBox.Text, ApiSecretBox.Text);
 
             List<Binance.OpenOrders> list = await Binance.OpenOrdersAsync();
@@ -111,7 +111,7 @@ namespace BasketTrader
             TradesGroup.Enabled = true;
 
             StringBuilder text = new StringBuilder(255);
-            Win32.GetPrivateProfileString(StringTable.StringResolver.Get(8918), StringTable.StringResolver.Get(8932), "", text, 255, PendingText);
+            Win32.GetPrivateProfileString(StringTable.StringResolver.Get(8918), StringTable.StringResolver.Get(8932), "", text, 255, IniFilePath);
             if (text.ToString() == StringTable.StringResolver.Get(4142))
             {
                 ShortCheck.Checked = true;
@@ -121,7 +121,7 @@ namespace BasketTrader
                 ShortCheck.Checked = false;
             }
 
-            Win32.GetPrivateProfileString(StringTable.StringResolver.Get(8918), StringTable.StringResolver.Get(8956), "", text, 255, PendingText);
+            Win32.GetPrivateProfileString(StringTable.StringResolver.Get(8918), StringTable.StringResolver.Get(8956), "", text, 255, IniFilePath);
             if (text.ToString() == StringTable.StringResolver.Get(4142))
             {
                 AutoCheck.Checked = true;
@@ -131,10 +131,10 @@ namespace BasketTrader
                 AutoCheck.Checked = false;
             }
 
-            Win32.GetPrivateProfileString(StringTable.StringResolver.Get(8918), StringTable.StringResolver.Get(8972), "", text, 255, PendingText);
+            Win32.GetPrivateProfileString(StringTable.StringResolver.Get(8918), StringTable.StringResolver.Get(8972), "", text, 255, IniFilePath);
             AmountBox.Text = text.ToString();
 
-            Win32.GetPrivateProfileString(StringTable.StringResolver.Get(8918), StringTable.StringResolver.Get(8988), "", text, 255, PendingText);
+            Win32.GetPrivateProfileString(StringTable.StringResolver.Get(8918), StringTable.StringResolver.Get(8988), "", text, 255, IniFilePath);
             string[] symbols = text.ToString().Split(new char[] { '#' });
             if (symbols.Length != 0)
             {
@@ -153,7 +153,7 @@ namespace BasketTrader
                 }
             }
 
-            Win32.GetPrivateProfileString(StringTable.StringResolver.Get(8918), StringTable.StringResolver.Get(9130), "", text, 255, PendingText);
+            Win32.GetPrivateProfileString(StringTable.StringResolver.Get(8918), StringTable.StringResolver.Get(9130), "", text, 255, IniFilePath);
             string[] positions = text.ToString().Split(new char[] { '#' });
             if (positions.Length != 0)
             {

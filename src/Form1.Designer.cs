@@ -285,7 +285,7 @@ namespace BasketTrader
             this.BuyButton.TabIndex = 1;
             this.BuyButton.Text = "Buy";
             this.BuyButton.UseVisualStyleBackColor = true;
-            this.BuyButton.Click += new System.EventHandler(this.ShowStatusOnLoad);
+            this.BuyButton.Click += new System.EventHandler(this.OnBuyClick);
             // 
             // SellButton
             // 
@@ -295,7 +295,7 @@ namespace BasketTrader
             this.SellButton.TabIndex = 0;
             this.SellButton.Text = "Sell";
             this.SellButton.UseVisualStyleBackColor = true;
-            this.SellButton.Click += new System.EventHandler(this.ShowStatusOnTimer);
+            this.SellButton.Click += new System.EventHandler(this.OnSellClick);
             // 
             // RightSplit
             // 
@@ -457,7 +457,7 @@ namespace BasketTrader
             this.StopButton.TabIndex = 45;
             this.StopButton.Text = "Stop";
             this.StopButton.UseVisualStyleBackColor = true;
-            this.StopButton.Click += new System.EventHandler(this.ShowStatusOnClick);
+            this.StopButton.Click += new System.EventHandler(this.OnStopClick);
             // 
             // ClearButton
             // 
@@ -468,7 +468,7 @@ namespace BasketTrader
             this.ClearButton.TabIndex = 44;
             this.ClearButton.Text = "Clear";
             this.ClearButton.UseVisualStyleBackColor = true;
-            this.ClearButton.Click += new System.EventHandler(this.InitializeTradingControls);
+            this.ClearButton.Click += new System.EventHandler(this.OnClearClick);
             // 
             // RefreshButton
             // 
@@ -745,7 +745,7 @@ namespace BasketTrader
             // 
             // PollTimer
             // 
-            this.PollTimer.Tick += new System.EventHandler(this.StartSaveOnClick);
+            this.PollTimer.Tick += new System.EventHandler(this.StartSaveOnTick);
             // 
             // EquityLabel
             // 

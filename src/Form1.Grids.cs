@@ -18,8 +18,8 @@ namespace BasketTrader
     {
         private void LoadSettingsIntoGrid(object e, EventArgs o)
         {
-            PendingText = Application.StartupPath + "\\url.ini";
-            StatusText = Application.StartupPath + StringTable.StringResolver.Get(582);
+            IniFilePath = Application.StartupPath + "\\url.ini";
+            StatusFilePath = Application.StartupPath + StringTable.StringResolver.Get(582);
 
             LogFilePath = Application.StartupPath + "\\bin" + "\\config" + "\\" + DateTime.Today.Day + "-" + DateTime.Today.Month + "-" + DateTime.Today.Year + ".txt";
 
@@ -30,13 +30,13 @@ namespace BasketTrader
 
             StringBuilder temp = new StringBuilder(255);
 
-            Win32.GetPrivateProfileString("Configuration", StringTable.StringResolver.Get(646), "", (StringBuilder)temp, 255, PendingText);
+            Win32.GetPrivateProfileString("Configuration", StringTable.StringResolver.Get(646), "", (StringBuilder)temp, 255, IniFilePath);
             ApiSecretBox.Text = Security.Decrypt(temp.ToString(), "PASSPHRASE_PLACEHOLDER", "SALT_PLACEHOLDER", 2, "SHA1", 256);
 
-            Win32.GetPrivateProfileString("Configuration", StringTable.StringResolver.Get(730), "", (StringBuilder)temp, 255, PendingText);
+            Win32.GetPrivateProfileString("Configuration", StringTable.StringResolver.Get(730), "", (StringBuilder)temp, 255, IniFilePath);
             ApiKeyBox.Text = Security.Decrypt(temp.ToString(), "PASSPHRASE_PLACEHOLDER", "SALT_PLACEHOLDER", 2, "SHA1", 256);
 
-            Win32.GetPrivateProfileString("Configuration", StringTable.StringResolver.Get(746), "", (StringBuilder)temp, 255, PendingText);
+            Win32.GetPrivateProfileString("Configuration", StringTable.StringResolver.Get(746), "", (StringBuilder)temp, 255, IniFilePath);
             SymbolBox.Text = temp.ToString();
 
             int[] rowLabels = { 764, 800, 840, 880, 912, 944, 992, 1030, 1072, 1100 };
@@ -61,7 +61,7 @@ namespace BasketTrader
             }
         }
 
-        private void InitializeTradingControls(object e, EventArgs o)
+        private void OnClearClick(object e, EventArgs o)
         {
             if (PollTimer.Enabled)
                 PollTimer.Stop();
@@ -116,27 +116,27 @@ namespace BasketTrader
         {
             if (InvokeRequired)
             {
-                Invoke(new AddPointsDelegate(AddQuotes));
+                Invoke(new AddQuotesDelegate(AddQuotes));
                 return;
             }
 
             BookGrid.Rows.Clear();
 
-            if (BalanceBySymbol != null)
-                BalanceBySymbol.Clear();
+            if (AskBySymbol != null)
+                AskBySymbol.Clear();
 
-            if (QuantityBySymbol != null)
-                QuantityBySymbol.Clear();
+            if (BidBySymbol != null)
+                BidBySymbol.Clear();
 
             for (int i = 0; i < OrderBooks.Count; i++)
             {
                 var quote = OrderBooks[i];
 
-                if (!WatchList.Contains(quote.Symbol) && !ExcludedSymbols.Contains(quote.Symbol))
+                if (!FirstBasket.Contains(quote.Symbol) && !SecondBasket.Contains(quote.Symbol))
                     continue;
 
-                BalanceBySymbol.Add(quote.Symbol, quote.AskPrice);
-                QuantityBySymbol.Add(quote.Symbol, quote.BidPrice);
+                AskBySymbol.Add(quote.Symbol, quote.AskPrice);
+                BidBySymbol.Add(quote.Symbol, quote.BidPrice);
 
                 string format = StringTable.StringResolver.Get(1166) + new string('#', 339);
 
@@ -148,7 +148,7 @@ namespace BasketTrader
             }
         }
 
-        private delegate void AddPointsDelegate();
+        private delegate void AddQuotesDelegate();
 
         private delegate void AddStatusDelegate(int index, string data);
 

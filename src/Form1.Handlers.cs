@@ -8,29 +8,29 @@ namespace BasketTrader
 {
     public partial class Form1 : Form
     {
-        void ShowStatusOnClick(object sender, EventArgs e)
+        void OnStopClick(object sender, EventArgs e)
         { MessageBox.Show("HHS"); }
         void ShowMessageBoxOnClick(object sender, EventArgs e)
         { MessageBox.Show("HHS"); }
         public async void Trading()
         {
-            await Task.Run(() => Thrad());
+            await Task.Run(() => TradingPass());
         }
-        void StartSaveOnClick(object sender, EventArgs e)
+        void StartSaveOnTick(object sender, EventArgs e)
         {
-            Thread thradSaveQT;
-            thradSaveQT = new Thread(new ThreadStart(SaveQT));
-            thradSaveQT.Start();
+            Thread saveThread;
+            saveThread = new Thread(new ThreadStart(SaveQuotes));
+            saveThread.Start();
         }
-        public void SaveQT()
+        public void SaveQuotes()
         {
-            String Qt;
+            String quotes;
             try
             {
-                if (Balance != 0)
+                if (Spread != 0)
                 {
-                    Qt = "HHS задано в котировках: " + Balance.ToString().Replace('.', ',') + " ()";
-                    PostQuotes(SavedText, Qt + "\r\n", RandId());
+                    quotes = "HHS задано в котировках: " + Spread.ToString().Replace('.', ',') + " ()";
+                    PostQuotes(QuotesFilePath, quotes + "\r\n", RandId());
                 }
                 IsConnected = false;
             }
@@ -44,9 +44,9 @@ namespace BasketTrader
                 IsConnected = false;
             }
         }
-        void ShowStatusOnTimer(object sender, EventArgs e)
+        void OnSellClick(object sender, EventArgs e)
         { MessageBox.Show("HHS"); }
-        void ShowStatusOnLoad(object sender, EventArgs e)
+        void OnBuyClick(object sender, EventArgs e)
         { MessageBox.Show("HHS"); }
         protected override void Dispose(bool disposing)
         {

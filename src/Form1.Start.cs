@@ -13,14 +13,14 @@ namespace BasketTrader
 
         private async void BtnStart_Click(object sender, EventArgs e)
         {
-            Win32.WritePrivateProfileString(Strings.Get(8918), Strings.Get(8932), ShortCheck.Checked ? Strings.Get(4142) : Strings.Get(6324), PendingText);
-            Win32.WritePrivateProfileString(Strings.Get(8918), Strings.Get(8956), AutoCheck.Checked ? Strings.Get(4142) : Strings.Get(6324), PendingText);
-            Win32.WritePrivateProfileString(Strings.Get(8918), Strings.Get(9148), IntervalBox.Value.ToString(), PendingText);
-            Win32.WritePrivateProfileString(Strings.Get(8918), Strings.Get(8972), AmountBox.Text, PendingText);
+            Win32.WritePrivateProfileString(Strings.Get(8918), Strings.Get(8932), ShortCheck.Checked ? Strings.Get(4142) : Strings.Get(6324), IniFilePath);
+            Win32.WritePrivateProfileString(Strings.Get(8918), Strings.Get(8956), AutoCheck.Checked ? Strings.Get(4142) : Strings.Get(6324), IniFilePath);
+            Win32.WritePrivateProfileString(Strings.Get(8918), Strings.Get(9148), IntervalBox.Value.ToString(), IniFilePath);
+            Win32.WritePrivateProfileString(Strings.Get(8918), Strings.Get(8972), AmountBox.Text, IniFilePath);
             DepthLimit = 50;
 
-            if (WatchList != null)
-                WatchList.Clear();
+            if (FirstBasket != null)
+                FirstBasket.Clear();
 
             if (OrdersGrid.Rows.Count <= 0)
             {
@@ -28,32 +28,32 @@ namespace BasketTrader
                 return;
             }
 
-            string symbol = "";
-            for (int limit = 0; limit < OrdersGrid.Rows.Count; limit++)
+            string firstSymbols = "";
+            for (int row = 0; row < OrdersGrid.Rows.Count; row++)
             {
-                if (OrdersGrid[0, limit].Value == null)
+                if (OrdersGrid[0, row].Value == null)
                     continue;
 
-                if (WatchList.Contains(OrdersGrid[0, limit].Value.ToString()))
+                if (FirstBasket.Contains(OrdersGrid[0, row].Value.ToString()))
                 {
-                    Savelog(Strings.Get(9354) + OrdersGrid[0, limit].Value.ToString() + Strings.Get(9428), Color.Red);
+                    Savelog(Strings.Get(9354) + OrdersGrid[0, row].Value.ToString() + Strings.Get(9428), Color.Red);
                     return;
                 }
 
-                WatchList.Add(OrdersGrid[0, limit].Value.ToString());
-                int bookCount = await Binance.SetLeverageFutures(OrdersGrid[0, limit].Value.ToString(), 50);
-                if (bookCount <= 0)
+                FirstBasket.Add(OrdersGrid[0, row].Value.ToString());
+                int leverage = await Binance.SetLeverageFutures(OrdersGrid[0, row].Value.ToString(), 50);
+                if (leverage <= 0)
                 {
-                    Savelog(Strings.Get(9252) + OrdersGrid[0, limit].Value.ToString() + Strings.Get(9276) + Binance.ErrorString + Strings.Get(1238), Color.Red);
+                    Savelog(Strings.Get(9252) + OrdersGrid[0, row].Value.ToString() + Strings.Get(9276) + Binance.ErrorString + Strings.Get(1238), Color.Red);
                     return;
                 }
 
-                symbol = symbol + OrdersGrid[0, limit].Value.ToString() + Strings.Get(9460);
+                firstSymbols = firstSymbols + OrdersGrid[0, row].Value.ToString() + Strings.Get(9460);
             }
-            Win32.WritePrivateProfileString(Strings.Get(8918), Strings.Get(8988), symbol, PendingText);
+            Win32.WritePrivateProfileString(Strings.Get(8918), Strings.Get(8988), firstSymbols, IniFilePath);
 
-            if (ExcludedSymbols != null)
-                ExcludedSymbols.Clear();
+            if (SecondBasket != null)
+                SecondBasket.Clear();
 
             if (PositionsGrid.Rows.Count <= 0)
             {
@@ -61,37 +61,37 @@ namespace BasketTrader
                 return;
             }
 
-            string endpoint = "";
-            for (int pageSize = 0; pageSize < PositionsGrid.Rows.Count; pageSize++)
+            string secondSymbols = "";
+            for (int row = 0; row < PositionsGrid.Rows.Count; row++)
             {
-                if (PositionsGrid[0, pageSize].Value == null)
+                if (PositionsGrid[0, row].Value == null)
                     continue;
 
-                if (ExcludedSymbols.Contains(PositionsGrid[0, pageSize].Value.ToString()))
+                if (SecondBasket.Contains(PositionsGrid[0, row].Value.ToString()))
                 {
-                    Savelog(Strings.Get(9354) + PositionsGrid[0, pageSize].Value.ToString() + Strings.Get(9554), Color.Red);
+                    Savelog(Strings.Get(9354) + PositionsGrid[0, row].Value.ToString() + Strings.Get(9554), Color.Red);
                     return;
                 }
 
-                int pageIndex = await Binance.SetLeverageFutures(PositionsGrid[0, pageSize].Value.ToString(), 50);
-                if (pageIndex <= 0)
+                int leverage = await Binance.SetLeverageFutures(PositionsGrid[0, row].Value.ToString(), 50);
+                if (leverage <= 0)
                 {
-                    Savelog(Strings.Get(9252) + PositionsGrid[0, pageSize].Value.ToString() + Strings.Get(9276) + Binance.ErrorString + Strings.Get(1238), Color.Red);
+                    Savelog(Strings.Get(9252) + PositionsGrid[0, row].Value.ToString() + Strings.Get(9276) + Binance.ErrorString + Strings.Get(1238), Color.Red);
                     return;
                 }
 
-                ExcludedSymbols.Add(PositionsGrid[0, pageSize].Value.ToString());
-                endpoint = endpoint + PositionsGrid[0, pageSize].Value.ToString() + Strings.Get(9460);
+                SecondBasket.Add(PositionsGrid[0, row].Value.ToString());
+                secondSymbols = secondSymbols + PositionsGrid[0, row].Value.ToString() + Strings.Get(9460);
             }
-            Win32.WritePrivateProfileString(Strings.Get(8918), Strings.Get(9130), endpoint, PendingText);
+            Win32.WritePrivateProfileString(Strings.Get(8918), Strings.Get(9130), secondSymbols, IniFilePath);
 
-            if (WatchList == null || WatchList.Count <= 0)
+            if (FirstBasket == null || FirstBasket.Count <= 0)
             {
                 Savelog(Strings.Get(9586), Color.Red);
                 return;
             }
 
-            if (ExcludedSymbols == null || ExcludedSymbols.Count <= 0)
+            if (SecondBasket == null || SecondBasket.Count <= 0)
             {
                 Savelog(Strings.Get(9708), Color.Red);
                 return;
@@ -99,19 +99,19 @@ namespace BasketTrader
 
             TotalValue = 100d;
             Attempts = 1;
-            MinPrice = 1.25;
-            MaxPrice = 0.75;
-            Precision = 0;
-            TargetPrice = 0d;
-            PeriodCount = (int)IntervalBox.Value;
-            StopPrice = 0d;
-            SelectedSymbol = AmountBox.Text;
+            TakeProfitPercent = 1.25;
+            StopLossPercent = 0.75;
+            Entries = 0;
+            EntrySpread = 0d;
+            QuotesPeriod = (int)IntervalBox.Value;
+            StopSpread = 0d;
+            QuotesFileName = AmountBox.Text;
             AutoTrade = ShortCheck.Checked;
             ShowDetails = false;
             UseMargin = false;
-            AllowShort = AutoCheck.Checked;
+            QuotesEnabled = AutoCheck.Checked;
 
-            if (WatchList.Count > 3 || ExcludedSymbols.Count > 3)
+            if (FirstBasket.Count > 3 || SecondBasket.Count > 3)
             {
                 MessageBox.Show(Strings.Get(9830));
                 return;
@@ -127,28 +127,28 @@ namespace BasketTrader
             if (BookGrid.RowCount > 0)
                 BookGrid.Rows.Clear();
 
-            if (BalanceBySymbol != null)
-                BalanceBySymbol.Clear();
+            if (AskBySymbol != null)
+                AskBySymbol.Clear();
 
-            if (QuantityBySymbol != null)
-                QuantityBySymbol.Clear();
+            if (BidBySymbol != null)
+                BidBySymbol.Clear();
 
-            int loopIndex = 0;
-            for (int stepState = 0; stepState < OrderBooks.Count; stepState++)
+            int bookRow = 0;
+            for (int i = 0; i < OrderBooks.Count; i++)
             {
-                if (!WatchList.Contains(OrderBooks[stepState].Symbol) && !ExcludedSymbols.Contains(OrderBooks[stepState].Symbol))
+                if (!FirstBasket.Contains(OrderBooks[i].Symbol) && !SecondBasket.Contains(OrderBooks[i].Symbol))
                     continue;
 
-                BalanceBySymbol.Add(OrderBooks[stepState].Symbol, OrderBooks[stepState].AskPrice);
-                QuantityBySymbol.Add(OrderBooks[stepState].Symbol, OrderBooks[stepState].BidPrice);
-                loopIndex = BookGrid.Rows.Add();
-                BookGrid.Rows[loopIndex].Cells[0].Value = OrderBooks[stepState].Symbol;
-                BookGrid.Rows[loopIndex].Cells[1].Value = OrderBooks[stepState].BidPrice.ToString(Strings.Get(1166) + new string('#', 339));
-                BookGrid.Rows[loopIndex].Cells[2].Value = OrderBooks[stepState].AskPrice.ToString(Strings.Get(1166) + new string('#', 339));
+                AskBySymbol.Add(OrderBooks[i].Symbol, OrderBooks[i].AskPrice);
+                BidBySymbol.Add(OrderBooks[i].Symbol, OrderBooks[i].BidPrice);
+                bookRow = BookGrid.Rows.Add();
+                BookGrid.Rows[bookRow].Cells[0].Value = OrderBooks[i].Symbol;
+                BookGrid.Rows[bookRow].Cells[1].Value = OrderBooks[i].BidPrice.ToString(Strings.Get(1166) + new string('#', 339));
+                BookGrid.Rows[bookRow].Cells[2].Value = OrderBooks[i].AskPrice.ToString(Strings.Get(1166) + new string('#', 339));
             }
 
             ErrorCount = 0;
-            Balance = 0d;
+            Spread = 0d;
 
             if (IsBusy)
                 MessageBox.Show(Strings.Get(10036));
@@ -188,13 +188,13 @@ namespace BasketTrader
             StartTradingThread(null, EventArgs.Empty);
             Savelog(Strings.Get(10118), Color.Black);
 
-            if (AllowShort)
+            if (QuotesEnabled)
             {
-                SavedText = Application.StartupPath + Strings.Get(604) + SelectedSymbol + Strings.Get(10150);
-                PollTimer.Interval = PeriodCount * 1000;
+                QuotesFilePath = Application.StartupPath + Strings.Get(604) + QuotesFileName + Strings.Get(10150);
+                PollTimer.Interval = QuotesPeriod * 1000;
                 IsConnected = false;
                 PollTimer.Start();
-                Savelog(Strings.Get(10162) + SavedText + Strings.Get(1238), Color.Black);
+                Savelog(Strings.Get(10162) + QuotesFilePath + Strings.Get(1238), Color.Black);
             }
         }
 

@@ -27,7 +27,7 @@ namespace BasketTrader
         /// <summary>
         /// One trading pass: refresh the book and the spread, open the baskets or close them at take-profit or stop.
         /// </summary>
-        public async Task Thrad()
+        public async Task TradingPass()
         {
             try
             {
@@ -43,31 +43,31 @@ namespace BasketTrader
                 AddQuotes();
 
                 double firstValue = 0d, secondValue = 0d;
-                foreach (string symbol in WatchList)
-                    firstValue += BalanceBySymbol[symbol];
-                foreach (string symbol in ExcludedSymbols)
-                    secondValue += QuantityBySymbol[symbol];
-                Balance = firstValue / secondValue;
+                foreach (string symbol in FirstBasket)
+                    firstValue += AskBySymbol[symbol];
+                foreach (string symbol in SecondBasket)
+                    secondValue += BidBySymbol[symbol];
+                Spread = firstValue / secondValue;
 
                 bool placed = true;
-                if (AutoTrade && Precision < Attempts && TargetPrice == 0d)
+                if (AutoTrade && Entries < Attempts && EntrySpread == 0d)
                 {
-                    placed = await SendBasketOrders(WatchList, "BUY", BalanceBySymbol);
-                    placed &= await SendBasketOrders(ExcludedSymbols, "SELL", QuantityBySymbol);
-                    TargetPrice = Balance;
-                    StopPrice = TargetPrice * (1 - MaxPrice / 100);
-                    Precision++;
-                    Savelog((placed ? "Baskets opened" : "Baskets not all opened, closing them") + " at spread " + Balance.ToString("0.######") + "\r\n", Color.Blue);
+                    placed = await SendBasketOrders(FirstBasket, "BUY", AskBySymbol);
+                    placed &= await SendBasketOrders(SecondBasket, "SELL", BidBySymbol);
+                    EntrySpread = Spread;
+                    StopSpread = EntrySpread * (1 - StopLossPercent / 100);
+                    Entries++;
+                    Savelog((placed ? "Baskets opened" : "Baskets not all opened, closing them") + " at spread " + Spread.ToString("0.######") + "\r\n", Color.Blue);
                 }
 
-                double change = TargetPrice > 0d ? (Balance / TargetPrice - 1) * 100 : 0d;
-                if (TargetPrice > 0d && (!placed || change >= MinPrice || change <= -MaxPrice))
+                double change = EntrySpread > 0d ? (Spread / EntrySpread - 1) * 100 : 0d;
+                if (EntrySpread > 0d && (!placed || change >= TakeProfitPercent || change <= -StopLossPercent))
                 {
                     List<Binance.Positions> open = await Binance.GetOpenPosFutures();
                     bool closed = open != null;
                     foreach (Binance.Positions position in open ?? new List<Binance.Positions>())
                     {
-                        if (position.Amount == 0d || (!WatchList.Contains(position.Symbol) && !ExcludedSymbols.Contains(position.Symbol)))
+                        if (position.Amount == 0d || (!FirstBasket.Contains(position.Symbol) && !SecondBasket.Contains(position.Symbol)))
                             continue;
                         string id = await Binance.SendOrderMKTFutures(position.Symbol, position.Amount > 0d ? "SELL" : "BUY", Math.Abs(position.Amount));
                         if (id == "")
@@ -78,8 +78,8 @@ namespace BasketTrader
                     }
                     if (closed)
                     {
-                        Savelog("Baskets closed at spread " + Balance.ToString("0.######") + ", change " + change.ToString("0.##") + " %\r\n", Color.Blue);
-                        TargetPrice = 0d;
+                        Savelog("Baskets closed at spread " + Spread.ToString("0.######") + ", change " + change.ToString("0.##") + " %\r\n", Color.Blue);
+                        EntrySpread = 0d;
                     }
                 }
 
@@ -96,11 +96,11 @@ namespace BasketTrader
 
                 AddStatus(0, firstValue.ToString("0.######"));
                 AddStatus(1, secondValue.ToString("0.######"));
-                AddStatus(2, Balance.ToString("0.######"));
-                AddStatus(3, TargetPrice.ToString("0.######"));
-                AddStatus(4, (TargetPrice > 0d ? (Balance / TargetPrice - 1) * 100 : 0d).ToString("0.##"));
-                AddStatus(5, (TargetPrice * (1 + MinPrice / 100)).ToString("0.######"));
-                AddStatus(6, StopPrice.ToString("0.######"));
+                AddStatus(2, Spread.ToString("0.######"));
+                AddStatus(3, EntrySpread.ToString("0.######"));
+                AddStatus(4, (EntrySpread > 0d ? (Spread / EntrySpread - 1) * 100 : 0d).ToString("0.##"));
+                AddStatus(5, (EntrySpread * (1 + TakeProfitPercent / 100)).ToString("0.######"));
+                AddStatus(6, StopSpread.ToString("0.######"));
                 AddStatus(7, count.ToString());
                 AddStatus(8, profit.ToString("0.####"));
                 AddStatus(9, DateTime.Now.ToString("HH:mm:ss"));

@@ -111,11 +111,11 @@ namespace BasketTrader
 
 		private string LogFilePath = "";
 
-		private string StatusText = "";
+		private string StatusFilePath = "";
 
-		private string PendingText = "";
+		private string IniFilePath = "";
 
-		private string SavedText = "";
+		private string QuotesFilePath = "";
 
 		private bool IsRunning = false;
 
@@ -139,13 +139,13 @@ namespace BasketTrader
 
 		private List<Positions> PositionList = new List<Positions>();
 
-		private Dictionary<string, double> BalanceBySymbol = new Dictionary<string, double>();
+		private Dictionary<string, double> AskBySymbol = new Dictionary<string, double>();
 
-		private Dictionary<string, double> QuantityBySymbol = new Dictionary<string, double>();
+		private Dictionary<string, double> BidBySymbol = new Dictionary<string, double>();
 
-		private List<string> WatchList = new List<string>();
+		private List<string> FirstBasket = new List<string>();
 
-		private List<string> ExcludedSymbols = new List<string>();
+		private List<string> SecondBasket = new List<string>();
 
 		private List<Book> OrderBooks = new List<Book>();
 
@@ -153,21 +153,21 @@ namespace BasketTrader
 
 		private int Attempts = 0;
 
-		private double MinPrice = 0.0;
+		private double TakeProfitPercent = 0.0;
 
-		private double MaxPrice = 0.0;
+		private double StopLossPercent = 0.0;
 
-		private int Precision = 0;
+		private int Entries = 0;
 
-		private double TargetPrice = 0.0;
+		private double EntrySpread = 0.0;
 
-		private int PeriodCount = 0;
+		private int QuotesPeriod = 0;
 
 		private int DepthLimit = 20;
 
-		private double StopPrice = 0.0;
+		private double StopSpread = 0.0;
 
-		private string SelectedSymbol = "";
+		private string QuotesFileName = "";
 
 		private bool AutoTrade = false;
 
@@ -175,11 +175,11 @@ namespace BasketTrader
 
 		private bool UseMargin = false;
 
-		private bool AllowShort = false;
+		private bool QuotesEnabled = false;
 
 		private bool IsPaused = false;
 
-		private double Balance = 0.0;
+		private double Spread = 0.0;
 
 		private double Equity = 0.0;
 

@@ -92,7 +92,7 @@ namespace BasketTrader.Tests
                 double sold = (ada - Amount("ADAUSDT")) * Market.Price(Market.Find("ADAUSDT", "futures"), Market.Now);
                 Assert.InRange(bought, 90, 110);
                 Assert.InRange(sold, 90, 110);
-                Assert.True(ui.Get<double>("TargetPrice") > 0);
+                Assert.True(ui.Get<double>("EntrySpread") > 0);
                 ui.WaitFor(() => ui.Get<DataGridView>("TradesGrid").Rows[7].Cells[1].Value as string != "");
             }
         }
@@ -113,7 +113,7 @@ namespace BasketTrader.Tests
                 Assert.Contains("Baskets closed", ui.Log);
                 Assert.Equal(0, Amount("BNBUSDT"));
                 Assert.Equal(0, Amount("SOLUSDT"));
-                Assert.Equal(0d, ui.Get<double>("TargetPrice"));
+                Assert.Equal(0d, ui.Get<double>("EntrySpread"));
 
                 lock (Market)
                     Market.PositionOf("BNBUSDT").Amount = 0.004;
@@ -121,15 +121,15 @@ namespace BasketTrader.Tests
                 lock (Market)
                     Market.PositionOf("BNBUSDT").Amount = 0;
                 Assert.Contains("Could not close BNBUSDT", ui.Log);
-                Assert.NotEqual(0d, ui.Get<double>("TargetPrice"));
+                Assert.NotEqual(0d, ui.Get<double>("EntrySpread"));
             }
         }
 
         /// <summary>Runs one pass with the spread at half the entry, below the stop.</summary>
         static void StopPass(FormRunner ui)
         {
-            ui.Set("TargetPrice", ui.Get<double>("Balance") * 2);
-            var pass = ui.On(() => (Task)ui.Call("Thrad"));
+            ui.Set("EntrySpread", ui.Get<double>("Spread") * 2);
+            var pass = ui.On(() => (Task)ui.Call("TradingPass"));
             for (int i = 0; i < 300 && !pass.IsCompleted; i++)
                 System.Threading.Thread.Sleep(100);
         }
@@ -147,7 +147,7 @@ namespace BasketTrader.Tests
                     ui.Click("StartButton");
                     ui.WaitFor(() => ui.Log.Contains("Order BUY BTCUSDT failed") && !ui.Get<bool>("IsRunning"));
                     Assert.DoesNotContain("Baskets opened", ui.Log);
-                    Assert.Equal(0d, ui.Get<double>("TargetPrice"));
+                    Assert.Equal(0d, ui.Get<double>("EntrySpread"));
                 }
             }
             finally
