@@ -21,7 +21,6 @@ namespace BasketTrader
         /// GetFuturesDepositAsync()
         /// </summary>
         /// <returns>bool</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static async Task<bool> GetFuturesDepositAsync()
         {
             if (Binance.FuturesDepo != null) Binance.FuturesDepo.Clear();

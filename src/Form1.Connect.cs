@@ -18,9 +18,7 @@ namespace BasketTrader
             Win32.WritePrivateProfileString(StringTable.StringResolver.Get(626), StringTable.StringResolver.Get(746), SymbolBox.Text, IniFilePath);
             Binance.Init(ApiKeyBox.Text, ApiSecretBox.Text);
 
-            List<Binance.OpenOrders> list = await Binance.OpenOrdersAsync();
-            OpenOrderList = list;
-            list = null;
+            OpenOrderList = await Binance.OpenOrdersAsync();
             if (Binance.buyCount < 0)
             {
                 Savelog(StringTable.StringResolver.Get(8234) + Binance.ErrorString + StringTable.StringResolver.Get(1238), Color.Red);

@@ -13,7 +13,6 @@ namespace BasketTrader
 {
     public partial class Form1 : Form
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void InitializeComponent()
         {
             this.Components = new System.ComponentModel.Container();

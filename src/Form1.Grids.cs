@@ -30,13 +30,13 @@ namespace BasketTrader
 
             StringBuilder temp = new StringBuilder(255);
 
-            Win32.GetPrivateProfileString("Configuration", StringTable.StringResolver.Get(646), "", (StringBuilder)temp, 255, IniFilePath);
+            Win32.GetPrivateProfileString("Configuration", StringTable.StringResolver.Get(646), "", temp, 255, IniFilePath);
             ApiSecretBox.Text = Security.Decrypt(temp.ToString(), "PASSPHRASE_PLACEHOLDER", "SALT_PLACEHOLDER", 2, "SHA1", 256);
 
-            Win32.GetPrivateProfileString("Configuration", StringTable.StringResolver.Get(730), "", (StringBuilder)temp, 255, IniFilePath);
+            Win32.GetPrivateProfileString("Configuration", StringTable.StringResolver.Get(730), "", temp, 255, IniFilePath);
             ApiKeyBox.Text = Security.Decrypt(temp.ToString(), "PASSPHRASE_PLACEHOLDER", "SALT_PLACEHOLDER", 2, "SHA1", 256);
 
-            Win32.GetPrivateProfileString("Configuration", StringTable.StringResolver.Get(746), "", (StringBuilder)temp, 255, IniFilePath);
+            Win32.GetPrivateProfileString("Configuration", StringTable.StringResolver.Get(746), "", temp, 255, IniFilePath);
             SymbolBox.Text = temp.ToString();
 
             int[] rowLabels = { 764, 800, 840, 880, 912, 944, 992, 1030, 1072, 1100 };

@@ -18,8 +18,7 @@ namespace BasketTrader
         }
         void StartSaveOnTick(object sender, EventArgs e)
         {
-            Thread saveThread;
-            saveThread = new Thread(new ThreadStart(SaveQuotes));
+            Thread saveThread = new Thread(new ThreadStart(SaveQuotes));
             saveThread.Start();
         }
         public void SaveQuotes()

@@ -16,11 +16,9 @@ namespace BasketTrader
 	{
 		private delegate void SavelogDelegate(string tolog, Color color);
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void Savelog(string tolog, Color color)
 		{
-			bool flag = this.InvokeRequired;
-			if (flag)
+			if (this.InvokeRequired)
 			{
 				this.Invoke(new SavelogDelegate(Savelog), new object[]
 				{
@@ -31,19 +29,15 @@ namespace BasketTrader
 			else
 			{
 				FileInfo fileInfo = new FileInfo(LogFilePath);
-				bool flag2 = fileInfo.Exists;
-				if (flag2)
+				if (fileInfo.Exists)
 				{
-					long num = fileInfo.Length;
-					bool flag3 = num > 5000000L;
-					if (flag3)
+					if (fileInfo.Length > 5000000L)
 					{
 						LogCounter++;
 						LogFilePath = AppDomain.CurrentDomain.BaseDirectory + "Logs\\mlog" + DateTime.Now.Day + "-" + DateTime.Now.Month + "-" + DateTime.Now.Year + "-" + LogCounter + ".txt";
 					}
 				}
-				bool flag4 = !File.Exists(LogFilePath);
-				if (flag4)
+				if (!File.Exists(LogFilePath))
 				{
 					File.WriteAllText(LogFilePath, DateTime.Now + " - " + tolog, Encoding.UTF8);
 				}
@@ -54,8 +48,7 @@ namespace BasketTrader
 				LogBox.SelectionColor = color;
 				LogBox.AppendText(DateTime.Now + " - " + tolog);
 				LogBox.ScrollToCaret();
-				bool flag5 = LogBox.Lines.Length > 1000;
-				if (flag5)
+				if (LogBox.Lines.Length > 1000)
 				{
 					LogBox.Clear();
 					LogBox.AppendText(DateTime.Now + "");
@@ -63,25 +56,21 @@ namespace BasketTrader
 			}
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public Form1()
 		{
 			InitializeComponent();
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void OnHelpLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
 		{
 			Process.Start("https://www.binance.com/?ref=00000000");
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void OnOrdersGridKeyDown(object sender, KeyEventArgs e)
 		{
 			try
 			{
-				bool flag = e.KeyCode == Keys.Delete;
-				if (flag)
+				if (e.KeyCode == Keys.Delete)
 				{
 					int index = OrdersGrid.CurrentRow.Index;
 					OrdersGrid.Rows.RemoveAt(index);
@@ -92,11 +81,9 @@ namespace BasketTrader
 			}
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void OnPositionsGridKeyDown(object sender, KeyEventArgs e)
 		{
-			bool flag = e.KeyCode == Keys.Delete;
-			if (flag)
+			if (e.KeyCode == Keys.Delete)
 			{
 				try
 				{
