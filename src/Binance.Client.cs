@@ -208,7 +208,7 @@ namespace BasketTrader
         public static int buyCount;
         public static int posCount;
 
-        public static async Task<List<Quotes>> GetQoutes()
+        public static async Task<List<Quotes>> GetQuotes()
         {
             var requestUri = BaseUrl + "/api/v3/ticker/bookTicker";
             
@@ -434,13 +434,13 @@ namespace BasketTrader
 
                 var requestUri = BaseUrl + "/api/v3/order";
 
-                var client_order_id = Global.GenerateBarcode(20);
+                var client_order_id = Global.GenerateClientOrderId(20);
                 var quant = Global.RoundDown(quantity, price, symbol.Contains("BTC") ? precision[symbol] : min[symbol]);
-                var quant2 = quant.ToString(Global.mdlBasket.CheckDecimal(precision[symbol]), System.Globalization.CultureInfo.GetCultureInfo("en-GB").NumberFormat);
-                var price1 = price.ToString(Global.mdlBasket.CheckDecimal(price_precision[symbol]), System.Globalization.CultureInfo.GetCultureInfo("en-GB").NumberFormat);
+                var quant2 = quant.ToString(Global.mdlBasket.StepFormat(precision[symbol]), System.Globalization.CultureInfo.GetCultureInfo("en-GB").NumberFormat);
+                var price1 = price.ToString(Global.mdlBasket.StepFormat(price_precision[symbol]), System.Globalization.CultureInfo.GetCultureInfo("en-GB").NumberFormat);
 
-                if (quant2.Contains("E")) quant2 = "0." + Global.mdlBasket.Pad0(Convert.ToInt32(quant2.Substring(quant2.IndexOf("E") + 1)) - 1) + quant2.Replace(".", "").Replace("E-" + quant2.Substring(quant2.IndexOf("E") + 2), "");
-                if (price1.Contains("E")) price1 = "0." + Global.mdlBasket.Pad0(Convert.ToInt32(price1.Substring(price1.IndexOf("E") + 1)) - 1) + price1.Replace(".", "").Replace("E-" + price1.Substring(price1.IndexOf("E") + 2), "");
+                if (quant2.Contains("E")) quant2 = "0." + Global.mdlBasket.Zeros(Convert.ToInt32(quant2.Substring(quant2.IndexOf("E") + 1)) - 1) + quant2.Replace(".", "").Replace("E-" + quant2.Substring(quant2.IndexOf("E") + 2), "");
+                if (price1.Contains("E")) price1 = "0." + Global.mdlBasket.Zeros(Convert.ToInt32(price1.Substring(price1.IndexOf("E") + 1)) - 1) + price1.Replace(".", "").Replace("E-" + price1.Substring(price1.IndexOf("E") + 2), "");
 
                 if (type == "MARKET") price1 = await Global.GetMarketPrice(symbol, side);
 
@@ -458,9 +458,9 @@ namespace BasketTrader
                 }
                 else
                 {
-                    json = "{" + "symbol=" + symbol + "&side=" + side + "&type=" + type + "&quantity=" + quant2 + "&newOrderRespType=RESULT" + "&newClientOrderId=" + Global.GenerateBarcode(20) + "&timestamp=" + epoch + "" + "}";
+                    json = "{" + "symbol=" + symbol + "&side=" + side + "&type=" + type + "&quantity=" + quant2 + "&newOrderRespType=RESULT" + "&newClientOrderId=" + Global.GenerateClientOrderId(20) + "&timestamp=" + epoch + "" + "}";
 
-                    string post_data = "symbol=" + symbol + "&side=" + side + "&type=" + type + "&quantity=" + quant2 + "&newOrderRespType=RESULT" + "&newClientOrderId=" + Global.GenerateBarcode(20) + "&timestamp=" + epoch + "";
+                    string post_data = "symbol=" + symbol + "&side=" + side + "&type=" + type + "&quantity=" + quant2 + "&newOrderRespType=RESULT" + "&newClientOrderId=" + Global.GenerateClientOrderId(20) + "&timestamp=" + epoch + "";
                     string signature = GenerateSignature(Secret, post_data);
 
                     json = "" + post_data + "&signature=" + signature + "";
@@ -475,15 +475,15 @@ namespace BasketTrader
         {
 
                 var requestUri = BaseUrl + "/api/v3/order";
-                var client_order_id = Global.GenerateBarcode(20);
+                var client_order_id = Global.GenerateClientOrderId(20);
                 var quant = Global.RoundDown(quantity, 0, symbol.Contains("BTC") ? precision[symbol] : min[symbol]);
-                var quant2 = quant.ToString(Global.mdlBasket.CheckDecimal(precision[symbol]), System.Globalization.CultureInfo.GetCultureInfo("en-GB").NumberFormat);
+                var quant2 = quant.ToString(Global.mdlBasket.StepFormat(precision[symbol]), System.Globalization.CultureInfo.GetCultureInfo("en-GB").NumberFormat);
 
                 // We use compact notation, so adjust the string if it 
                 // has an exponent part.
                 if (quant2.Contains("E"))
                 {
-                    quant2 = "0." + Global.mdlBasket.Pad0(Convert.ToInt32(quant2.Substring(quant2.IndexOf("E") + 1)) - 1) + quant2.Replace(".", "").Replace("E-" + quant2.Substring(quant2.IndexOf("E") + 2), "");
+                    quant2 = "0." + Global.mdlBasket.Zeros(Convert.ToInt32(quant2.Substring(quant2.IndexOf("E") + 1)) - 1) + quant2.Replace(".", "").Replace("E-" + quant2.Substring(quant2.IndexOf("E") + 2), "");
                 }
 
 
@@ -627,7 +627,7 @@ namespace BasketTrader
 
                 var requestUri = BaseUrl + "/api/v3/userDataStream";
 
-                var client_order_id = Global.GenerateBarcode(20);
+                var client_order_id = Global.GenerateClientOrderId(20);
 
                 long epoch = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
 
@@ -932,14 +932,14 @@ namespace BasketTrader
         {
                 var requestUri = BaseUrl + "/sapi/v1/margin/order";
 
-                var client_order_id = Global.GenerateBarcode(20);
+                var client_order_id = Global.GenerateClientOrderId(20);
 
                 var quant = Global.RoundDown(quantity, price, symbol.Contains("BTC") ? precision[symbol] : min[symbol], 0.00009);
-                var price1 = price.ToString(Global.mdlBasket.CheckDecimal(price_precision[symbol]), System.Globalization.CultureInfo.GetCultureInfo("en-GB").NumberFormat);
-                var quant2 = quant.ToString(Global.mdlBasket.CheckDecimal(precision[symbol]), System.Globalization.CultureInfo.GetCultureInfo("en-GB").NumberFormat);
+                var price1 = price.ToString(Global.mdlBasket.StepFormat(price_precision[symbol]), System.Globalization.CultureInfo.GetCultureInfo("en-GB").NumberFormat);
+                var quant2 = quant.ToString(Global.mdlBasket.StepFormat(precision[symbol]), System.Globalization.CultureInfo.GetCultureInfo("en-GB").NumberFormat);
 
-                if (quant2.Contains("E")) quant2 = "0." + Global.mdlBasket.Pad0(Convert.ToInt32(quant2.Substring(quant2.IndexOf("E") + 1)) - 1) + quant2.Replace(".", "").Replace("E-" + quant2.Substring(quant2.IndexOf("E") + 2), "");
-                if (price1.Contains("E")) price1 = "0." + Global.mdlBasket.Pad0(Convert.ToInt32(price1.Substring(price1.IndexOf("E") + 1)) - 1) + price1.Replace(".", "").Replace("E-" + price1.Substring(price1.IndexOf("E") + 2), "");
+                if (quant2.Contains("E")) quant2 = "0." + Global.mdlBasket.Zeros(Convert.ToInt32(quant2.Substring(quant2.IndexOf("E") + 1)) - 1) + quant2.Replace(".", "").Replace("E-" + quant2.Substring(quant2.IndexOf("E") + 2), "");
+                if (price1.Contains("E")) price1 = "0." + Global.mdlBasket.Zeros(Convert.ToInt32(price1.Substring(price1.IndexOf("E") + 1)) - 1) + price1.Replace(".", "").Replace("E-" + price1.Substring(price1.IndexOf("E") + 2), "");
 
                 if (type == "MARKET") price1 = await Global.GetMarketPrice(symbol, side);
 
@@ -956,9 +956,9 @@ namespace BasketTrader
                 else
                 {
                     Int64 epoch = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-                    json = "{" + "symbol=" + symbol + "&side=" + side + "&type=" + type + "&quantity=" + quant2 + "&newClientOrderId=" + Global.GenerateBarcode(20) + "&timestamp=" + epoch + "&sideEffectType=AUTO_REPAY" + "" + "}";
+                    json = "{" + "symbol=" + symbol + "&side=" + side + "&type=" + type + "&quantity=" + quant2 + "&newClientOrderId=" + Global.GenerateClientOrderId(20) + "&timestamp=" + epoch + "&sideEffectType=AUTO_REPAY" + "" + "}";
 
-                    string post_data = "symbol=" + symbol + "&side=" + side + "&type=" + type + "&quantity=" + quant2 + "&newClientOrderId=" + Global.GenerateBarcode(20) + "&timestamp=" + epoch + "&sideEffectType=AUTO_REPAY";
+                    string post_data = "symbol=" + symbol + "&side=" + side + "&type=" + type + "&quantity=" + quant2 + "&newClientOrderId=" + Global.GenerateClientOrderId(20) + "&timestamp=" + epoch + "&sideEffectType=AUTO_REPAY";
                     string signature = GenerateSignature(Secret, post_data);
                     json =  "" + post_data + "&signature=" + signature + "";
                 }
@@ -986,7 +986,7 @@ namespace BasketTrader
         {
 
                 var requestUri = BaseUrl + "/sapi/v1/margin/order";
-                var client_order_id = Global.GenerateBarcode(20);
+                var client_order_id = Global.GenerateClientOrderId(20);
 
                 var json = "";
 
@@ -1045,7 +1045,7 @@ namespace BasketTrader
 
             List<SymbolDetails> asslist = await GetSymbolDetails();
             string response;
-                response = await Global.GetURLBasketSetUp(requestUri);
+                response = await Global.HttpGet(requestUri);
 
             if (string.IsNullOrEmpty(response)) return false;
                 dynamic ar = JsonConvert.DeserializeObject(response);

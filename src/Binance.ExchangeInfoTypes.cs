@@ -42,7 +42,7 @@ namespace BasketTrader
             public string Base { get; set; }
 
             [JsonProperty("baseAssetPrecision")]
-            public int Pricission { get; set; }
+            public int Precision { get; set; }
 
             [JsonProperty("filters")]
             public List<Filter> Filter { get; set; }

@@ -58,7 +58,7 @@ namespace BasketTrader
 				return null;
 			}
 		}
-		public static async Task<bool> GetFutAccountInfoAsyn()
+		public static async Task<bool> GetFutAccountInfoAsync()
 		{
 			try
 			{

@@ -6,7 +6,7 @@ namespace BasketTrader
 {
     public partial class Binance
     {
-        public static async Task<bool> GetPrecisionX()
+        public static async Task<bool> GetPrecisionFutures()
         {
             bool success = false;
 

@@ -10,7 +10,7 @@ namespace BasketTrader
     public partial class Binance
     {
 
-        public static async Task<string> FuturesMarketOrder (string symbol, string side, string type, double quantity, double price)
+        public static async Task<string> FuturesLimitOrder (string symbol, string side, string type, double quantity, double price)
         {
             string result = "";
 

@@ -53,7 +53,7 @@ namespace BasketTrader
             DateTime epochStart = new DateTime(1970, 1, 1);
             TimeSpan span = DateTime.UtcNow.Subtract(epochStart);
             int diff = (int)(span.TotalSeconds); //difference between current UTC time and Unix time
-            return (diff.ToString() + Themes.SpreadBet);
+            return (diff.ToString() + Themes.MillisecondsSuffix);
         }
         public static async Task<string> TestConnection()
         {

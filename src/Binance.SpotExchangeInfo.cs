@@ -12,7 +12,7 @@ namespace BasketTrader
 {
     public partial class Binance
     {
-        public static async Task<bool> FetchSymbolsInfo_()
+        public static async Task<bool> FetchSymbolsInfo()
         {
             string parameters = "";
             string requestUri = BaseUrl + StringTable.StringResolver.Get(5388);

@@ -40,7 +40,7 @@ namespace BasketTrader
 
         public async static Task<string> SendOrderLIMITFutures(string symbol, string side, string type, double quantity, double price)
         {
-            return await FuturesMarketOrder(symbol, side, type, quantity, price);
+            return await FuturesLimitOrder(symbol, side, type, quantity, price);
         }
 
         public async static Task<string> SendOrderSTOPFutures(string symbol, string side, double quantity, double price)

@@ -122,7 +122,7 @@ namespace BasketTrader
             foreach (string symbol in symbols)
             {
                 if (Binance.precision == null || !Binance.precision.ContainsKey(symbol))
-                    await Binance.GetPrecisionX();
+                    await Binance.GetPrecisionFutures();
                 double quantity = TotalValue / symbols.Count / prices[symbol];
                 string id = await Binance.SendOrderMKTFutures(symbol, side, quantity);
                 if (id == "")

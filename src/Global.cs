@@ -20,7 +20,7 @@ namespace BasketTrader
 
         private static readonly Random random = new Random();
 
-        public static string GenerateBarcode(int length)
+        public static string GenerateClientOrderId(int length)
         {
             const string chars = "ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
             char[] code = new char[length];
@@ -39,12 +39,12 @@ namespace BasketTrader
 
         public static async Task<string> GetMarketPrice(string symbol, string side)
         {
-            string response = await GetURLBasketSetUp(Binance.BaseUrl + "/api/v3/ticker/bookTicker?symbol=" + symbol);
+            string response = await HttpGet(Binance.BaseUrl + "/api/v3/ticker/bookTicker?symbol=" + symbol);
             Binance.Quotes quote = JsonConvert.DeserializeObject<Binance.Quotes>(response);
             return ((side == "BUY" ? quote?.AskPrice : quote?.BidPrice) ?? 0).ToString(CultureInfo.InvariantCulture);
         }
 
-        public static async Task<string> GetURLBasketSetUp(string url)
+        public static async Task<string> HttpGet(string url)
         {
             try
             {
@@ -63,13 +63,13 @@ namespace BasketTrader
 
         public static class mdlBasket
         {
-            public static string CheckDecimal(double step)
+            public static string StepFormat(double step)
             {
                 int decimals = BitConverter.GetBytes(decimal.GetBits((decimal)step)[3])[2];
-                return decimals == 0 ? "0" : "0." + Pad0(decimals);
+                return decimals == 0 ? "0" : "0." + Zeros(decimals);
             }
 
-            public static string Pad0(int count)
+            public static string Zeros(int count)
             {
                 return new string('0', Math.Max(0, count));
             }

@@ -5,6 +5,6 @@ namespace BasketTrader
         /// <summary>
         /// Appended to Unix seconds to give milliseconds.
         /// </summary>
-        public const string SpreadBet = "000";
+        public const string MillisecondsSuffix = "000";
     }
 }

@@ -28,7 +28,7 @@ namespace BasketTrader.Tests
         [Fact]
         public async Task SymbolsAndFiltersFillThePrecisionDictionaries()
         {
-            Assert.True(await Binance.GetPrecisionX());
+            Assert.True(await Binance.GetPrecisionFutures());
             Assert.Equal(1, Binance.precision["XRPUSDT"]);
             Assert.Equal(0.1, Binance.price_precision["BTCUSDT"]);
             Assert.Equal(5, Binance.minNotional["SOLUSDT"]);
@@ -48,9 +48,9 @@ namespace BasketTrader.Tests
             }
             Assert.Contains("ADAUSDT", Binance.Futures);
             Assert.Contains(await Binance.GetSymbolDetails(), d => d.symbol == "ETHBTC" && d.filters_LOT_SIZE_stepSize == 0.001);
-            Assert.True(await Binance.FetchSymbolsInfo_());
+            Assert.True(await Binance.FetchSymbolsInfo());
             Assert.Equal(0.001, Binance.precision["ETHBTC"]);
-            Assert.True(await Binance.GetPrecisionX());
+            Assert.True(await Binance.GetPrecisionFutures());
         }
 
         [Fact]
@@ -59,7 +59,7 @@ namespace BasketTrader.Tests
             var books = await Binance.GetBookFut();
             Assert.Equal(6, books.Count);
             Assert.All(books, b => Assert.True(b.BidPrice < b.AskPrice));
-            Assert.Contains(await Binance.GetQoutes(), q => q.Symbol == "ETHBTC" && q.BidPrice < q.AskPrice);
+            Assert.Contains(await Binance.GetQuotes(), q => q.Symbol == "ETHBTC" && q.BidPrice < q.AskPrice);
             var quote = await Binance.GetQuotesFutures("BNBUSDT");
             Assert.True(quote.Bid < quote.Ask);
             var depth = await Binance.GetOrderBook("BTCUSDT");
@@ -82,7 +82,7 @@ namespace BasketTrader.Tests
         [Fact]
         public async Task FuturesOrdersArePlacedListedCancelledAndFillPositions()
         {
-            Assert.True(await Binance.GetPrecisionX());
+            Assert.True(await Binance.GetPrecisionFutures());
             Assert.Equal(10, await Binance.SetLeverageFutures("ETHUSDT", 10));
             double before = (await Binance.GetOpenPosFutures()).Single(p => p.Symbol == "ETHUSDT").Amount;
             Assert.NotEqual("", await Binance.SendOrderMKTFutures("ETHUSDT", "BUY", 0.02));
@@ -122,7 +122,7 @@ namespace BasketTrader.Tests
             double margin = Binance.accountInfoFut.TotalMarginBalance;
             lock (TestExchange.Instance.Market)
                 TestExchange.Instance.Market.FuturesWallet += 1000;
-            Assert.True(await Binance.GetFutAccountInfoAsyn());
+            Assert.True(await Binance.GetFutAccountInfoAsync());
             lock (TestExchange.Instance.Market)
                 TestExchange.Instance.Market.FuturesWallet -= 1000;
             Assert.InRange(Binance.accountInfoFut.TotalMarginBalance - margin, 990, 1010);
@@ -146,10 +146,10 @@ namespace BasketTrader.Tests
         [Fact]
         public async Task AnUnknownSymbolSendsNoOrder()
         {
-            Assert.True(await Binance.GetPrecisionX());
+            Assert.True(await Binance.GetPrecisionFutures());
             Assert.Equal("", await Binance.TradeMarket("NOPEUSDT", "BUY", 1));
             Assert.Equal("Unknown symbol", Binance.ErrorString);
-            Assert.Equal("", await Binance.FuturesMarketOrder("NOPEUSDT", "BUY", "LIMIT", 1, 1));
+            Assert.Equal("", await Binance.FuturesLimitOrder("NOPEUSDT", "BUY", "LIMIT", 1, 1));
             Assert.Equal("", await Binance.MarketOrderFutures("NOPEUSDT", "BUY", 1, 1));
             Assert.Null(await Binance.GetQuotesFutures("NOPEUSDT"));
         }

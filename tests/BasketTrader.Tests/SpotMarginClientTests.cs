@@ -17,7 +17,7 @@ namespace BasketTrader.Tests
         [Fact]
         public async Task SpotOrdersArePlacedListedCancelledAndFilled()
         {
-            Assert.True(await Binance.FetchSymbolsInfo_());
+            Assert.True(await Binance.FetchSymbolsInfo());
             Assert.True(await Binance.GetAccount());
             double eth = Binance.balFree["ETH"];
             Assert.True((await Binance.GetBalancesFull())["USDT"] >= (await Binance.GetBalancesFree())["USDT"] - 1e-6);
@@ -82,7 +82,7 @@ namespace BasketTrader.Tests
         [Fact]
         public async Task SpotCallsReportABadSignatureAnUnknownSymbolAndAnEmptyAnswer()
         {
-            Assert.True(await Binance.FetchSymbolsInfo_());
+            Assert.True(await Binance.FetchSymbolsInfo());
             Assert.Equal("", await Binance.TradeNewOrder("NOPEUSDT", "BUY", "LIMIT", 1, 1));
             Assert.Equal("New Order Error: unknown symbol", Binance.ErrorString);
             Assert.Equal("", await Binance.StartTrade("NOPEUSDT", "BUY", "MARKET", 1, 1));
