@@ -212,12 +212,12 @@ namespace BasketTrader
         {
             var requestUri = BaseUrl + "/api/v3/ticker/bookTicker";
             
-            List<Quotes> ass = new List<Quotes>();
+            List<Quotes> list = new List<Quotes>();
 
                 string json = await ExecuteRequest("", requestUri);
 
-                List<Quotes> ar2 = JsonConvert.DeserializeObject<List<Quotes>>(json);
-                foreach (Quotes item in ar2)
+                List<Quotes> tickers = JsonConvert.DeserializeObject<List<Quotes>>(json);
+                foreach (Quotes item in tickers)
                 {
                     if (item.Symbol.Length > 5)
                     {
@@ -225,7 +225,7 @@ namespace BasketTrader
                         {
                             MessageBox.Show(item.Symbol + " " + item.BidPrice + " " + item.AskPrice + " " + item.BidPrice);
                         }
-                        ass.Add(new Quotes
+                        list.Add(new Quotes
                         {
                             Symbol = item.Symbol,
                             BidPrice = item.BidPrice,
@@ -234,21 +234,21 @@ namespace BasketTrader
                     }
                 }
 
-            return ass;
+            return list;
         }
 
         public static async Task<List<SymbolDetails>> GetSymbolDetails()
         {
             var requestUri = BaseUrl + "/api/v3/exchangeInfo";
 
-            List<SymbolDetails> ass = new List<SymbolDetails>();
+            List<SymbolDetails> list = new List<SymbolDetails>();
 
             string response = await ExecuteRequest("", requestUri);
 
-                SymbolDetails ar = JsonConvert.DeserializeObject<SymbolDetails>(response);
-                dynamic dynObj = JsonConvert.DeserializeObject(response);
+                SymbolDetails parsed = JsonConvert.DeserializeObject<SymbolDetails>(response);
+                dynamic info = JsonConvert.DeserializeObject(response);
 
-                foreach (var symbol in dynObj.symbols)
+                foreach (var symbol in info.symbols)
                 {
                     if (Convert.ToString(symbol.quoteAsset) == "BTC" || Convert.ToString(symbol.quoteAsset) == "BNB" || Convert.ToString(symbol.quoteAsset) == "ETH" ||
                         Convert.ToString(symbol.quoteAsset) == "XRP" || Convert.ToString(symbol.quoteAsset) == "TUSD" || Convert.ToString(symbol.quoteAsset) == "USD" ||
@@ -267,7 +267,7 @@ namespace BasketTrader
                         }
 
 
-                        SymbolDetails person = new SymbolDetails
+                        SymbolDetails symbolDetails = new SymbolDetails
                         {
                             baseAsset = Convert.ToString(symbol.baseAsset),
                             quoteAsset = Convert.ToString(symbol.quoteAsset),
@@ -278,11 +278,11 @@ namespace BasketTrader
                             filters_MIN_NOTIONAL_minNotional = filters_MIN_NOTIONAL_minNotional,
                         };
 
-                        ass.Add(person);
+                        list.Add(symbolDetails);
                     }
                 }
 
-            return ass;
+            return list;
 
         }
 
@@ -309,11 +309,11 @@ namespace BasketTrader
 
         public static async Task<bool> GetSymbolDetailsFull()
         {
-            List<SymbolDetails> asslist = await GetSymbolDetails();
+            List<SymbolDetails> detailsList = await GetSymbolDetails();
 
             foreach (var sym in Global.AllCurrencies)
             {
-                foreach (var item in asslist)
+                foreach (var item in detailsList)
                 {
                     if (item.symbol.Contains(sym) && !details2.ContainsKey(sym))
                     {
@@ -403,12 +403,12 @@ namespace BasketTrader
                 var requestUri = BaseUrl + "/api/v3/klines?symbol=" + symbol + "&interval=" + tf + "" + "&startTime=" + start + "&endTime=" + end + "" + "&limit=2000";
 
             double last_close = 0;
-            List<double[]> summary5 = new List<double[]>();
+            List<double[]> candles = new List<double[]>();
 
             string response = await ExecuteRequest("", requestUri);
 
-                dynamic dynObj = JsonConvert.DeserializeObject(response);
-                foreach (var result in dynObj)
+                dynamic klines = JsonConvert.DeserializeObject(response);
+                foreach (var result in klines)
                 {
                     double open, high, low, close, volume;
 
@@ -420,11 +420,11 @@ namespace BasketTrader
                     long opentime = Convert.ToInt64(result[0]);
                     long closetime = Convert.ToInt64(result[6]);
 
-                    double[] summary2 = { high, low, close, open, opentime, closetime };
-                    summary5.Add(summary2);
+                    double[] candle = { high, low, close, open, opentime, closetime };
+                    candles.Add(candle);
                 }
 
-            return summary5;
+            return candles;
         }
         #endregion
 
@@ -509,15 +509,15 @@ namespace BasketTrader
         {
             var requestUri = BaseUrl + "/api/v3/depth";
 
-            List<Depth> ass = new List<Depth>();
+            List<Depth> list = new List<Depth>();
             var post_data = "symbol=" + symbol + "&timestamp=" + await GenerateTimeStamp();
             var signature = GenerateSignature(Secret, post_data);
             post_data = post_data + "&signature=" + signature;
-            string response1 = await ExecuteRequest(post_data, requestUri + "?" + post_data);
+            string response = await ExecuteRequest(post_data, requestUri + "?" + post_data);
 
-            Depth ar = JsonConvert.DeserializeObject<Depth>(response1);
+            Depth depth = JsonConvert.DeserializeObject<Depth>(response);
 
-            return ar;
+            return depth;
         }
 
 
@@ -558,7 +558,7 @@ namespace BasketTrader
         {
             var requestUri = BaseUrl + "/api/v3/openOrders";
 
-            List<OpenOrders> ass = new List<OpenOrders>();
+            List<OpenOrders> list = new List<OpenOrders>();
 
             Int64 epoch = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
             string post_data = "timestamp=" + epoch;
@@ -568,15 +568,13 @@ namespace BasketTrader
 
             string response = await ExecuteRequest(post_data, requestUri + '?' + post_data);
 
-            string val = response;
+            if (response == Global.ErrorCode) { return null; }
 
-            if (val == Global.ErrorCode) { return null; }
+            dynamic orders = JsonConvert.DeserializeObject(response);
 
-            dynamic ar = JsonConvert.DeserializeObject(response);
-
-            foreach (var item in ar)
+            foreach (var item in orders)
                 {
-                    ass.Add(new OpenOrders
+                    list.Add(new OpenOrders
                     {
                         Symbol = item.symbol,
                         executedQty = item.executedQty,
@@ -590,7 +588,7 @@ namespace BasketTrader
                     });
                 }
 
-            return ass;
+            return list;
 
         }
         #endregion
@@ -704,12 +702,12 @@ namespace BasketTrader
                 var requestUri = BaseUrl + "/api/v3/klines?symbol=" + symbol + "&interval=" + tf + "" + "&limit=" + limit + "";
 
             double last_close = 0;
-            List<double[]> summary5 = new List<double[]>();
+            List<double[]> candles = new List<double[]>();
 
             string response = await ExecuteRequest("", requestUri);
 
-                dynamic dynObj = JsonConvert.DeserializeObject(response);
-                foreach (var result in dynObj)
+                dynamic klines = JsonConvert.DeserializeObject(response);
+                foreach (var result in klines)
                 {
                     double open, high, low, close, volume;
 
@@ -721,10 +719,10 @@ namespace BasketTrader
                     long opentime = Convert.ToInt64(result[0]);
                     long closetime = Convert.ToInt64(result[6]);
 
-                    double[] summary2 = { high, low, close, open, opentime, closetime };
-                    summary5.Add(summary2);
+                    double[] candle = { high, low, close, open, opentime, closetime };
+                    candles.Add(candle);
                 }
-            return summary5;
+            return candles;
 
         }
 
@@ -744,7 +742,7 @@ namespace BasketTrader
         {
             var requestUri = BaseUrl + "/api/v3/myTrades";
 
-            List<HistOrders> ass = new List<HistOrders>();
+            List<HistOrders> list = new List<HistOrders>();
 
                 long epoch = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 
@@ -755,11 +753,11 @@ namespace BasketTrader
 
                 string response = await ExecuteRequest(post_data, requestUri + "?" + post_data);
 
-                dynamic ar = JsonConvert.DeserializeObject(response);
+                dynamic trades = JsonConvert.DeserializeObject(response);
 
-                foreach (var item in ar)
+                foreach (var item in trades)
                     {
-                        ass.Add(new HistOrders
+                        list.Add(new HistOrders
                         {
                             symbol = item.symbol,
                             Price = item.price,
@@ -770,26 +768,25 @@ namespace BasketTrader
 
 
 
-            return ass;
+            return list;
         }
         #endregion
 
         public static async Task<double> GetMaxBorrowable(string currency)
             {
 
-                List<string> response1;
                 long epoch = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-                var requestUri1 = BaseUrl + "/sapi/v1/margin/maxBorrowable";
+                var requestUri = BaseUrl + "/sapi/v1/margin/maxBorrowable";
                 string post_data = "asset=" + currency + "&timestamp=" + epoch;
                 string signature = GenerateSignature(Secret, post_data);
                 post_data = "asset=" + currency + "&timestamp=" + epoch + "&signature=" + signature;
 
-                string val = await ExecuteRequest(post_data, requestUri1 + '?' + post_data);
+                string response = await ExecuteRequest(post_data, requestUri + '?' + post_data);
 
-                if (val == Global.ErrorCode) { return -1; }
-                dynamic changoid = JsonConvert.DeserializeObject(val);
+                if (response == Global.ErrorCode) { return -1; }
+                dynamic answer = JsonConvert.DeserializeObject(response);
 
-                return Convert.ToDouble(changoid.amount);
+                return Convert.ToDouble(answer.amount);
 
         }
 
@@ -799,7 +796,7 @@ namespace BasketTrader
         {
             var requestUri = BaseUrl + "/sapi/v1/margin/openOrders";
 
-            List<OpenOrders> ass = new List<OpenOrders>();
+            List<OpenOrders> list = new List<OpenOrders>();
                 long epoch = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
                 string post_data = "timestamp=" + epoch;
                 string signature = GenerateSignature(Secret, post_data);
@@ -809,15 +806,13 @@ namespace BasketTrader
 
             string response = await ExecuteRequest(post_data, requestUri + '?' + post_data);
 
-            string val = response;
+            if (response == Global.ErrorCode) { return null; }
 
-            if (val == Global.ErrorCode) { return null; }
+            dynamic orders = JsonConvert.DeserializeObject(response);
 
-            dynamic ar = JsonConvert.DeserializeObject(response);
-
-            foreach (var item in ar)
+            foreach (var item in orders)
                 {
-                    ass.Add(new OpenOrders
+                    list.Add(new OpenOrders
                     {
                         Symbol = item.symbol,
                         executedQty = item.executedQty,
@@ -831,7 +826,7 @@ namespace BasketTrader
                     });
                 }
 
-            return ass;
+            return list;
 
         }
 
@@ -887,16 +882,14 @@ namespace BasketTrader
 
                 var responseString = await ExecuteMethodRequest(json, requestUri + '?' + json, "POST");
 
-                string val = responseString;
+                if (responseString == Global.ErrorCode) { return -1; }
 
-                if (val == Global.ErrorCode) { return (long)-1; }
-
-                dynamic changoid = JsonConvert.DeserializeObject(responseString);
+                dynamic answer = JsonConvert.DeserializeObject(responseString);
 
 
-                if (changoid.tranId != null) return changoid.tranId;
+                if (answer.tranId != null) return answer.tranId;
 
-            return (long)-1;
+            return -1;
         }
 
 
@@ -915,17 +908,15 @@ namespace BasketTrader
 
                 var responseString = await ExecuteMethodRequest(json, requestUri + '?' + json, "POST");
 
-                string val = responseString;
+                if (responseString == Global.ErrorCode) { return -1; }
 
-                if (val == Global.ErrorCode) { return (long)-1; }
-
-                dynamic changoid = JsonConvert.DeserializeObject(responseString);
+                dynamic answer = JsonConvert.DeserializeObject(responseString);
 
 
-                if (changoid.tranId != null) return changoid.tranId;
+                if (answer.tranId != null) return answer.tranId;
 
 
-            return (long)-1;
+            return -1;
         }
 
         public static async Task<string> SendOrderMargin(string symbol, string side, string type, double quantity, double price)
@@ -1009,7 +1000,7 @@ namespace BasketTrader
 
                 var requestUri = BaseUrl + "/sapi/v1/margin/myTrades";
 
-                List<HistOrders> ass = new List<HistOrders>();
+                List<HistOrders> list = new List<HistOrders>();
 
 
             Int64 epoch = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
@@ -1019,15 +1010,13 @@ namespace BasketTrader
                 post_data = post_data + "&signature=" + signature;
                 requestUri = requestUri + '?' + post_data;
 
-                var response1 = await ExecuteRequest("" , requestUri);
+                string response = await ExecuteRequest("" , requestUri);
 
-            string response = response1;
+            dynamic trades = JsonConvert.DeserializeObject(response);
 
-            dynamic ar = JsonConvert.DeserializeObject(response);
-
-                foreach (var item in ar)
+                foreach (var item in trades)
                 {
-                    ass.Add(new HistOrders
+                    list.Add(new HistOrders
                     {
                         symbol = item.symbol,
                         Price = item.price,
@@ -1036,33 +1025,33 @@ namespace BasketTrader
                         side = item.isBuyer == true ? "BUY" : "SELL"
                     });
                 }
-            return ass;
+            return list;
         }
 
         public static async Task<bool> GetSymbolFuturesFull()
         {
             var requestUri = BaseUrl + "/fapi/v1/exchangeInfo";
 
-            List<SymbolDetails> asslist = await GetSymbolDetails();
+            List<SymbolDetails> detailsList = await GetSymbolDetails();
             string response;
                 response = await Global.HttpGet(requestUri);
 
             if (string.IsNullOrEmpty(response)) return false;
-                dynamic ar = JsonConvert.DeserializeObject(response);
-                dynamic dynObj = JsonConvert.DeserializeObject(response);
+                dynamic parsed = JsonConvert.DeserializeObject(response);
+                dynamic info = JsonConvert.DeserializeObject(response);
 
-                foreach (var symbol in dynObj.symbols)
+                foreach (var symbol in info.symbols)
                 {
                     if (Futures.Contains(Convert.ToString(symbol.symbol)) == false && Convert.ToString(symbol.status) == "TRADING")
                     {
                         Futures.Add(Convert.ToString(symbol.symbol));
-                        if (Convert.ToString(symbol.symbol).EndsWith("USDT")) asslist.Add(new SymbolDetails { symbol = Convert.ToString(symbol.symbol), status = Convert.ToString(symbol.status) });
+                        if (Convert.ToString(symbol.symbol).EndsWith("USDT")) detailsList.Add(new SymbolDetails { symbol = Convert.ToString(symbol.symbol), status = Convert.ToString(symbol.status) });
                     }
                 }
 
             foreach (var sym in Global.AllCurrencies)
             {
-                foreach (var item in asslist)
+                foreach (var item in detailsList)
                 {
                     if (item.symbol.Contains(sym))
                     {
@@ -1093,7 +1082,7 @@ namespace BasketTrader
         {
             var requestUri = BaseUrl + "/fapi/v1/openOrders";
 
-            List<OpenOrders> ass = new List<OpenOrders>();
+            List<OpenOrders> list = new List<OpenOrders>();
 
                 long epoch = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
                 string post_data = "timestamp=" + epoch;
@@ -1105,15 +1094,13 @@ namespace BasketTrader
             string response = await ExecuteRequest(post_data, requestUri + '?' + post_data);
 
 
-            string val = response;
+            if (response == Global.ErrorCode) { return null; }
 
-            if (val == Global.ErrorCode) { return null; }
+            dynamic orders = JsonConvert.DeserializeObject(response);
 
-            dynamic ar = JsonConvert.DeserializeObject(response);
-
-            foreach (var item in ar)
+            foreach (var item in orders)
                 {
-                    ass.Add(new OpenOrders
+                    list.Add(new OpenOrders
                     {
                         Symbol = item.symbol,
                         executedQty = item.executedQty,
@@ -1129,7 +1116,7 @@ namespace BasketTrader
 
 
 
-            return ass;
+            return list;
 
         }
         #endregion
