@@ -30,14 +30,14 @@ namespace BasketTrader {
                     Binance.ErrorString = url + @". Account info response\: " + accountInfo;
                     return false;
                 }
-                Dictionary<string, double> temp1 = new Dictionary<string, double>();
-                Dictionary<string, double> temp = new Dictionary<string, double>();
+                Dictionary<string, double> full = new Dictionary<string, double>();
+                Dictionary<string, double> free = new Dictionary<string, double>();
                 for (int i = 0; i < account.Balance.Count; i++) {
-                    temp1.Add(account.Balance[i].Symbol, account.Balance[i].Free + account.Balance[i].Locked);
-                    temp.Add(account.Balance[i].Symbol, account.Balance[i].Free);
+                    full.Add(account.Balance[i].Symbol, account.Balance[i].Free + account.Balance[i].Locked);
+                    free.Add(account.Balance[i].Symbol, account.Balance[i].Free);
                 }
-                Binance.balFree = temp;
-                Binance.balFull = temp1;
+                Binance.balFree = free;
+                Binance.balFull = full;
                 Binance.ErrorString = accountInfo;
                 return true;
             }
@@ -50,22 +50,22 @@ namespace BasketTrader {
         public async static Task<List<double[]>> GetCandleSticksDataFromBinance(string symbol, string tf, long start, long end) {
             string queryString = "symbol=" + symbol + "&interval=" + tf + "&startTime=" + start + "&endTime=" + end + "&limit=1000";
             string url = $"{BaseUrl}/api/v1/klines?{queryString}";
-            string accountInfo = await ExecuteRequest(queryString, url);
-            if (accountInfo.Length < 5) {
-                Binance.ErrorString = url + @". Account info response\: " + accountInfo;
+            string response = await ExecuteRequest(queryString, url);
+            if (response.Length < 5) {
+                Binance.ErrorString = url + @". Account info response\: " + response;
                 return null;
             }
-            if (accountInfo.Substring(0, 5) == "<html") {
-                Binance.ErrorString = url + @". Account info response\: " + accountInfo;
+            if (response.Substring(0, 5) == "<html") {
+                Binance.ErrorString = url + @". Account info response\: " + response;
                 return null;
             }
-            List<double[]> temp1 = new List<double[]>();
+            List<double[]> candles = new List<double[]>();
             try {
-                temp1 = JsonConvert.DeserializeObject<List<double[]>>(accountInfo);
-                return temp1;
+                candles = JsonConvert.DeserializeObject<List<double[]>>(response);
+                return candles;
             }
             catch {
-                Binance.ErrorString = "Candles error: " + url + @". Account info response\: " + accountInfo;
+                Binance.ErrorString = "Candles error: " + url + @". Account info response\: " + response;
                 return null;
             }
         }
@@ -75,13 +75,13 @@ namespace BasketTrader {
             string apiKey = config.Exchange.Api.Key;
             string secret = config.Exchange.Api.Secret;
             string url = config.Exchange.Api.Url;
-            string accountInfo = await SignedGet(url, secret, apiKey, symbol, "/api/v3/myTrades");
+            string response = await SignedGet(url, secret, apiKey, symbol, "/api/v3/myTrades");
             try {
-                List<HistOrders> temp = JsonConvert.DeserializeObject<List<HistOrders>>(accountInfo);
-                return temp;
+                List<HistOrders> trades = JsonConvert.DeserializeObject<List<HistOrders>>(response);
+                return trades;
             }
             catch {
-                Binance.ErrorString = url + @". Trades response\: " + accountInfo;
+                Binance.ErrorString = url + @". Trades response\: " + response;
                 return null;
             }
         }

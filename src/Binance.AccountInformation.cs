@@ -11,51 +11,51 @@ namespace BasketTrader
     {
         public static async Task<Dictionary<string, double>> AccountInformation()
         {
-            string timestamp = (await GenerateTimeStamp()).ToString();
+            string timestamp = await GenerateTimeStamp();
 
             string query = "timestamp=" + timestamp;
 
             query = query + "&signature=" + GenerateSignature(Secret, query);
 
-            string website = String.Concat(Binance.BaseUrl, "/api/v3/account?", query);
+            string url = String.Concat(Binance.BaseUrl, "/api/v3/account?", query);
 
-            string url = await SendRequest("", website, StringTable.StringResolver.Get(4752));
+            string response = await SendRequest("", url, StringTable.StringResolver.Get(4752));
 
-            if (url.Length < 5)
+            if (response.Length < 5)
             {
-                ErrorString = url + StringTable.StringResolver.Get(5552);
+                ErrorString = response + StringTable.StringResolver.Get(5552);
                 return null;
             }
 
-            if (url.Substring(0, 5) == "Error" || url.Contains(StringTable.StringResolver.Get(5578)))
+            if (response.Substring(0, 5) == "Error" || response.Contains(StringTable.StringResolver.Get(5578)))
             {
-                ErrorString = website + StringTable.StringResolver.Get(1238) + url;
+                ErrorString = url + StringTable.StringResolver.Get(1238) + response;
                 return null;
             }
 
             try
             {
-                AccountInfo info = JsonConvert.DeserializeObject<AccountInfo>(url);
+                AccountInfo info = JsonConvert.DeserializeObject<AccountInfo>(response);
 
                 if ((info.Balance.Count > 0))
                 {
-                    Dictionary<string, double> r = new Dictionary<string, double>();
+                    Dictionary<string, double> balances = new Dictionary<string, double>();
 
                     for (int i = 0; i < info.Balance.Count; i++)
                     {
-                        r.Add(info.Balance[i].Symbol, info.Balance[i].Free + info.Balance[i].Locked);
+                        balances.Add(info.Balance[i].Symbol, info.Balance[i].Free + info.Balance[i].Locked);
                     }
-                    ErrorString = url;
-                    return r;
+                    ErrorString = response;
+                    return balances;
                 }
                 else
                 {
-                    ErrorString = website + StringTable.StringResolver.Get(1238) + url;
+                    ErrorString = url + StringTable.StringResolver.Get(1238) + response;
                 }
             }
             catch
             {
-                ErrorString = website + StringTable.StringResolver.Get(1238) + url;
+                ErrorString = url + StringTable.StringResolver.Get(1238) + response;
             }
             return null;
         }

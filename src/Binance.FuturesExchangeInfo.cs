@@ -8,18 +8,16 @@ namespace BasketTrader
     {
         public static async Task<bool> GetPrecisionFutures()
         {
-            bool success = false;
-
             /*    ExchangeInfo below    */
 
             string query = "";
-            string data = BaseUrl + "/fapi/v1/exchangeInfo", ip;
+            string url = BaseUrl + "/fapi/v1/exchangeInfo", response;
 
-            ip = await ExecuteRequest(query, data);
+            response = await ExecuteRequest(query, url);
 
-            ErrorString = data + StringTable.StringResolver.Get(1238) + ip;
+            ErrorString = url + StringTable.StringResolver.Get(1238) + response;
 
-            if (ip.Length < 5)
+            if (response.Length < 5)
             {
                 precision = null;
                 details = null;
@@ -27,18 +25,18 @@ namespace BasketTrader
                 price_precision = null;
                 min = null;
                 minNotional = null;
-                return success = false;
+                return false;
             }
 
-            if (ip.ToLower().Contains(StringTable.StringResolver.Get(7334))
-                && ip.ToLower().Contains(StringTable.StringResolver.Get(7348))
-                && ip.ToLower().Contains(StringTable.StringResolver.Get(7362)))
+            if (response.ToLower().Contains(StringTable.StringResolver.Get(7334))
+                && response.ToLower().Contains(StringTable.StringResolver.Get(7348))
+                && response.ToLower().Contains(StringTable.StringResolver.Get(7362)))
             {
                 ErrorString = StringTable.StringResolver.Get(7376);
-                return success = false;
+                return false;
             }
 
-            if (ip.Substring(0, 5) == StringTable.StringResolver.Get(5158))
+            if (response.Substring(0, 5) == StringTable.StringResolver.Get(5158))
             {
                 precision = null;
                 details = null;
@@ -47,7 +45,7 @@ namespace BasketTrader
                 min = null;
                 minNotional = null;
                 Futures = null;
-                return success = false;
+                return false;
             }
 
             Dictionary<string, string> symbolDetails = new Dictionary<string, string>();
@@ -60,9 +58,9 @@ namespace BasketTrader
 
             try
             {
-                InfoX m = JsonConvert.DeserializeObject<InfoX>(ip);
+                InfoX info = JsonConvert.DeserializeObject<InfoX>(response);
 
-                if (m.Symbols.Count <= 0)
+                if (info.Symbols.Count <= 0)
                 {
                     details = null;
                     precision = null;
@@ -71,31 +69,31 @@ namespace BasketTrader
                     min = null;
                     minNotional = null;
                     Futures = null;
-                    return success = false;
+                    return false;
                 }
 
-                for (var i = 0; i < m.Symbols.Count; i++)
+                for (var i = 0; i < info.Symbols.Count; i++)
                 {
-                    symbolDetails.Add(m.Symbols[i].Symbol, m.Symbols[i].Depo);
-                    symbolBases.Add(m.Symbols[i].Symbol, m.Symbols[i].Base);
-                    symbols.Add(m.Symbols[i].Symbol);
+                    symbolDetails.Add(info.Symbols[i].Symbol, info.Symbols[i].Depo);
+                    symbolBases.Add(info.Symbols[i].Symbol, info.Symbols[i].Base);
+                    symbols.Add(info.Symbols[i].Symbol);
 
-                    for (var j = 0; j < m.Symbols[i].Filter.Count; j++)
+                    for (var j = 0; j < info.Symbols[i].Filter.Count; j++)
                     {
-                        if (m.Symbols[i].Filter[j].Type == "LOT_SIZE")
+                        if (info.Symbols[i].Filter[j].Type == "LOT_SIZE")
                         {
-                            steps.Add(m.Symbols[i].Symbol, m.Symbols[i].Filter[j].Step);
-                            mins.Add(m.Symbols[i].Symbol, m.Symbols[i].Filter[j].Min);
+                            steps.Add(info.Symbols[i].Symbol, info.Symbols[i].Filter[j].Step);
+                            mins.Add(info.Symbols[i].Symbol, info.Symbols[i].Filter[j].Min);
                         }
 
-                        if (m.Symbols[i].Filter[j].Type == "PRICE_FILTER")
+                        if (info.Symbols[i].Filter[j].Type == "PRICE_FILTER")
                         {
-                            ticks.Add(m.Symbols[i].Symbol, m.Symbols[i].Filter[j].Tick);
+                            ticks.Add(info.Symbols[i].Symbol, info.Symbols[i].Filter[j].Tick);
                         }
 
-                        if (m.Symbols[i].Filter[j].Type == "MIN_NOTIONAL")
+                        if (info.Symbols[i].Filter[j].Type == "MIN_NOTIONAL")
                         {
-                            notionals.Add(m.Symbols[i].Symbol, m.Symbols[i].Filter[j].MinNotional);
+                            notionals.Add(info.Symbols[i].Symbol, info.Symbols[i].Filter[j].MinNotional);
                         }
                     }
                 }
@@ -108,7 +106,7 @@ namespace BasketTrader
                 minNotional = notionals;
                 Futures = symbols;
 
-                return success = true;
+                return true;
             }
             catch
             {

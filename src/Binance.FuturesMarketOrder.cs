@@ -14,68 +14,64 @@ namespace BasketTrader
     {
         public static async Task<string> MarketOrderFutures(string symbol, string side, double quantity, double price)
         {
-            string o = "";
-            string ts = "";
+            string result = "";
+            string timeStamp = "";
             if (!precision.ContainsKey(symbol))
             {
                 ErrorString = "Unknown symbol";
-                o = "";
-                return o;
+                result = "";
+                return result;
             }
-            double Q = precision[symbol] * Math.Floor(quantity / precision[symbol] + 1e-9);
-            bool isBelowMin = Q < min[symbol];
-            if(isBelowMin)
+            double qty = precision[symbol] * Math.Floor(quantity / precision[symbol] + 1e-9);
+            if (qty < min[symbol])
             {
-                Q = min[symbol];
+                qty = min[symbol];
             }
-            String Qty = Q.ToString("0." + new string('#', 339)).Replace(",", ".");
+            String quantityText = qty.ToString("0." + new string('#', 339)).Replace(",", ".");
             if (!price_precision.ContainsKey(symbol))
             {
                 ErrorString = "Unknown symbol";
-                o = "";
-                return o;
+                result = "";
+                return result;
             }
-            Task<string> ts1 = GenerateTimeStamp();
-            ts = await ts1;
-            double P = price_precision[symbol] * Math.Round(price / price_precision[symbol]);
-            string Price = P.ToString("0." + new string('#', 339)).Replace(",", ".");
-            string a = "symbol=" + symbol + "&side=" + side + "&type=MARKET" + "&quantity=" + Qty + "&timestamp=" + ts;
-            string b = Secret;
-            string c = GenerateSignature(b, a);
-            a = a + "&signature=" + c;
-            string curl2 = Binance_POST_ORDER_Futures + "?" + a;
-            Task<string> ts2 = ExecuteMethodRequest("", curl2, "POST");
-            string ss = await ts2;
-            if (ss.Length < 5)
+            timeStamp = await GenerateTimeStamp();
+            double priceValue = price_precision[symbol] * Math.Round(price / price_precision[symbol]);
+            string priceText = priceValue.ToString("0." + new string('#', 339)).Replace(",", ".");
+            string query = "symbol=" + symbol + "&side=" + side + "&type=MARKET" + "&quantity=" + quantityText + "&timestamp=" + timeStamp;
+            string signature = GenerateSignature(Secret, query);
+            query = query + "&signature=" + signature;
+            string url = Binance_POST_ORDER_Futures + "?" + query;
+            string response = await ExecuteMethodRequest("", url, "POST");
+            if (response.Length < 5)
             {
-                ErrorString = "Empty response: " + curl2;
-                o = "";
-                return o;
+                ErrorString = "Empty response: " + url;
+                result = "";
+                return result;
             }
-            if (ss.ToLower().Contains("margin") && ss.ToLower().Contains("is") && ss.ToLower().Contains("insufficient"))
+            if (response.ToLower().Contains("margin") && response.ToLower().Contains("is") && response.ToLower().Contains("insufficient"))
             {
                 ErrorString = "Margin is insufficient";
-                o = "";
-                return o;
+                result = "";
+                return result;
             }
-            if (ss.Substring(0, 5) == "<!DOC" || ss.Contains("ERROR:") || ss.Contains("\"code\""))
+            if (response.Substring(0, 5) == "<!DOC" || response.Contains("ERROR:") || response.Contains("\"code\""))
             {
-                ErrorString = curl2 + "Error, Response: '" + ss;
-                o = "";
-                return o;
+                ErrorString = url + "Error, Response: '" + response;
+                result = "";
+                return result;
             }
             try
             {
-                TradeResultFutures tr = Newtonsoft.Json.JsonConvert.DeserializeObject<TradeResultFutures>(ss);
+                TradeResultFutures trade = Newtonsoft.Json.JsonConvert.DeserializeObject<TradeResultFutures>(response);
                 ErrorString = "";
-                o = tr.ID.ToString();
+                result = trade.ID.ToString();
             }
             catch
             {
-                ErrorString = curl2 + "Error, Response: '" + ss;
-                o = "";
+                ErrorString = url + "Error, Response: '" + response;
+                result = "";
             }
-            return o;
+            return result;
         }
     }
 }

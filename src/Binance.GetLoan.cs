@@ -10,12 +10,12 @@ namespace BasketTrader
     {
         public static async Task<long> GetLoan(string currency, double summa)
         {
-            string currentCount = "";
+            string timestamp = "";
             string content = "";
             string result = "";
             long tranId = -1;
-            currentCount = await GenerateTimeStamp();
-            content = StringTable.StringResolver.Get(6822) + currency + "&amount=" + summa.ToString("0.########").Replace(",", ".") + "&timestamp=" + currentCount;
+            timestamp = await GenerateTimeStamp();
+            content = StringTable.StringResolver.Get(6822) + currency + "&amount=" + summa.ToString("0.########").Replace(",", ".") + "&timestamp=" + timestamp;
             content = content + "&signature=" + GenerateSignature(Secret, content);
             string url = BaseUrl + StringTable.StringResolver.Get(7140) + content;
             result = await ExecuteMethodRequest("", url, StringTable.StringResolver.Get(4482));

@@ -14,32 +14,32 @@ namespace BasketTrader
     {
         private static async Task<string> GetListenKeyAsync()
         {
-            string _cmdString;
-            _cmdString = "";
+            string query;
+            query = "";
 
-            string _url = BaseUrl + StringTable.StringResolver.Get(6338) + _cmdString;
-            string _postData = await ExecuteMethodRequest(_cmdString, _url, StringTable.StringResolver.Get(4482));
+            string url = BaseUrl + StringTable.StringResolver.Get(6338) + query;
+            string response = await ExecuteMethodRequest(query, url, StringTable.StringResolver.Get(4482));
 
-            if (_postData.Length < 5)
+            if (response.Length < 5)
             {
                 return StringTable.StringResolver.Get(6386);
             }
 
-            if (_postData.ToLower().Contains(StringTable.StringResolver.Get(5374)))
+            if (response.ToLower().Contains(StringTable.StringResolver.Get(5374)))
             {
                 return StringTable.StringResolver.Get(6410);
             }
 
             try
             {
-                ListenKey _listenKey = JsonConvert.DeserializeObject<ListenKey>(_postData);
+                ListenKey listenKey = JsonConvert.DeserializeObject<ListenKey>(response);
 
-                if (_listenKey == null)
+                if (listenKey == null)
                 {
                     return StringTable.StringResolver.Get(6438);
                 }
 
-                return _listenKey.listenKey;
+                return listenKey.listenKey;
             }
             catch
             {
@@ -49,17 +49,17 @@ namespace BasketTrader
 
         private static async Task<string> KeepAliveListenKeyAsync(string key)
         {
-            string _cmdString = "";
-            string _url = BaseUrl + StringTable.StringResolver.Get(6516) + key;
-            var response = await ExecuteMethodRequest(_cmdString, _url, StringTable.StringResolver.Get(5294));
+            string query = "";
+            string url = BaseUrl + StringTable.StringResolver.Get(6516) + key;
+            var response = await ExecuteMethodRequest(query, url, StringTable.StringResolver.Get(5294));
             return response;
         }
 
-        private static async Task<string> GetAccountDataAsync(string key)
+        private static async Task<string> CloseListenKeyAsync(string key)
         {
-            string _cmdString = "";
-            string _url = BaseUrl + StringTable.StringResolver.Get(6516) + key;
-            var response = await ExecuteMethodRequest(_cmdString, _url, StringTable.StringResolver.Get(5304));
+            string query = "";
+            string url = BaseUrl + StringTable.StringResolver.Get(6516) + key;
+            var response = await ExecuteMethodRequest(query, url, StringTable.StringResolver.Get(5304));
 
             return response;
         }
