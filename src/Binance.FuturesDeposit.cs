@@ -26,9 +26,9 @@ namespace BasketTrader
             if (Binance.FuturesDepo != null) Binance.FuturesDepo.Clear();
 
             string timestamp = await Binance.GenerateTimeStamp();
-            string Param = "timestamp=" + timestamp;
-            Param = Param + "&signature=" + GenerateSignature(Secret, Param);
-            string url = Binance.BaseUrl + "/fapi/v2/account?" + Param;
+            string query = "timestamp=" + timestamp;
+            query = query + "&signature=" + GenerateSignature(Secret, query);
+            string url = Binance.BaseUrl + "/fapi/v2/account?" + query;
 
             string response = await Binance.ExecuteMethodRequest("", url, "GET");
             if (response.Length < 5)
@@ -49,32 +49,32 @@ namespace BasketTrader
                 return false;
             }
 
-            AccountInfoFutures _myTradeAccountInfoFutures;
+            AccountInfoFutures account;
             try
             {
-                _myTradeAccountInfoFutures = JsonConvert.DeserializeObject<AccountInfoFutures>(response);
-                if (_myTradeAccountInfoFutures == null)
+                account = JsonConvert.DeserializeObject<AccountInfoFutures>(response);
+                if (account == null)
                 {
                     Binance.ErrorString = url + " : " + response;
                     return false;
                 }
 
-                Binance.FuturesDepo.Add("USDT" + " " + string.Format("Wallet Balance: {0}", _myTradeAccountInfoFutures.TotalMarginBalance));
-                Binance.FuturesDepo.Add("Order Balance = " + _myTradeAccountInfoFutures.TotalOpenOrderInitialMargin);
-                Binance.FuturesDepo.Add("Total Balance = " + _myTradeAccountInfoFutures.TotalPositionInitialMargin);
-                Binance.FuturesDepo.Add("Total Wallet Balance = " + _myTradeAccountInfoFutures.TotalUnrealizedProfit);
+                Binance.FuturesDepo.Add("USDT" + " " + string.Format("Wallet Balance: {0}", account.TotalMarginBalance));
+                Binance.FuturesDepo.Add("Order Balance = " + account.TotalOpenOrderInitialMargin);
+                Binance.FuturesDepo.Add("Total Balance = " + account.TotalPositionInitialMargin);
+                Binance.FuturesDepo.Add("Total Wallet Balance = " + account.TotalUnrealizedProfit);
                 Binance.FuturesDepo.Add("  ");
                 Binance.FuturesDepo.Add("Balances: ");
 
-                accountInfoFut = _myTradeAccountInfoFutures;
-                Binance.FullBalance = _myTradeAccountInfoFutures.TotalMarginBalance;
-                Binance.FreeBalance = _myTradeAccountInfoFutures.MaxWithdrawAmount;
+                accountInfoFut = account;
+                Binance.FullBalance = account.TotalMarginBalance;
+                Binance.FreeBalance = account.MaxWithdrawAmount;
 
-                if (_myTradeAccountInfoFutures.Balance != null)
+                if (account.Balance != null)
                 {
-                    foreach (BalancesFutures _balancesFutures in _myTradeAccountInfoFutures.Balance)
+                    foreach (BalancesFutures balance in account.Balance)
                     {
-                        Binance.FuturesDepo.Add(_balancesFutures.WalletBalance + "  " + _balancesFutures.Symbol);
+                        Binance.FuturesDepo.Add(balance.WalletBalance + "  " + balance.Symbol);
                     } // end of foreach (var _balances in _myTradeAccountInfoFuture.Balance)
                 }
 

@@ -21,40 +21,40 @@ namespace BasketTrader {
             sQuery = sQuery + "&signature=" + GenerateSignature( Secret, sQuery );
             string sUrl = BaseUrl + "/fapi/v1/userTrades?" + sQuery;
 
-            string Responce = await ExecuteMethodRequest( "", sUrl, "GET" );
-            ErrorString = sUrl + " : " + Responce;
+            string response = await ExecuteMethodRequest( "", sUrl, "GET" );
+            ErrorString = sUrl + " : " + response;
 
-            if( Responce == "[]" ) {
+            if( response == "[]" ) {
                 histBuyCount = 0;
                 return null;
             }
 
-            if( Responce.Length < 5 ) {
+            if( response.Length < 5 ) {
                 histBuyCount = -1;
                 return null;
             }
 
-            if( Responce.ToLower().Contains( "error" ) && Responce.ToLower().Contains( "<html" ) && Responce.ToLower().Contains( "body>" ) ) {
+            if( response.ToLower().Contains( "error" ) && response.ToLower().Contains( "<html" ) && response.ToLower().Contains( "body>" ) ) {
                 ErrorString = CONNECTIONERROR;
                 return null;
             }
 
-            if( ( Responce.Substring( 0, 5 ) == "{\"cod" ) || Responce.Contains( "\"msg\"" ) ) {
+            if( ( response.Substring( 0, 5 ) == "{\"cod" ) || response.Contains( "\"msg\"" ) ) {
                 // Наверняка ошибка
                 histBuyCount = -1;
                 return null;
             }
 
             try {
-                List<HistOrdersFutures> Ahist = JsonConvert.DeserializeObject<List<HistOrdersFutures>>( Responce );
+                List<HistOrdersFutures> history = JsonConvert.DeserializeObject<List<HistOrdersFutures>>( response );
 
-                if( Ahist.Count <= 0 ) {
+                if( history.Count <= 0 ) {
                     histBuyCount = -1;
                     return null;
                 }
 
-                histBuyCount = Ahist.Count;
-                return Ahist;
+                histBuyCount = history.Count;
+                return history;
             } catch( Exception ) {
                 histBuyCount = -1;
                 return null;
@@ -66,23 +66,23 @@ namespace BasketTrader {
         /// </summary>
         /// <returns></returns>
         public static async Task<long> GetTimeFut() {
-            var Responce = await ExecuteRequest( "", BaseUrl + "/fapi/v1/time" );
+            var response = await ExecuteRequest( "", BaseUrl + "/fapi/v1/time" );
 
-            if( Responce.Length < 5 ) {
+            if( response.Length < 5 ) {
                 return -1;
             }
 
-            if( Responce.ToLower().Contains( "error" ) && Responce.ToLower().Contains( "<html" ) && Responce.ToLower().Contains( "body>" ) ) {
+            if( response.ToLower().Contains( "error" ) && response.ToLower().Contains( "<html" ) && response.ToLower().Contains( "body>" ) ) {
                 ErrorString = CONNECTIONERROR;
                 return -1;
             }
 
-            if( Responce.Substring( 0, 5 ) == "{\"cod" ) {
+            if( response.Substring( 0, 5 ) == "{\"cod" ) {
                 return -1;
             }
 
             try {
-                Time t = JsonConvert.DeserializeObject<Time>( Responce );
+                Time t = JsonConvert.DeserializeObject<Time>( response );
 
                 return t.ServerTime;
             } catch( Exception ) {

@@ -9,37 +9,37 @@ namespace BasketTrader
   {
     public static async Task<List<double[]>> GetKData(string symbol, string tf, int limit)
     {
-      string response_ = null;
+      string response = null;
       int batchSize = limit;
       if (batchSize > 1000)
       {
         batchSize = 1000;
       }
       string query = "symbol=" + symbol + "&interval=" + tf + "&limit=" + batchSize.ToString();
-      string api = Binance.BaseUrl + "/fapi/v1/klines?" + query;
-      response_ = await Binance.ExecuteRequest(query, api);
-      Binance.ErrorString = api + "，RESPONSE_:" + response_;
-      if (response_.Length < 5)
+      string url = Binance.BaseUrl + "/fapi/v1/klines?" + query;
+      response = await Binance.ExecuteRequest(query, url);
+      Binance.ErrorString = url + "，RESPONSE_:" + response;
+      if (response.Length < 5)
       {
-        Binance.ErrorString = api + "，RESPONSE_:" + response_;
+        Binance.ErrorString = url + "，RESPONSE_:" + response;
         return null;
       }
-      if (response_.ToLower().Contains(StringTable.StringResolver.Get(7334))
-        && response_.ToLower().Contains(StringTable.StringResolver.Get(7348))
-        && response_.ToLower().Contains(StringTable.StringResolver.Get(7362)))
+      if (response.ToLower().Contains(StringTable.StringResolver.Get(7334))
+        && response.ToLower().Contains(StringTable.StringResolver.Get(7348))
+        && response.ToLower().Contains(StringTable.StringResolver.Get(7362)))
       {
         Binance.ErrorString = StringTable.StringResolver.Get(7376);
         return null;
       }
-      if (response_.Substring(0, 5) == StringTable.StringResolver.Get(5158))
+      if (response.Substring(0, 5) == StringTable.StringResolver.Get(5158))
       {
-        Binance.ErrorString = api + "，RESPONSE_:" + response_;
+        Binance.ErrorString = url + "，RESPONSE_:" + response;
         return null;
       }
-      List<double[]> data = (List<double[]>) null;
+      List<double[]> data = null;
       try
       {
-        List<double[]> kdata = JsonConvert.DeserializeObject<List<double[]>>(response_);
+        List<double[]> kdata = JsonConvert.DeserializeObject<List<double[]>>(response);
         List<double[]> trimKdata = new List<double[]>();
         for (int index = kdata.Count - 1; index >= 0; index--)
         {
@@ -57,8 +57,8 @@ namespace BasketTrader
       }
       catch
       {
-        data = (List<double[]>) null;
-        Binance.ErrorString = "Error while parsing response:" + api + "，RESPONSE_:" + response_;
+        data = null;
+        Binance.ErrorString = "Error while parsing response:" + url + "，RESPONSE_:" + response;
       }
       return data;
     }

@@ -16,15 +16,14 @@ namespace BasketTrader
 
                 // Adjust quantity to precision
                 if (!Binance.precision.ContainsKey(symbol)) { Binance.ErrorString = "Symbol price precision not found"; result = ""; return result; }
-                double x = Binance.precision[symbol] * Math.Floor(quantity / Binance.precision[symbol] + 1e-9);
-                if (x < Binance.min[symbol]) x = Binance.min[symbol];
-                string quantity_string = x.ToString("0." + new string('#', 339)).Replace(",", ".");
+                double qty = Binance.precision[symbol] * Math.Floor(quantity / Binance.precision[symbol] + 1e-9);
+                if (qty < Binance.min[symbol]) qty = Binance.min[symbol];
+                string quantity_string = qty.ToString("0." + new string('#', 339)).Replace(",", ".");
 
 
         if (!Binance.price_precision.ContainsKey(symbol)) { Binance.ErrorString = "Symbol price precision not found"; result = "";  return result; } else {
         string timestamp = await GenerateTimeStamp();
-        double xx = Binance.price_precision[symbol] *   Math.Round(price / Binance.price_precision[symbol] );
-        price = xx;
+        price = Binance.price_precision[symbol] *   Math.Round(price / Binance.price_precision[symbol] );
         string price_string = price.ToString("0." + new string('#', 339)).Replace(",", ".");
 
 

@@ -12,12 +12,12 @@ namespace BasketTrader
             buyCount = -1;
 
             var timeStamp = await GenerateTimeStamp();
-            string stuffToSign = $"timestamp={timeStamp}";
-            string signature = GenerateSignature(Secret, stuffToSign);
-            string apiCall = $"{BaseUrl}/fapi/v1/openOrders?{stuffToSign}&signature={signature}";
-            var json = await ExecuteMethodRequest("", apiCall, "GET");
+            string query = $"timestamp={timeStamp}";
+            string signature = GenerateSignature(Secret, query);
+            string url = $"{BaseUrl}/fapi/v1/openOrders?{query}&signature={signature}";
+            var json = await ExecuteMethodRequest("", url, "GET");
 
-            ErrorString = apiCall + System.Environment.NewLine + json;
+            ErrorString = url + System.Environment.NewLine + json;
 
             if (json == "[]")
             {
@@ -38,16 +38,16 @@ namespace BasketTrader
 
             try
             {
-                List<OpenOrders> oo_list = JsonConvert.DeserializeObject<List<OpenOrders>>(json);
+                List<OpenOrders> orders = JsonConvert.DeserializeObject<List<OpenOrders>>(json);
 
-                if (oo_list == null)
+                if (orders == null)
                 {
                     return null;
                 }
 
-                buyCount = oo_list.Count;
+                buyCount = orders.Count;
 
-                return oo_list;
+                return orders;
             }
             catch
             {
@@ -58,12 +58,11 @@ namespace BasketTrader
 		public static async Task<string> CancelOpenOrder(string symbol, long ordID)
 		{
             var timeStamp = await GenerateTimeStamp();
-            string stuffToSign = $"symbol={symbol}&orderId={ordID}&timestamp={timeStamp}";
-            string signature = GenerateSignature(Secret, stuffToSign);
-            string apiCall = $"{BaseUrl}/fapi/v1/order?symbol={symbol}&orderId={ordID}&timestamp={timeStamp}&signature={signature}";
+            string query = $"symbol={symbol}&orderId={ordID}&timestamp={timeStamp}";
+            string signature = GenerateSignature(Secret, query);
+            string url = $"{BaseUrl}/fapi/v1/order?symbol={symbol}&orderId={ordID}&timestamp={timeStamp}&signature={signature}";
 
-            string request = await ExecuteMethodRequest("", apiCall, "DELETE");
-            string result = request;
+            string result = await ExecuteMethodRequest("", url, "DELETE");
 
             if (result.Length < 5)
             {
@@ -72,7 +71,7 @@ namespace BasketTrader
 
             if (result.Substring(0, 5) == "<html" || result.Contains("Error"))
             {
-                return apiCall + System.Environment.NewLine + result;
+                return url + System.Environment.NewLine + result;
             }
             else
             {

@@ -15,26 +15,26 @@ namespace BasketTrader
         public static async Task<string> GetOrderByOrderId(string symbol, long ordID)
         {
             string timeStamp = await GenerateTimeStamp();
-            string getOrderAddon = "symbol=" + symbol + "&orderId=" + ordID + "&timestamp=" + timeStamp;
-            getOrderAddon = getOrderAddon + "&signature=" + GenerateSignature(Secret, getOrderAddon);
+            string query = "symbol=" + symbol + "&orderId=" + ordID + "&timestamp=" + timeStamp;
+            query = query + "&signature=" + GenerateSignature(Secret, query);
 
-            string URLName = BaseUrl + "/fapi/v1/order?" + getOrderAddon;
-            var test = await ExecuteMethodRequest("", URLName, "GET");
+            string url = BaseUrl + "/fapi/v1/order?" + query;
+            var response = await ExecuteMethodRequest("", url, "GET");
 
-            if (test.Length < 5)
+            if (response.Length < 5)
             {
                 return "Closed";
             }
-            if (test.ToLower().Contains("code") && test.ToLower().Contains("-1100") && test.ToLower().Contains("symbol"))
+            if (response.ToLower().Contains("code") && response.ToLower().Contains("-1100") && response.ToLower().Contains("symbol"))
             {
                 ErrorString = "Invalid symbol!";
                 return "Closed";
             }
-            if (test.Substring(0, 5) == "{\"cod" || test.Contains("\"code\"") || !test.StartsWith("{"))
+            if (response.Substring(0, 5) == "{\"cod" || response.Contains("\"code\"") || !response.StartsWith("{"))
             {
-                return URLName + " : " + test;
+                return url + " : " + response;
             }
-            string status = JsonConvert.DeserializeObject<HistOrdersFutures>(test).status;
+            string status = JsonConvert.DeserializeObject<HistOrdersFutures>(response).status;
             return status == "NEW" || status == "PARTIALLY_FILLED" ? "Open" : "Closed";
         }
         public partial class QuoteFutures
@@ -68,37 +68,37 @@ namespace BasketTrader
 
         public static async Task<QuoteFutures> GetQuoteByCurrencyPairFutures(string symbol)
         {
-            string getBidPriceAddon = "symbol=" + symbol;
-            string URLName = BaseUrl + "/fapi/v1/ticker/cryptocurrencyDailyStat/price/detail?" + getBidPriceAddon;
+            string query = "symbol=" + symbol;
+            string url = BaseUrl + "/fapi/v1/ticker/cryptocurrencyDailyStat/price/detail?" + query;
 
-            var test = await ExecuteRequest(getBidPriceAddon, URLName);
-            Binance.ErrorString = URLName + " : " + test;
+            var response = await ExecuteRequest(query, url);
+            Binance.ErrorString = url + " : " + response;
 
-            if (test.Length < 5)
+            if (response.Length < 5)
             {
-                Binance.ErrorString = URLName + " : " + test;
+                Binance.ErrorString = url + " : " + response;
                 return null;
             }
-            if (test.ToLower().Contains("code") && test.ToLower().Contains("-1100") && test.ToLower().Contains("symbol"))
+            if (response.ToLower().Contains("code") && response.ToLower().Contains("-1100") && response.ToLower().Contains("symbol"))
             {
                 Binance.ErrorString = "Invalid symbol!";
                 return null;
             }
-            if (test.Substring(0, 5) == "{\"cod")
+            if (response.Substring(0, 5) == "{\"cod")
             {
-                Binance.ErrorString = URLName + " : " + test;
+                Binance.ErrorString = url + " : " + response;
                 return null;
             }
 
             QuoteFutures quote;
             try
             {
-                quote = JsonConvert.DeserializeObject<QuoteFutures>(test);
+                quote = JsonConvert.DeserializeObject<QuoteFutures>(response);
                 return quote;
             }
             catch
             {
-                Binance.ErrorString = "Error at: " + URLName + " : " + test;
+                Binance.ErrorString = "Error at: " + url + " : " + response;
                 return null;
             }
         }
@@ -130,25 +130,25 @@ namespace BasketTrader
         public static async Task<List<HistOrdersFutures>> GetHistoricalTrades24HFutures(string symbol)
         {
             string timeStamp = await GenerateTimeStamp();
-            string getHistOrdersAddon = "symbol=" + symbol + "&startTime=" + GetStartTS() + "&endTime=" + GetNowTS() + "&recvWindow=60000&timestamp=" + timeStamp;
-            getHistOrdersAddon = getHistOrdersAddon + "&signature=" + GenerateSignature(Secret, getHistOrdersAddon);
-            string URLName = BaseUrl + "/fapi/v1/allOrders?" + getHistOrdersAddon;
+            string query = "symbol=" + symbol + "&startTime=" + GetStartTS() + "&endTime=" + GetNowTS() + "&recvWindow=60000&timestamp=" + timeStamp;
+            query = query + "&signature=" + GenerateSignature(Secret, query);
+            string url = BaseUrl + "/fapi/v1/allOrders?" + query;
 
-            var test = await ExecuteMethodRequest("", URLName, "GET");
+            var response = await ExecuteMethodRequest("", url, "GET");
 
-            if (test.Skip(2).Take(4).SequenceEqual("code"))
+            if (response.Skip(2).Take(4).SequenceEqual("code"))
             {
                 return null;
 
             }
-            if (test.Length < 10)
+            if (response.Length < 10)
             {
                 return null;
             }
 
             try
             {
-                List<HistOrdersFutures> result = JsonConvert.DeserializeObject<List<HistOrdersFutures>>(test);
+                List<HistOrdersFutures> result = JsonConvert.DeserializeObject<List<HistOrdersFutures>>(response);
                 return result;
             }
             catch

@@ -14,40 +14,40 @@ namespace BasketTrader
     {
         public  static async Task<List<Positions>> GetPositions()
         {
-            string q;
+            string query;
             string url;
             string response;
-            List<Positions> pos = null;
+            List<Positions> positions = null;
             posCount = -1;
-            var rTime = await GenerateTimeStamp();
-            q = "timestamp=" + rTime;
-            q = q + StringTable.StringResolver.Get(5490) + GenerateSignature(Secret, q);
-            url = BaseUrl + StringTable.StringResolver.Get(7718) + q;
+            var timeStamp = await GenerateTimeStamp();
+            query = "timestamp=" + timeStamp;
+            query = query + StringTable.StringResolver.Get(5490) + GenerateSignature(Secret, query);
+            url = BaseUrl + StringTable.StringResolver.Get(7718) + query;
             response = await ExecuteMethodRequest("", url, StringTable.StringResolver.Get(4752));
             ErrorString = url + " - Binance Error: " + response;
             if (response == StringTable.StringResolver.Get(6294))
             {
                 posCount = 0;
-                return pos;
+                return positions;
             }
-            if (response.Length < 5) return pos;
+            if (response.Length < 5) return positions;
             if (response.ToLower().Contains(StringTable.StringResolver.Get(7334))
                 && response.ToLower().Contains(StringTable.StringResolver.Get(7348))
                 && response.ToLower().Contains(StringTable.StringResolver.Get(7362)))
             {
                 ErrorString = StringTable.StringResolver.Get(7376);
-                return pos;
+                return positions;
             }
             if (response.Substring(0, 5) == "Error" || response.Contains(StringTable.StringResolver.Get(5578)))
-                return pos;
+                return positions;
             try
             {
-                pos = JsonConvert.DeserializeObject<List<Positions>>(response);
-                if (pos == null) return null;
-                posCount = pos.Count;
+                positions = JsonConvert.DeserializeObject<List<Positions>>(response);
+                if (positions == null) return null;
+                posCount = positions.Count;
             }
             catch { return null; }
-            return pos;
+            return positions;
         }
     }
 }

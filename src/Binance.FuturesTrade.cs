@@ -62,9 +62,9 @@ namespace BasketTrader
 
             try
             {
-                TradeResultFutures TR = JsonConvert.DeserializeObject<TradeResultFutures>(response);
+                TradeResultFutures trade = JsonConvert.DeserializeObject<TradeResultFutures>(response);
                 ErrorString = "";
-                return TR.ID.ToString();
+                return trade.ID.ToString();
             }
             catch
             {
@@ -111,20 +111,17 @@ namespace BasketTrader
                 string url = BaseUrl + "/fapi/v1/order?" + queryString;
 
 
-                var t = ExecuteMethodRequest("", url, "POST");
-                await t;
-
-                response = t.Result;
+                response = await ExecuteMethodRequest("", url, "POST");
 
                 if (response.Length >= 5 && response.Substring(0, 5) != "Error" && !response.Contains("\"code\""))
                 {
-                    TradeResultFutures TR = new TradeResultFutures();
+                    TradeResultFutures trade = new TradeResultFutures();
 
                     try
                     {
-                        TR = JsonConvert.DeserializeObject<TradeResultFutures>(response);
+                        trade = JsonConvert.DeserializeObject<TradeResultFutures>(response);
                         ErrorString = "";
-                        return TR.ID.ToString();
+                        return trade.ID.ToString();
                     }
                     catch
                     {

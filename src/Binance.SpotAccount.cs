@@ -72,9 +72,9 @@ namespace BasketTrader
 
             response = response.Replace("\"", "");
 
-            LevelII LItwo = JsonConvert.DeserializeObject<LevelII>(response);
+            LevelII levelTwo = JsonConvert.DeserializeObject<LevelII>(response);
 
-            if (LItwo == null || LItwo.Bids == null || LItwo.Bids.Count <= 0 || LItwo.Asks == null || LItwo.Asks.Count <= 0) return null;
+            if (levelTwo == null || levelTwo.Bids == null || levelTwo.Bids.Count <= 0 || levelTwo.Asks == null || levelTwo.Asks.Count <= 0) return null;
 
             Depth depth = new Depth();
             List<Quote> asks = new List<Quote>();
@@ -82,21 +82,21 @@ namespace BasketTrader
             Quote quote;
 
             //Sell Side
-            for (int i = 0; i < LItwo.Asks.Count; i++)
+            for (int i = 0; i < levelTwo.Asks.Count; i++)
             {
                 quote = new Quote();
-                quote.Rate = LItwo.Asks[i][0];
-                quote.Quantity = LItwo.Asks[i][1];
+                quote.Rate = levelTwo.Asks[i][0];
+                quote.Quantity = levelTwo.Asks[i][1];
 
                 asks.Add(quote);
             }
 
             //Buy Side
-            for (int i = 0; i < LItwo.Bids.Count; i++)
+            for (int i = 0; i < levelTwo.Bids.Count; i++)
             {
                 quote = new Quote();
-                quote.Rate = LItwo.Bids[i][0];
-                quote.Quantity = LItwo.Bids[i][1];
+                quote.Rate = levelTwo.Bids[i][0];
+                quote.Quantity = levelTwo.Bids[i][1];
 
                 bids.Add(quote);
             }

@@ -16,8 +16,8 @@ namespace BasketTrader
         {
             string parameters = "";
             string requestUri = BaseUrl + StringTable.StringResolver.Get(5388);
-            string readTask = await ExecuteRequest(parameters, requestUri);
-            if (readTask.Length < 5)
+            string response = await ExecuteRequest(parameters, requestUri);
+            if (response.Length < 5)
             {
                 precision = null;
                 details = null;
@@ -27,7 +27,7 @@ namespace BasketTrader
                 minNotional = null;
                 return false;
             }
-            if (readTask.Substring(0, 5) == StringTable.StringResolver.Get(5158))
+            if (response.Substring(0, 5) == StringTable.StringResolver.Get(5158))
             {
                 precision = null;
                 details = null;
@@ -45,7 +45,7 @@ namespace BasketTrader
             Dictionary<string, double> minNotionalBySymbol = new Dictionary<string, double>();
             try
             {
-                Binance.InfoX infoX = JsonConvert.DeserializeObject<Binance.InfoX>(readTask);
+                Binance.InfoX infoX = JsonConvert.DeserializeObject<Binance.InfoX>(response);
                 if (infoX.Symbols.Count <= 0)
                 {
                     details = null;

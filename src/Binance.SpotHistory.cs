@@ -38,18 +38,18 @@ namespace BasketTrader
                 Binance.histBuyCount = -1;
                 return null;
             }
-            List<HistOrders> myRWrapper;
+            List<HistOrders> trades;
             try
             {
-                myRWrapper = JsonConvert.DeserializeObject<List<HistOrders>>(result);
-                if (myRWrapper.Count <= 0)
+                trades = JsonConvert.DeserializeObject<List<HistOrders>>(result);
+                if (trades.Count <= 0)
                 {
                     Binance.histBuyCount = -1;
                     return null;
                 }
-                Binance.histBuyCount = myRWrapper.Count;
+                Binance.histBuyCount = trades.Count;
 
-                return myRWrapper;
+                return trades;
             }
             catch
             {
@@ -62,31 +62,29 @@ namespace BasketTrader
         {
             int requestLimit = limit;
             if (requestLimit > 1000) requestLimit = 1000;
-            string sendPar = "symbol=" + symbol + "&interval=" + tf + "&limit=" + requestLimit.ToString();
-            string url = Binance.BaseUrl + "/api/v3/klines?" + sendPar;
-            string resp = await ExecuteRequest(sendPar, url);
-            List<double[]> resultNull = null;
+            string query = "symbol=" + symbol + "&interval=" + tf + "&limit=" + requestLimit.ToString();
+            string url = Binance.BaseUrl + "/api/v3/klines?" + query;
+            string resp = await ExecuteRequest(query, url);
             ErrorString = url + "-" + resp;
             if (resp.Length < 5)
             {
                 ErrorString = url + "-" + resp;
-                return resultNull;
+                return null;
             }
             if (resp.Substring(0, 5) == "<HTML")
             {
                 ErrorString = url + "-" + resp;
-                return resultNull;
+                return null;
             }
             List<double[]> klineRes = new List<double[]>();
             try
             {
-                List<double[]> inK = new List<double[]>();
-                inK = JsonConvert.DeserializeObject<List<double[]>>(resp);
+                List<double[]> klines = JsonConvert.DeserializeObject<List<double[]>>(resp);
                 int counter = 0;
-                for (int i = inK.Count - 1; i >= 0; i--)
+                for (int i = klines.Count - 1; i >= 0; i--)
                 {
-                    if (inK[i][5] > 0) //Удаление последней неживой свечи
-                    { counter += 1; klineRes.Add(inK[i]); }
+                    if (klines[i][5] > 0) //Удаление последней неживой свечи
+                    { counter += 1; klineRes.Add(klines[i]); }
                     if (counter >= limit) break;
                 }
             }

@@ -30,9 +30,9 @@ namespace BasketTrader
             string timeStamp = await GenerateTimeStamp();
             double prc = price_precision[symbol] * Math.Round(price / price_precision[symbol]);
             var price_str = prc.ToString("0." + new string('#', 339)).Replace("E-", "");
-            string url = "symbol=" + symbol + "&side=" + side + "&type=" + type + "&quantity=" + qty_str + (type == "MARKET" ? "" : "&price=" + price_str) + "&timestamp=" + timeStamp;
-            url += "&signature=" + GenerateSignature(Secret, url);
-            string requestUrl = BaseUrl + "/api/v3/order?" + url;
+            string query = "symbol=" + symbol + "&side=" + side + "&type=" + type + "&quantity=" + qty_str + (type == "MARKET" ? "" : "&price=" + price_str) + "&timestamp=" + timeStamp;
+            query += "&signature=" + GenerateSignature(Secret, query);
+            string requestUrl = BaseUrl + "/api/v3/order?" + query;
             if (qty < precision[symbol])
             {
                 ErrorString = "Quantity too small: " + requestUrl;

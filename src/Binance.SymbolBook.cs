@@ -12,10 +12,10 @@ namespace BasketTrader
         {
             ErrorString = "";
 
-            string method = "";
+            string query = "";
             string url = BaseUrl + StringTable.StringResolver.Get(8178);
 
-            string response = await ExecuteRequest(method, url);
+            string response = await ExecuteRequest(query, url);
 
             ErrorString = url + StringTable.StringResolver.Get(1238) + response;
 

@@ -17,45 +17,45 @@ namespace BasketTrader
         /// PRIVAATTI: Async, Hakee  ajan, synkronioituu ja suorittaa transaction. Private
         /// </summary>
         /// <param name="method">HTTPmetodi</param>
-        /// <param name="QWS">HTTPrequest string queryString</param>
+        /// <param name="query">HTTPrequest string queryString</param>
         /// <returns>returns transaction result</returns>
-        private async static Task<string> GetAsyncBinanceTransaction(string method, string QWS)
+        private async static Task<string> GetAsyncBinanceTransaction(string method, string query)
         {
             //getserver time binance
             await GetAsyncGETServerTime();
             //generoi signature
-            var signature = GenerateSignature(Secret, QWS + $"&timestamp={TimeStamp - 2000}");
+            var signature = GenerateSignature(Secret, query + $"&timestamp={TimeStamp - 2000}");
 
             //HTTPRequest query string
-            string QueryString = BaseUrl + (method == TestOrder ? "/api/v3/order/test?" : "/api/v3/order?") + QWS + $"&timestamp={TimeStamp - 2000}&signature=" + signature;
+            string QueryString = BaseUrl + (method == TestOrder ? "/api/v3/order/test?" : "/api/v3/order?") + query + $"&timestamp={TimeStamp - 2000}&signature=" + signature;
 
 
 
 
             //Transaction
-            HttpResponseMessage cssResponse = default;
+            HttpResponseMessage response = default;
 
             //http content
-            using (var cssClient = new HttpClient())
+            using (var client = new HttpClient())
             {
                 //HTTP POST
-                cssClient.DefaultRequestHeaders.Add("X-MBX-APIKEY", ApiKey);
-                cssClient.Timeout = TimeSpan.FromMilliseconds(15000);
-                cssClient.BaseAddress = new Uri(BaseUrl);
-                cssClient.DefaultRequestHeaders.ConnectionClose = true;
+                client.DefaultRequestHeaders.Add("X-MBX-APIKEY", ApiKey);
+                client.Timeout = TimeSpan.FromMilliseconds(15000);
+                client.BaseAddress = new Uri(BaseUrl);
+                client.DefaultRequestHeaders.ConnectionClose = true;
                 await Task.Run(() =>
                 {
                     //HTTP POST
                     switch (method)
                     {
                         case TestOrder:
-                            cssResponse = cssClient.PostAsync(QueryString, new StringContent(string.Empty, Encoding.UTF8, MediaApplication)).Result;
+                            response = client.PostAsync(QueryString, new StringContent(string.Empty, Encoding.UTF8, MediaApplication)).Result;
                             break;
                         case NewOrder:
-                            cssResponse = cssClient.PostAsync(QueryString, new StringContent(string.Empty, Encoding.UTF8, MediaApplication)).Result;
+                            response = client.PostAsync(QueryString, new StringContent(string.Empty, Encoding.UTF8, MediaApplication)).Result;
                             break;
                         case CancelOrderRequest:
-                            cssResponse = cssClient.DeleteAsync(QueryString).Result;
+                            response = client.DeleteAsync(QueryString).Result;
                             break;
                         default:
                             break;
@@ -65,13 +65,13 @@ namespace BasketTrader
 
 
 
-            string JsonString = await cssResponse.Content.ReadAsStringAsync();
+            string JsonString = await response.Content.ReadAsStringAsync();
 
 
             if (JsonString.Length < 120 || !JsonString.StartsWith("[")) return JsonString; //ei taida olla JSON-muoto
             //fetch information from user account
-            var ger = JsonConvert.DeserializeObject<List<OpenOrders>>(JsonString);
-            if (ger.Count == 0)
+            var orders = JsonConvert.DeserializeObject<List<OpenOrders>>(JsonString);
+            if (orders.Count == 0)
             {
                 ErrorString = JsonString; //Netmargin ja Free margin 0
             }
@@ -88,10 +88,10 @@ namespace BasketTrader
         {
             //generoi timestamp
             string TimeStampText = await GenerateTimeStamp();
-            string QWS = "timestamp=" + TimeStampText;
+            string query = "timestamp=" + TimeStampText;
             //generoi signature
-            QWS = QWS + "&signature=" + GenerateSignature(Secret, QWS);
-            string QueryString = BaseUrl + $"/sapi/v1/margin/account?" + QWS;
+            query = query + "&signature=" + GenerateSignature(Secret, query);
+            string QueryString = BaseUrl + $"/sapi/v1/margin/account?" + query;
             string Answer = await ExecuteMethodRequest("", QueryString, "GET");
             ErrorString = QueryString + "\n" + Answer;
 
@@ -113,17 +113,17 @@ namespace BasketTrader
             try
             {
                 //fetch information from user account
-                var anan = JsonConvert.DeserializeObject<AccountDetails>(Answer);
-                if (anan == null) return null;
-                for (int i = 0; i < anan.Assets.Count; i++)
+                var details = JsonConvert.DeserializeObject<AccountDetails>(Answer);
+                if (details == null) return null;
+                for (int i = 0; i < details.Assets.Count; i++)
                 {
-                    balFreeMargin.Add(anan.Assets[i].Asset, anan.Assets[i].Free);
-                    balLockedMargin.Add(anan.Assets[i].Asset, anan.Assets[i].Locked);
-                    balBorrowedMargin.Add(anan.Assets[i].Asset, anan.Assets[i].Borrowed);
-                    balNetMargin.Add(anan.Assets[i].Asset, anan.Assets[i].NetAsset);
+                    balFreeMargin.Add(details.Assets[i].Asset, details.Assets[i].Free);
+                    balLockedMargin.Add(details.Assets[i].Asset, details.Assets[i].Locked);
+                    balBorrowedMargin.Add(details.Assets[i].Asset, details.Assets[i].Borrowed);
+                    balNetMargin.Add(details.Assets[i].Asset, details.Assets[i].NetAsset);
                 }
 
-                return anan;
+                return details;
             }
             catch
             {
@@ -146,11 +146,11 @@ namespace BasketTrader
             await GetAsyncGETServerTime();
             //QueryString
             string qs = @"asset=" + currency + @"&isIsolated=FALSE&amount=" + NtoStr(summa) + @"&type=BORROW";
-            string QWS = qs + $"&timestamp={TimeStamp - 2000}&signature=";
+            string query = qs + $"&timestamp={TimeStamp - 2000}&signature=";
             //generoi signature
             var signature = GenerateSignature(Secret, qs + $"&timestamp={TimeStamp - 2000}");
             //HTTPRequest query string
-            string QueryString = BaseUrl + $"/sapi/v1/margin/borrow-repay?" + QWS + signature;
+            string QueryString = BaseUrl + $"/sapi/v1/margin/borrow-repay?" + query + signature;
 
             //Transaction
             string Answer = await ExecuteMethodRequest("", QueryString, "POST"); //HTTPClient
