@@ -57,9 +57,7 @@ namespace BasketTrader
             var requestUri = BaseUrl + "/api/v3/time";
             string post_data = "timestamp=" + await GenerateTimeStamp();
 
-            string ApiKey2 = ApiKey;
-            string Secret2 = Secret;
-            string signature = GenerateSignature(Secret2, post_data);
+            string signature = GenerateSignature(Secret, post_data);
             post_data = post_data + "&signature=" + signature;
 
             var requestUri2 = requestUri + "?" + post_data;
@@ -496,7 +494,7 @@ namespace BasketTrader
         }
         #endregion
 
-        #region New functions for 0.99.14 version
+        #region Depth and deposit address
         public partial class Depth
         {
             public int lastUpdateId { get; set; }

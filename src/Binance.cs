@@ -11,7 +11,7 @@ namespace BasketTrader
 {
     public partial class Binance
 	{
-        #region Binance functions - Fitures
+        #region Binance functions - Futures
 
         public async static Task<bool> GetBalancesAllFutures()
         {

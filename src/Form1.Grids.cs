@@ -16,7 +16,7 @@ namespace BasketTrader
 {
     public partial class Form1 : Form
     {
-        private void LoadSettingsIntoGrid(object e, EventArgs o)
+        private void LoadSettingsIntoGrid(object sender, EventArgs e)
         {
             IniFilePath = Application.StartupPath + "\\url.ini";
             StatusFilePath = Application.StartupPath + StringTable.StringResolver.Get(582);
@@ -49,7 +49,7 @@ namespace BasketTrader
             }
         }
 
-        private void StartTradingThread(object e, EventArgs o)
+        private void StartTradingThread(object sender, EventArgs e)
         {
             if (!IsRunning)
             {
@@ -61,7 +61,7 @@ namespace BasketTrader
             }
         }
 
-        private void OnClearClick(object e, EventArgs o)
+        private void OnClearClick(object sender, EventArgs e)
         {
             if (PollTimer.Enabled)
                 PollTimer.Stop();
