@@ -526,10 +526,10 @@ namespace BasketTrader
 
             string json;
 
-                json = "{" + "asset=BNB" + "&recvWindow=" + 5000 + "&timestamp=" + await GenerateTimeStamp() + "" + "}";
+                json = "{" + "asset=BNB" + "&recvWindow=" + RECV_WINDOW + "&timestamp=" + await GenerateTimeStamp() + "" + "}";
 
 
-                var post_data = "asset=BNB" + "&recvWindow=" + 5000 + "&timestamp=" + await GenerateTimeStamp();
+                var post_data = "asset=BNB" + "&recvWindow=" + RECV_WINDOW + "&timestamp=" + await GenerateTimeStamp();
 
                 var signature = GenerateSignature(Secret, post_data);
 
@@ -981,9 +981,9 @@ namespace BasketTrader
 
                 long epoch = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 
-                    json = "{" + "symbol=" + symbol + "&orderId=" + ordID + "&recvWindow=" + 5000 + "&timestamp=" + epoch + "" + "}";
+                    json = "{" + "symbol=" + symbol + "&orderId=" + ordID + "&recvWindow=" + RECV_WINDOW + "&timestamp=" + epoch + "" + "}";
 
-                var post_data = "symbol=" + symbol + "&orderId=" + ordID  + "&recvWindow=" + 5000 + "&timestamp=" + epoch ;
+                var post_data = "symbol=" + symbol + "&orderId=" + ordID  + "&recvWindow=" + RECV_WINDOW + "&timestamp=" + epoch ;
                     var signature = GenerateSignature(Secret, post_data);
                     post_data = post_data + "&signature=" + signature;
                     requestUri = requestUri + '?' + post_data;
