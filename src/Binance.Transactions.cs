@@ -113,17 +113,17 @@ namespace BasketTrader
             try
             {
                 //fetch information from user account
-                var details = JsonConvert.DeserializeObject<AccountDetails>(Answer);
-                if (details == null) return null;
-                for (int i = 0; i < details.Assets.Count; i++)
+                var account = JsonConvert.DeserializeObject<AccountDetails>(Answer);
+                if (account == null) return null;
+                for (int i = 0; i < account.Assets.Count; i++)
                 {
-                    balFreeMargin.Add(details.Assets[i].Asset, details.Assets[i].Free);
-                    balLockedMargin.Add(details.Assets[i].Asset, details.Assets[i].Locked);
-                    balBorrowedMargin.Add(details.Assets[i].Asset, details.Assets[i].Borrowed);
-                    balNetMargin.Add(details.Assets[i].Asset, details.Assets[i].NetAsset);
+                    balFreeMargin.Add(account.Assets[i].Asset, account.Assets[i].Free);
+                    balLockedMargin.Add(account.Assets[i].Asset, account.Assets[i].Locked);
+                    balBorrowedMargin.Add(account.Assets[i].Asset, account.Assets[i].Borrowed);
+                    balNetMargin.Add(account.Assets[i].Asset, account.Assets[i].NetAsset);
                 }
 
-                return details;
+                return account;
             }
             catch
             {
